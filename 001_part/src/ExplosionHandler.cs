@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ExplosionHandler : MonoBehaviour
+{
+	/// <summary>
+	/// This does nothing unless a subclass overrides it.
+	/// </summary>
+	public virtual void OnTriggerEnter(Collider collider)
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+  /// <summary>
+  /// Walks the girl straight to her outer anchor, then pops.
+  /// </summary>
+  public class GirlExitRoom : SKState<CharacterBehaviour>
+  {
+    private GirlBehaviour girl;
+    private Vector3 exitDir;
+
+    public GirlExitRoom()
+    {
+    }
+
+    public override void begin()
+    {
+      this.girl = this._machine.context as GirlBehaviour;
+      this.exitDir = this.girl.outerAnchor - this.girl.transform.position;
+      this.girl.transform.LookAt(this.girl.outerAnchor);
+    }
+
+    public override void update(float deltaTime)
+    {
+      float step = Time.deltaTime * this.girl.speed;
+      float remaining = Vector3.Distance(this.girl.transform.position, this.girl.outerAnchor);
+      // The walk finishes once the remaining distance is under speed × deltaTime.
+      if ((double) step > (double) remaining)
+      {
+        this.girl.transform.position = this.girl.outerAnchor;
+        this._machine.popState();
+      }
+      else
+      {
+        // exitDir is not normalized, so pace scales with the starting distance. From 4 units away
+        // at speed 1, she covers 4 units per second.
+        this.girl.transform.Translate(this.exitDir * step, Space.World);
+      }
+    }
+
+    public override void end()
+    {
+    }
+  }
