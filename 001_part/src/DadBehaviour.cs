@@ -382,7 +382,7 @@ public class DadBehaviour : CharacterBehaviour {
 	/// <summary>
 	/// While drunk, "_Walk" becomes "_WalkDrunk". Other clips are unchanged.
 	/// </summary>
-	public override float PlaySoundClip (string clipname, bool loop)
+	public override float PlaySoundClip (string clipname, bool loop = false)
 	{
         if (clipname == "_Walk" && isDrunk)
         {

@@ -438,7 +438,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	{
 		// While a sequence is running, the sequencer picks which actors to release and nothing is
 		// unfrozen here.
-		if (sequencer.State != Sequencer.SeqState.UNINITIALIZED)
+		if (sequencer.State != Sequencer.SequencerState.idle)
 		{
 			sequencer.UnfreezeRelevantActors();
 			return;

@@ -154,7 +154,7 @@ public class MomBehaviour : CharacterBehaviour
 	        _machine.AddToQueue<CustomActionState>(
 	            () => {
 	                PlayBeatAnimation("Scold");//begin scolding
-	                PlaySoundClip("_Scold",enableloop:false);
+	                PlaySoundClip("_Scold",loop:false);
 	                ScoldGrandpa(grandpa);//call scare
 	            }
 	            

@@ -89,7 +89,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 		BuildGraph.instance.DynamicScan();
 	}
 
-	public override void Explode(string particleEffect) {
+	public override void Explode(string particleEffect = "Prefabs/Particles/ExplosionFX") {
 		// The flag makes the explosion happen once even when several contacts arrive.
 		if (!b_isExploded) {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Talkie = TalkingHeadsUI.TalkingHead;
 
 /// <summary>
 /// Animal figure that speaks its level's localized lines when tapped, once the ghost level reaches

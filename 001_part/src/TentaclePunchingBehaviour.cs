@@ -46,7 +46,7 @@ public class TentaclePunchingBehaviour : ItemBehaviour
     /// Every animation name becomes an Animator trigger on the child named by m_itemID, except
     /// "idle", which is ignored.
     /// </summary>
-    public override void PlayAnimation(string animationname, float duration, bool lockgestures, float speed)
+    public override void PlayAnimation(string animationname, float duration = -1, bool lockgestures = true, float speed = 1)
     {
         if (animationname == "idle")
         {
