@@ -15,9 +15,10 @@ public static class AchievementManager {
             GameManager.instance.GetComponent<Steamworks>().UnlockAchievement( ID );
         }
         string achievementdataFromProfile = GameManager.instance.getProfileDataString(ID);
-        // An invalid record reads back as an empty achievement with progress 0, and that is what
-        // gets saved below.
+        // An invalid record reads back as an empty achievement with progress 0; it is saved below
+        // under the reported ID.
         WMAchievement ach = ReadAchievementFromString(achievementdataFromProfile);
+        ach.ID = ID;
         //if progress is less than what is in the player's profile, do nothing
         if (ach.progress < progress) {
             ach.progress = progress;
@@ -97,6 +98,24 @@ public static class AchievementManager {
         return ( jsonparams[0].Length > 1 && jsonparams.Length == 6 ); 
     }
 
+    /// <summary>
+    /// Clears every achievement the levels' text files name (their _ACH_n_API_NAME_ keys).
+    /// </summary>
     public static void ResetAllAchievements() {
+        for (int world = 1; world <= 5; world++) {
+            for (int level = 1; level <= 7; level++) {
+                string fullpath = Application.dataPath + "/StreamingAssets/" + world + "-" + level + GameManager.instance.language + ".txt";
+                if (!System.IO.File.Exists(fullpath)) {
+                    continue;
+                }
+                System.Collections.Hashtable leveltext = TextManager.ReadFile(fullpath);
+                for (int n = 1; n <= 3; n++) {
+                    string ID = leveltext["_ACH_" + n + "_API_NAME_"] as string;
+                    if (ID != null) {
+                        ClearAchievement(ID);
+                    }
+                }
+            }
+        }
     }
 }

@@ -316,9 +316,10 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 	
 	public virtual void GetHitByGlove()
 	{
+		GameEventManager.TriggerCharPunchedByGlove(this);
 		inIdleLoop = false;
 		_machine.changeState<TimedLoopState>("Spin", "_Spin", 1.0f);
-		_machine.changeState<TimedLoopState>("KO", "_KO", 1.0f);
+		_machine.AddToQueue<TimedLoopState>("KO", "_KO", 1.0f);
 		_machine.AddToQueue<ScaredState>();
 	}
 	

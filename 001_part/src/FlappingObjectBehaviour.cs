@@ -254,7 +254,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 		switch(collision.gameObject.tag)
 		{
 		case "character":
-			if(collision.gameObject.GetComponent<CharacterBehaviour>().GetState() == "ChargingState")
+			if(collision.gameObject.GetComponent<CharacterBehaviour>().GetState() == "ChargeState")
 			{
 				PlayAnimation ("matadorspin");
 			}

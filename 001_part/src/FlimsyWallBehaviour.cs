@@ -22,13 +22,11 @@ public class FlimsyWallBehaviour : ItemBehaviour
 	public override void OnEnable()
 	{
         base.OnEnable();
-		GameEventManager.ExplosionEvent += HandleExplosion;
 	}
 	
 	public override void OnDisable()
 	{
         base.OnDisable();
-		GameEventManager.ExplosionEvent -= HandleExplosion;
 	}
 	
 	public override void ShowClickableEffect(bool isBW)

@@ -80,7 +80,6 @@ public sealed class GameManager : MonoBehaviour
 					{
 						Debug.LogWarning("No instance of GameManager, a temporary one is created.");
 					}
-					m_Instance.Init();
 			}
 			return m_Instance;	
 		}
@@ -541,33 +540,33 @@ public sealed class GameManager : MonoBehaviour
 
     public void ResetSoundTrack()
     {
-        if (transform.Find("MusicSource") != null)
+        if (transform.Find("MusicSourceChannel") != null)
         {
-            transform.Find("MusicSource").GetComponent<SoundChannelBehaviour>().ResetTrack();
+            transform.Find("MusicSourceChannel").GetComponent<SoundChannelBehaviour>().ResetTrack();
         }
     }
 
     public void togglePitch(bool toggle)
     {
-        if (transform.Find("MusicSource") != null)
+        if (transform.Find("MusicSourceChannel") != null)
         {
-            transform.Find("MusicSource").GetComponent<SoundChannelBehaviour>().pitching = toggle;
+            transform.Find("MusicSourceChannel").GetComponent<SoundChannelBehaviour>().pitching = toggle;
         }
     }
 
     public void setPitch(float pitch)
     {
-        if (transform.Find("MusicSource") != null)
+        if (transform.Find("MusicSourceChannel") != null)
         {
-            transform.Find("MusicSource").GetComponent<SoundChannelBehaviour>().changePitch(pitch);
+            transform.Find("MusicSourceChannel").GetComponent<SoundChannelBehaviour>().changePitch(pitch);
         }
     }
 
     public void resetPitch()
     {
-        if (transform.Find("MusicSource") != null)
+        if (transform.Find("MusicSourceChannel") != null)
         {
-            transform.Find("MusicSource").GetComponent<SoundChannelBehaviour>().restorePitch();
+            transform.Find("MusicSourceChannel").GetComponent<SoundChannelBehaviour>().restorePitch();
         }
     }
 
@@ -798,18 +797,19 @@ public sealed class GameManager : MonoBehaviour
                     {
 
                         GameEventManager.TriggerGameSceneOpened();
-                        GetComponent<HUDBehaviour>().Init();
                         GameState = WMState.Playing;
                         // This uses the same "<world>-<level>" name format as Start. LoadNextLevel
                         // builds its names in that form, so the two have to stay in step.
                         currentLevel[0] = (int)char.GetNumericValue(Application.loadedLevelName[0]);
                         currentLevel[1] = (int)char.GetNumericValue(Application.loadedLevelName[2]);
+                        GetComponent<HUDBehaviour>().Init();
                         PlayBGMusic();
 
                         // Entering a gameplay level clears any pause or textbox state left over
                         // from the previous level.
                         b_isTextboxPresent = false;
                         m_isPaused = false;
+                        isResetting = false;
 
                         
                     }

@@ -33,6 +33,7 @@ using UnityEngine;
       else
       {
         this.window.CloseWindow();
+        this.b_alreadyClosedWindow = true;
         // Restarting the watch puts the next check 0.5 s after closing.
         this.stopwatch.Start(false);
       }

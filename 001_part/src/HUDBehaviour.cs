@@ -194,8 +194,6 @@ public class HUDBehaviour : MonoBehaviour
 
 		PaintSkull (skulls [m_skullsHighlighted - 1], skulltype);
 
-		GameEventManager.TriggerGhostGainedSkull ();
-
 		// Reaching six hands control to FixedUpdate's final sequence. From then on, GainSkull and
 		// LoseSkull return early, so the meter is frozen.
 		if (m_skullsHighlighted >= 6) {
@@ -221,7 +219,6 @@ public class HUDBehaviour : MonoBehaviour
 			// from 3 to 2 repaints skulls[2].
 			PaintSkull (skulls [(m_skullsHighlighted)], HUDSkullType.unearned);
 		}
-		GameEventManager.TriggerGhostLostSkull ();
 	}
 
 	private void HandleHUDSkullFinishedSingingEvent() {

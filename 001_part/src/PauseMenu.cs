@@ -65,6 +65,7 @@ public class PauseMenu : Movie
 		SetLabels();
 		// Needs the movie to have registered; before that movieId is null.
 		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		this.SetFocus(true);
 	}
 	
 	// Called by the scaleform pause menu's continue button

@@ -218,9 +218,9 @@ public class RatBehaviour : ItemBehaviour
         if (m_destinationhole != null)
             m_destinationhole.AssignRatToNewHole();
 
-        // m_mouseTrap is only assigned in GetTrapped, so it is unset for a rat that got its
-        // firecracker without being trapped.
-        if (state == RatState.trapped || state == RatState.withFirecracker)
+        // m_mouseTrap is only assigned in GetTrapped, so a rat that got its firecracker without
+        // being trapped has no trap to release.
+        if ((state == RatState.trapped || state == RatState.withFirecracker) && m_mouseTrap != null)
             m_mouseTrap.ReleaseVictim();
 
         GameEventManager.TriggerItemDestroyed(this);

@@ -43,6 +43,9 @@ public class Talkie : Movie
 		// pause game:
 		GameManager.instance.Pause();
 		
+		// tell the game logic that a talkie is active
+		GameManager.instance.isTextBoxActive = true;
+		
 		// hook for click:
 		FingerGestures.OnFingerUp += HandleOnFingerUp;
         FingerGestures.OnFingerDown += HandleOnFingerDown;

@@ -32,13 +32,12 @@ public class TwinBehaviour : CharacterBehaviour
 		base.Start();
 
 		knownPoisonedBarrels = new List<CandyBarrelBehaviour>();
-		if (name == "PinkTwin")
+		if (name == "Pinktwin")
 		{
 			isPink = true;
 		}
 
-		// Lookups use "Bluetwin"/"Pinktwin", while line 40 tests "PinkTwin". GameObject.Find is
-		// case-sensitive, so scene object names must match these strings exactly.
+		// GameObject.Find is case-sensitive, so scene object names must match these strings exactly.
 		string otherTwinName 	= isPink ? "Bluetwin" : "Pinktwin";
 		string stoolName 		= isPink ? "PinkStool": "BlueStool";
 		otherTwin = GameObject.Find(otherTwinName).GetComponent<TwinBehaviour>();

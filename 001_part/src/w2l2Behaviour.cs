@@ -6,7 +6,6 @@ public class w2l2Behaviour : LevelBehaviour
 {
 	int m_bottlehits = 0;
 	int m_momputsonmessydress = 0;
-	int m_totalscares;
 
 	public override void OnEnable()
 	{
@@ -64,7 +63,7 @@ public class w2l2Behaviour : LevelBehaviour
 	public override IEnumerator DoFinalScare()
 	{
 		// The comparison is made before the base final scare starts.
-		if (m_totalscares == m_momputsonmessydress)
+		if (m_totalScares == m_momputsonmessydress)
 			AchievementManager.ReportAchievement("ACH_2-2_ONLY_DRESS_SCARES", 100.0f);
 		// The base final scare runs as its own coroutine, so this one finishes after a frame
 		// without waiting for it.
