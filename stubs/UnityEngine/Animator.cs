@@ -1,0 +1,70 @@
+// Stand-in for Unity 4's UnityEngine.Animator and AnimatorStateInfo (Unity cannot run here): Mecanim parameters, no state machine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>The current state of an Animator layer.</summary>
+	public struct AnimatorStateInfo
+	{
+		private readonly string m_name;
+
+		internal AnimatorStateInfo(string name) { m_name = name; }
+
+		/// <summary>Whether the state has this name (bare or as "Base Layer.name").</summary>
+		public bool IsName(string name)
+		{
+			return m_name != null && (name == m_name || name == "Base Layer." + m_name);
+		}
+	}
+
+	/// <summary>
+	/// A Mecanim Animator holding its parameters. With no controller to run, the current state is the one last
+	/// named by Play or by SetTrigger.
+	/// </summary>
+	public class Animator : Behaviour
+	{
+		#region Fields
+		private HashSet<string> m_triggers = new HashSet<string>();
+		private Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
+		private string m_state;
+		private float m_speed = 1f;
+		#endregion
+
+		#region Unity API
+		/// <summary>Playback speed.</summary>
+		public float speed { get { return m_speed; } set { m_speed = value; } }
+
+		/// <summary>Sets the trigger; the state of that name becomes current.</summary>
+		public void SetTrigger(string name)
+		{
+			m_triggers.Add(name);
+			m_state = name;
+			Player.Trace("animator " + gameObject.name + " trigger " + name);
+		}
+
+		/// <summary>Clears the trigger.</summary>
+		public void ResetTrigger(string name) { m_triggers.Remove(name); }
+
+		/// <summary>Sets a bool parameter.</summary>
+		public void SetBool(string name, bool value) { m_bools[name] = value; }
+
+		/// <summary>Makes the named state current.</summary>
+		public void Play(string stateName)
+		{
+			m_state = stateName;
+			Player.Trace("animator " + gameObject.name + " plays " + stateName);
+		}
+
+		/// <summary>The current state of the layer (there is one layer).</summary>
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_state); }
+		#endregion
+
+		/// <summary>A copy made by Instantiate gets its own parameters.</summary>
+		internal override void ResetForCopy(GameObject owner)
+		{
+			base.ResetForCopy(owner);
+			m_triggers = new HashSet<string>(m_triggers);
+			m_bools = new Dictionary<string, bool>(m_bools);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity 4's UnityEngine.Ray (Unity cannot run here): an origin and a normalised direction.
+namespace UnityEngine
+{
+	/// <summary>A ray, as Unity defines it (direction is kept normalised).</summary>
+	public struct Ray
+	{
+		Vector3 m_origin;
+		Vector3 m_direction;
+
+		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
+
+		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
+		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
+
+		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
+
+		public override string ToString() { return "Origin: " + m_origin + ", Dir: " + m_direction; }
+	}
+}

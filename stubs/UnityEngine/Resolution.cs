@@ -1,0 +1,11 @@
+// Stand-in for Unity 4's UnityEngine.Resolution (Unity cannot run here): a screen mode.
+namespace UnityEngine
+{
+	/// <summary>A screen mode: size in pixels and refresh rate.</summary>
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+	}
+}
