@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The Resources prefabs the scripts instantiate and then use for more than art. Items and characters follow
+/// one rule, Prefabs/Items/X and Prefabs/Actors/X: component XBehaviour, tag x (characters: "character"),
+/// a model child named like the item ID, a child "anchor"; with the exceptions the scripts show.
+/// </summary>
+static class Prefabs
+{
+	#region Fields
+	private const string Ghost = "Prefabs/Particles/GhostParticles/";
+
+	/// <summary>The registered paths.</summary>
+	public static readonly HashSet<string> Paths = new HashSet<string>();
+
+	/// <summary>Tags other than the lowercased name.</summary>
+	private static readonly Dictionary<string, string> s_tags = new Dictionary<string, string>
+	{
+		{ "Glove", "boxingglove" }, { "GloveSwitch", "lever" }, { "WallHangingObstacle", "wallhangingobject" },
+		{ "TentacleFlicking", "tentacle" }, { "TentacleMoving", "tentacle" }, { "TentaclePunching", "tentacle" },
+		{ "TentacleShooting", "tentacle" }, { "TentacleSlamming", "tentacle" },
+	};
+
+	/// <summary>Items characters walk onto or that fly through them: trigger colliders.</summary>
+	private static readonly string[] s_triggers = { "Arrow", "CharacterExit", "FallingBottle", "MouseTrap", "PressurePlate", "Puddle", "ScareBarrier", "TikiSpitball" };
+
+	/// <summary>Items the scripts move through their rigidbody.</summary>
+	private static readonly string[] s_bodies = { "Arrow", "Chest", "FallingBottle", "FlappingObject", "HorizontalBottle", "MovingCart", "Powderkeg", "Rat", "TikiSpitball", "Vanity", "Vase", "WallHangingObstacle" };
+
+	/// <summary>Children the scripts find by path; "#" stands for the model child.</summary>
+	private static readonly Dictionary<string, string[]> s_children = new Dictionary<string, string[]>
+	{
+		{ "BleedingWall", new[] { "BloodParticleFX" } },
+		{ "CandyBarrel", new[] { "AnchorBlue", "AnchorPink", "#/candy_bucket/barrel_grp/barrel", "#/candy_bucket/barrel_grp/candyCane3", "#/candy_bucket/barrel_grp/candyCane4" } },
+		{ "Chimney", new[] { "GOON" } },
+		{ "DrinkTable", new[] { "#/table/cup", "DrinkTableEntrance", "anchor/chairEntrance" } },
+		{ "FallingBottle", new[] { "halo/Plane" } },
+		{ "Filth", new[] { "puddle" } },
+		{ "Punchbowl", new[] { "#/liquid" } },
+		{ "RatHole", new[] { "FakeRat" } },
+		{ "TentacleShooting", new[] { "#/anim_grp/joint1/joint2/joint3/joint4/joint5/joint6/joint7/joint8/joint9/joint10/joint11" } },
+		{ "Tiki", new[] { "#/root/hip1/spine/joint11/joint12/joint13/Fire1", "#/root/hip1/spine/joint14/joint15/joint16/Fire2", "#/root/hip1/spine/neck/jaw/bottom_lip/Fire3", "#/base/Fire4" } },
+		{ "TikiSpitball", new[] { "SpiritSpitBall" } },
+		{ "VaseDispenser", new[] { "jugspawn" } },
+		{ "WaterBarrel", new[] { "#/barrel/liquid2", "#/barrel/ladle_anim/ladle/liquid3" } },
+		{ "Mom", new[] { "R:mother" } },
+	};
+	#endregion
+
+	#region Register
+	public static void Register()
+	{
+		Paths.Clear();
+		Add("Prefabs/GameManager", GameManagerPrefab);
+		Add("Prefabs/Tools/SoundChannel", () => Channel("SoundChannel", false));
+		Add("Prefabs/Tools/CutSceneManager", () => new GameObject("CutSceneManager", typeof(WaywardCutsceneManager)));
+		Add("Prefabs/Interface/HUD Camera", HudCamera);
+		Add("Prefabs/Doodads/FloatingSkull", FloatingSkull);
+		Add("Prefabs/Doodads/Shockwave", () => new GameObject("Shockwave", typeof(ShockwaveBehaviour)));
+		foreach (HUDBehaviour.HUDSkullType type in new[] { HUDBehaviour.HUDSkullType.normal, HUDBehaviour.HUDSkullType.good, HUDBehaviour.HUDSkullType.evil })
+		{
+			Add(Ghost + "SkullParticle" + type, () => SkullParticle(type));
+		}
+		Add(Ghost + "MousePointer", MousePointer);
+		Add(Ghost + "ClickableSmokePlane", () => new GameObject("ClickableSmokePlane", typeof(MeshRenderer), typeof(AnimateSpriteSheet)));
+		Add(Ghost + "GhostItemFX", GhostItemFX);
+		foreach (Type type in typeof(ItemBehaviour).Assembly.GetTypes().Where(t => !t.IsAbstract && t.Name.EndsWith("Behaviour")))
+		{
+			string name = type.Name.Substring(0, type.Name.Length - "Behaviour".Length);
+			if (type.IsSubclassOf(typeof(ItemBehaviour)))
+			{
+				Add("Prefabs/Items/" + name, () => Item(type, name));
+			}
+			else if (type.IsSubclassOf(typeof(CharacterBehaviour)))
+			{
+				Add("Prefabs/Actors/" + name, () => Actor(type, name));
+			}
+		}
+		// Items the scripts spawn under another name.
+		Add("Prefabs/Items/Spine", () => Item(typeof(ArrowBehaviour), "Spine", item => ((ArrowBehaviour)item).b_tentacleSpine = true));
+		Add("Prefabs/Items/Spitball", () => Item(typeof(TikiSpitballBehaviour), "Spitball"));
+		Add("Prefabs/Items/Jug", () => Item(typeof(VaseBehaviour), "Jug", item => ((VaseBehaviour)item).type = VaseBehaviour.VaseType.jug));
+		Add("Prefabs/Items/FlickingTentacle", () => Item(typeof(TentacleFlickingBehaviour), "FlickingTentacle"));
+	}
+
+	private static void Add(string path, Func<GameObject> build)
+	{
+		Paths.Add(path);
+		Player.RegisterPrefab(path, build);
+	}
+	#endregion
+
+	#region Items and characters
+	/// <summary>
+	/// An item of the class: tag, collider (and rigidbody where moved by it), anchor, the model child named like
+	/// the item ID (with Animation and Animator), and the children its script finds.
+	/// </summary>
+	private static GameObject Item(Type type, string name, Action<ItemBehaviour> setup = null)
+	{
+		string kind = type.Name.Substring(0, type.Name.Length - "Behaviour".Length);
+		GameObject go = new GameObject(name);
+		go.tag = s_tags.ContainsKey(kind) ? s_tags[kind] : kind.ToLower();
+		ItemBehaviour item = (ItemBehaviour)go.AddComponent(type);
+		if (setup != null)
+		{
+			setup(item);
+		}
+		Collider collider = kind == "Lollipop" ? (Collider)go.AddComponent<CapsuleCollider>() : go.AddComponent<BoxCollider>();
+		collider.isTrigger = s_triggers.Contains(kind);
+		if (s_bodies.Contains(kind))
+		{
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
+		}
+		if (go.tag == "tentacle")
+		{
+			go.AddComponent<Animator>();
+		}
+		Child(go, "anchor");
+		// The model child is named by the item ID the item's Start will set (m_itemID is protected).
+		item.SetItemID();
+		string model = (string)typeof(ItemBehaviour).GetField("m_itemID", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+		GameObject modelChild = Child(go, model);
+		modelChild.AddComponent<Animation>();
+		modelChild.AddComponent<Animator>();
+		AddChildren(go, kind, model);
+		if (kind == "CandyBarrel")
+		{
+			Child(go, model + "/candy_bucket/barrel_grp/barrel").renderer.materials = new Material[] { new Material(), new Material() };
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// A character of the class (its required components come with it), tagged "character".
+	/// </summary>
+	private static GameObject Actor(Type type, string name)
+	{
+		GameObject go = new GameObject(name, type);
+		go.tag = "character";
+		AddChildren(go, name, null);
+		return go;
+	}
+
+	private static void AddChildren(GameObject go, string kind, string model)
+	{
+		if (s_children.ContainsKey(kind))
+		{
+			foreach (string path in s_children[kind])
+			{
+				Child(go, path.Replace("#", model));
+			}
+		}
+	}
+
+	/// <summary>
+	/// The child at the path ("a/b/c"), made where missing, each part with a MeshRenderer.
+	/// </summary>
+	public static GameObject Child(GameObject parent, string path)
+	{
+		Transform at = parent.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform next = at.Find(part);
+			if (next == null)
+			{
+				next = new GameObject(part, typeof(MeshRenderer)).transform;
+				next.parent = at;
+			}
+			at = next;
+		}
+		return at.gameObject;
+	}
+	#endregion
+
+	#region Game manager, sound, cutscene
+	/// <summary>
+	/// GameManager with its HUD, caption manager (a skin of two custom styles) and the two music channels.
+	/// </summary>
+	private static GameObject GameManagerPrefab()
+	{
+		GameObject go = new GameObject("GameManager", typeof(GameManager), typeof(HUDBehaviour), typeof(FloatingTextManager));
+		HUDBehaviour hud = go.GetComponent<HUDBehaviour>();
+		hud.skullsTexture = new Texture2D();
+		hud.m_HUDlinesTexture = new Texture2D();
+		GUISkin skin = new GUISkin();
+		skin.customStyles = new GUIStyle[] { new GUIStyle(), new GUIStyle() };
+		go.GetComponent<FloatingTextManager>().Skin = skin;
+		Channel("MusicSourceChannel", true).transform.parent = go.transform;
+		Channel("CharacterIdleMusicChannel", true).transform.parent = go.transform;
+		return go;
+	}
+
+	private static GameObject Channel(string name, bool music)
+	{
+		GameObject go = new GameObject(name, typeof(SoundChannelBehaviour));
+		go.GetComponent<SoundChannelBehaviour>()._MusicSource = music;
+		return go;
+	}
+	#endregion
+
+	#region HUD and skulls
+	/// <summary>
+	/// The HUD camera with the ghost skulls skull1..6 and the butler skulls butlerskull1..6.
+	/// </summary>
+	private static GameObject HudCamera()
+	{
+		GameObject go = new GameObject("HUD Camera");
+		for (int i = 1; i <= 6; i++)
+		{
+			Skull(Child(go, "skull" + i));
+			Skull(Child(go, "butlerskull" + i));
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// A skull model: Animation, SkullScript, the jaw and skull parts.
+	/// </summary>
+	private static void Skull(GameObject skull)
+	{
+		skull.AddComponent<Animation>();
+		skull.AddComponent<SkullScript>();
+		Child(skull, "R:jaw/R:pSphere6");
+		Child(skull, "R:skull1");
+	}
+
+	private static GameObject FloatingSkull()
+	{
+		GameObject go = new GameObject("FloatingSkull", typeof(FloatingSkullBehaviour));
+		GameObject skull = Child(go, "skull");
+		skull.AddComponent<Animation>();
+		Child(skull, "R:jaw/R:pSphere6");
+		Child(skull, "R:skull1");
+		return go;
+	}
+
+	/// <summary>
+	/// The particle that carries a skull of the type to the meter.
+	/// </summary>
+	private static GameObject SkullParticle(HUDBehaviour.HUDSkullType type)
+	{
+		GameObject go = new GameObject("SkullParticle" + type, typeof(GhostSkullParticle));
+		go.GetComponent<GhostSkullParticle>().skulltype = type;
+		return go;
+	}
+
+	/// <summary>
+	/// An item's ghost effects, with the mouse-over effect child.
+	/// </summary>
+	private static GameObject GhostItemFX()
+	{
+		GameObject go = new GameObject("GhostItemFX");
+		Child(go, "ItemMouseOverFX");
+		return go;
+	}
+
+	/// <summary>
+	/// The ghost cursor: a trail and the fire, click and ghost loop particles.
+	/// </summary>
+	private static GameObject MousePointer()
+	{
+		GameObject go = new GameObject("MousePointer", typeof(MousePointerBehaviour), typeof(TrailRenderer));
+		foreach (string part in new[] { "fireMid", "ClickParticles", "GhostLoop" })
+		{
+			Child(go, part).AddComponent<ParticleSystem>();
+		}
+		return go;
+	}
+	#endregion
+}
