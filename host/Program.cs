@@ -9,7 +9,7 @@ static class Program
 {
 	public static int Main(string[] args)
 	{
-		string prefsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wayward-playerprefs");
+		string prefsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-playerprefs");
 		int width = 1024;
 		int height = 768;
 		for (int i = 0; i < args.Length; i += 2)
