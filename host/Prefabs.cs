@@ -28,8 +28,18 @@ static class Prefabs
 	/// <summary>Items characters walk onto or that fly through them: trigger colliders.</summary>
 	private static readonly string[] s_triggers = { "Arrow", "CharacterExit", "FallingBottle", "MouseTrap", "PressurePlate", "Puddle", "ScareBarrier", "TikiSpitball" };
 
-	/// <summary>Items the scripts move through their rigidbody.</summary>
-	private static readonly string[] s_bodies = { "Arrow", "Chest", "FallingBottle", "FlappingObject", "HorizontalBottle", "MovingCart", "Powderkeg", "Rat", "TikiSpitball", "Vanity", "Vase", "WallHangingObstacle" };
+	/// <summary>Items on the floor that characters walk onto: their cells stay walkable.</summary>
+	private static readonly string[] s_walkable = { "MouseTrap", "PressurePlate", "Puddle", "ScareBarrier" };
+
+	/// <summary>The Animator states the scripts ask a character for: {state, bool that leads to it}, then the entry state.</summary>
+	private static readonly Dictionary<string, string[]> s_states = new Dictionary<string, string[]>
+	{
+		{ "Dad", new[] { "IdleChair", "Sit", "Idle" } },
+		{ "Twin", new[] { "CandyLoop", "EatCandy", "Idle" } },
+	};
+
+	/// <summary>Items the scripts move through their rigidbody, and the sliding broom: a body lets them meet what they run into.</summary>
+	private static readonly string[] s_bodies = { "Arrow", "Broom", "Cat", "Chest", "FallingBottle", "FlappingObject", "HorizontalBottle", "MovingCart", "Powderkeg", "Rat", "TikiSpitball", "Vanity", "Vase", "WallHangingObstacle" };
 
 	/// <summary>Children the scripts find by path; "#" stands for the model child.</summary>
 	private static readonly Dictionary<string, string[]> s_children = new Dictionary<string, string[]>
@@ -85,6 +95,20 @@ static class Prefabs
 		Add("Prefabs/Items/Spitball", () => Item(typeof(TikiSpitballBehaviour), "Spitball"));
 		Add("Prefabs/Items/Jug", () => Item(typeof(VaseBehaviour), "Jug", item => ((VaseBehaviour)item).type = VaseBehaviour.VaseType.jug));
 		Add("Prefabs/Items/FlickingTentacle", () => Item(typeof(TentacleFlickingBehaviour), "FlickingTentacle"));
+		// Items as a level's inspector sets them up, for place: the hole the rat starts in, a stage-2 candle, a cat
+		// window whose anchor is a step inside, and a cat bell that calls the cat window placed before it.
+		Add("Prefabs/Items/RatHoleWithRat", () => Item(typeof(RatHoleBehaviour), "RatHoleWithRat", item => ((RatHoleBehaviour)item).hasRat = true));
+		Add("Prefabs/Items/LightStage2", () => Item(typeof(LightBehaviour), "LightStage2", item => { ((LightBehaviour)item).b_stage1 = false; ((LightBehaviour)item).b_stage2 = true; }));
+		Add("Prefabs/Items/CatWindow", () => Item(typeof(CatWindowBehaviour), "CatWindow", item => Child(item.gameObject, "anchor").transform.localPosition = Vector3.forward));
+		Add("Prefabs/Items/CatBell", () => Item(typeof(CatBellBehaviour), "CatBell", item => ((CatBellBehaviour)item).catWindow = GameObject.FindWithTag("catwindow")));
+		// An empty transform, for place: the points level scripts find by name (5-7's ButlerStandingPoint, GirlStandingPoint).
+		Add("Prefabs/Tools/Point", () => new GameObject("Point"));
+		// Scene content no script loads, for place: the test menus and the Scaleform render-to-texture sample.
+		Add("Prefabs/Tools/TestMenus", () => new GameObject("TestMenus", typeof(MainMenuBehaviour), typeof(MenuBehaviour)));
+		Add("Prefabs/Tools/RenderTextureCamera", RenderTextureCamera);
+		// Level scene content, for place: a camera trigger zone and a light that turns to the camera.
+		Add("Prefabs/Tools/CameraTrigger", CameraTrigger);
+		Add("Prefabs/Doodads/BillboardLight", () => new GameObject("BillboardLight", typeof(Light), typeof(BillboardLight)));
 	}
 
 	private static void Add(string path, Func<GameObject> build)
@@ -111,6 +135,7 @@ static class Prefabs
 		}
 		Collider collider = kind == "Lollipop" ? (Collider)go.AddComponent<CapsuleCollider>() : go.AddComponent<BoxCollider>();
 		collider.isTrigger = s_triggers.Contains(kind);
+		item.b_walkable = s_walkable.Contains(kind);
 		if (s_bodies.Contains(kind))
 		{
 			Rigidbody body = go.AddComponent<Rigidbody>();
@@ -121,7 +146,8 @@ static class Prefabs
 		{
 			go.AddComponent<Animator>();
 		}
-		Child(go, "anchor");
+		// Mom tries a dress on from its anchor one unit in front: MomTryOnDress walks her one unit into the dress and back out.
+		Child(go, "anchor").transform.localPosition = kind == "Dress" ? Vector3.forward : Vector3.zero;
 		// The model child is named by the item ID the item's Start will set (m_itemID is protected).
 		item.SetItemID();
 		string model = (string)typeof(ItemBehaviour).GetField("m_itemID", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
@@ -137,13 +163,20 @@ static class Prefabs
 	}
 
 	/// <summary>
-	/// A character of the class (its required components come with it), tagged "character".
+	/// A character of the class (its required components come with it), tagged "character", its Animator knowing the
+	/// states the scripts ask for.
 	/// </summary>
 	private static GameObject Actor(Type type, string name)
 	{
 		GameObject go = new GameObject(name, type);
 		go.tag = "character";
 		AddChildren(go, name, null);
+		string[] states;
+		if (s_states.TryGetValue(name, out states))
+		{
+			go.GetComponent<Animator>().AddState(states[0], states[1]);
+			go.GetComponent<Animator>().AddState(states[2]);
+		}
 		return go;
 	}
 
@@ -200,6 +233,32 @@ static class Prefabs
 	{
 		GameObject go = new GameObject(name, typeof(SoundChannelBehaviour));
 		go.GetComponent<SoundChannelBehaviour>()._MusicSource = music;
+		return go;
+	}
+	#endregion
+
+	#region Samples
+	/// <summary>
+	/// A camera drawing into a RenderTexture, with the render movie RenderTextureDemo (MyRTT) and TextureInSwf.
+	/// </summary>
+	private static GameObject RenderTextureCamera()
+	{
+		GameObject go = new GameObject("RenderTextureCamera", typeof(Camera), typeof(MyRTT), typeof(TextureInSwf));
+		go.GetComponent<Camera>().targetTexture = new RenderTexture();
+		go.GetComponent<MyRTT>().MovieClassName = "RenderTextureDemo";
+		go.GetComponent<MyRTT>().SwfName = "RenderTextureDemo.swf";
+		return go;
+	}
+	#endregion
+
+	#region Camera
+	/// <summary>
+	/// A unit trigger box with CameraTriggerBehaviour: the first character to walk in cues the camera.
+	/// </summary>
+	private static GameObject CameraTrigger()
+	{
+		GameObject go = new GameObject("CameraTrigger", typeof(CameraTriggerBehaviour));
+		go.AddComponent<BoxCollider>().isTrigger = true;
 		return go;
 	}
 	#endregion

@@ -252,9 +252,15 @@ public class ItemBehaviour : MonoBehaviour {
 	#region Update Logic
 	/// <summary>
 	/// Mouse over: the effects start when the mouse comes over this item and end when it leaves.
+	/// The animation lock runs out here too, for items whose FixedUpdate skips the base (CobwebBehaviour).
 	/// </summary>
 	protected void Update()
 	{
+		if(!FROZEN)
+		{
+			UpdateAnimationLogic();
+		}
+
 		bool over = IsFirstItemHitAt(Input.mousePosition);
 		if(over == b_mouseOver)
 		{

@@ -1,4 +1,5 @@
-// Stand-in for Unity 4's UnityEngine.Animator and AnimatorStateInfo (Unity cannot run here): Mecanim parameters, no state machine.
+// Stand-in for Unity 4's UnityEngine.Animator and AnimatorStateInfo (Unity cannot run here): Mecanim parameters, and of the
+// controller only the states the host names.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,8 +19,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A Mecanim Animator holding its parameters. With no controller to run, the current state is the one last
-	/// named by Play or by SetTrigger.
+	/// A Mecanim Animator holding its parameters. With no states from the host, the current state is the one last
+	/// named by Play or by SetTrigger. With them, a trigger's state lasts one clip (1 s); otherwise the first state
+	/// whose bool is true, else the entry state, is current.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -28,6 +30,9 @@ namespace UnityEngine
 		private Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
 		private string m_state;
 		private float m_speed = 1f;
+		/// <summary>The host's states: {state, bool that leads to it}, the entry state with no bool.</summary>
+		private List<string[]> m_states = new List<string[]>();
+		private float m_beatEnd;
 		#endregion
 
 		#region Unity API
@@ -39,6 +44,7 @@ namespace UnityEngine
 		{
 			m_triggers.Add(name);
 			m_state = name;
+			m_beatEnd = Time.time + 1f;
 			Player.Trace("animator " + gameObject.name + " trigger " + name);
 		}
 
@@ -56,8 +62,29 @@ namespace UnityEngine
 		}
 
 		/// <summary>The current state of the layer (there is one layer).</summary>
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_state); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			if (m_states.Count > 0 && Time.time >= m_beatEnd)
+			{
+				foreach (string[] state in m_states)
+				{
+					bool on;
+					if (state[1] == null || (m_bools.TryGetValue(state[1], out on) && on))
+						return new AnimatorStateInfo(state[0]);
+				}
+			}
+			return new AnimatorStateInfo(m_state);
+		}
 		#endregion
+
+		/// <summary>
+		/// Stand-in API for the host, the controller's states the scripts ask for: the state current while the bool
+		/// parameter is true, or with no bool the entry state. Add the entry state last.
+		/// </summary>
+		public void AddState(string state, string whileBool = null)
+		{
+			m_states.Add(new string[] { state, whileBool });
+		}
 
 		/// <summary>A copy made by Instantiate gets its own parameters.</summary>
 		internal override void ResetForCopy(GameObject owner)
@@ -65,6 +92,7 @@ namespace UnityEngine
 			base.ResetForCopy(owner);
 			m_triggers = new HashSet<string>(m_triggers);
 			m_bools = new Dictionary<string, bool>(m_bools);
+			m_states = new List<string[]>(m_states);
 		}
 	}
 }

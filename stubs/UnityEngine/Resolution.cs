@@ -7,5 +7,11 @@ namespace UnityEngine
 		public int width { get; set; }
 		public int height { get; set; }
 		public int refreshRate { get; set; }
+
+		/// <summary>Unity's form, e.g. "1280 x 720 @ 60Hz".</summary>
+		public override string ToString()
+		{
+			return width + " x " + height + " @ " + refreshRate + "Hz";
+		}
 	}
 }

@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Items and the characters they act on (P08, P11-P13, P15; issue 12 items 3, 4, 5, 8): levels that the host's
+/// place command filled, driven by host commands.
+/// </summary>
+public class ItemTests : TestHost
+{
+	#region Helpers
+	private static T Get<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	/// <summary>
+	/// Records the item and character events these jobs end in, as "event name".
+	/// </summary>
+	private static List<string> Events()
+	{
+		List<string> events = new List<string>();
+		GameEventManager.CharGotHitByBottle += c => events.Add("bottle " + c.name);
+		GameEventManager.CharStuckInTrapEvent += c => events.Add("trapped " + c.name);
+		GameEventManager.DrinkSpillEvent += i => events.Add("spill " + i.name);
+		GameEventManager.CharGotDrunk += c => events.Add("drunk " + c.name);
+		GameEventManager.CharStartedDancing += c => events.Add("dancing " + c.name);
+		GameEventManager.CharGotCaughtDancing += c => events.Add("caught " + c.name);
+		GameEventManager.CharPunched += c => events.Add("punched " + c.name);
+		GameEventManager.DressGotMessedEvent += i => events.Add("messed " + i.name);
+		GameEventManager.CharPutsOnMessyDress += c => events.Add("messydress " + c.name);
+		GameEventManager.CharFoughtOverPoisonCandy += c => events.Add("fought " + c.name);
+		GameEventManager.CharSatAtStool += c => events.Add("sat " + c.name);
+		return events;
+	}
+
+	/// <summary>
+	/// Records each state the named character enters, as "StateClass animation".
+	/// </summary>
+	private static List<string> States(string name)
+	{
+		List<string> states = new List<string>();
+		GameEventManager.CharStateChangeEvent += c =>
+		{
+			if (c.name == name)
+			{
+				states.Add(c._machine.currentState.GetType().Name + " " + c._machine.currentState.animation);
+			}
+		};
+		return states;
+	}
+	#endregion
+
+	[Fact]
+	public void P08_FallingBottleScaresGoonAndArmedTrapCatchesMom()
+	{
+		Run("place 1-2 Actors/Goon 4 0 9", "place 1-2 Items/FallingBottle 4 3 9", "place 1-2 Actors/Mom 2 0 5",
+			"place 1-2 Items/MouseTrap 12 0 5", "place 1-2 Items/Vanity 15 0 5", "load 1-2");
+		List<string> events = Events();
+
+		Run("seconds 3", "tap MouseTrap", "seconds 1.1", "tap FallingBottle", "seconds 3");
+
+		Assert.Equal(new[] { "bottle Goon", "trapped Mom" }, events);
+		Assert.Null(GameObject.Find("FallingBottle"));
+		Assert.Equal("ScaredState", Get<GoonBehaviour>("Goon").GetState());
+		Assert.Equal("TrappedState", Get<MomBehaviour>("Mom").GetState());
+		Assert.Equal(MouseTrapBehaviour.MouseTrapState.occupied, Get<MouseTrapBehaviour>("MouseTrap").state);
+	}
+
+	[Fact]
+	public void P08_GlovePunchSpinsThenKnocksOutThenScares()
+	{
+		// Mom walks to her vanity over the plate that makes the glove beside it punch.
+		Run("place 1-2 Actors/Mom 2 0 5", "place 1-2 Items/Vanity 15 0 5", "place 1-2 Items/PressurePlate 6 0 5",
+			"place 1-2 Items/Glove 6 0 6", "place 1-2 Items/GloveSwitch 10 0 10", "load 1-2");
+		List<string> states = States("Mom");
+
+		Run("seconds 6");
+
+		Assert.Equal(new[] { "TimedLoopState Spin", "TimedLoopState KO", "ScaredState Scared" }, states.SkipWhile(s => !s.EndsWith("Spin")).Take(3));
+	}
+
+	[Fact]
+	public void P08_ChargingGoonMakesFlappingObjectMatadorSpin()
+	{
+		Run("place 1-2 Items/FlappingObject 5 0 6", "place 1-2 Actors/Goon 5 0 2", "load 1-2", "seconds 3", "tap FlappingObject", "seconds 4");
+
+		Assert.Equal("IdleState", Get<GoonBehaviour>("Goon").GetState());
+		Assert.True(GameObject.Find("FlappingObject/flappingobjectcoathanger").GetComponent<Animation>().IsPlaying("matadorspin"));
+	}
+
+	[Fact]
+	public void P09_ExplosionCrumblesFlimsyWallOnce()
+	{
+		// The bumper sends the dynamite into the wall.
+		Run("place 1-2 Items/Bumper 5 0 3", "place 1-2 Items/Powderkeg 5 0 4", "place 1-2 Items/FlimsyWall 5 0 7", "load 1-2");
+		Get<PowderkegBehaviour>("Powderkeg").type = PowderkegBehaviour.PowderKegType.dynamite;
+		int crumbled = 0;
+		GameEventManager.FlimsyWallDestroyedEvent += wall => crumbled++;
+
+		Run("seconds 3", "tap Bumper", "seconds 3");
+
+		Assert.Equal(1, crumbled);
+	}
+
+	[Fact]
+	public void P11_SpiltDrinkRefilledWithPoisonDadDrunkDancesIsCaughtOrPunchesButler()
+	{
+		// The Girl refills the spilt drink from the bowl the bottle poisoned; drunk, Dad dances at the gramophone
+		// and closes its screen; folding it shows him to the Girl.
+		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/DrinkTable 5 0 7", "place 1-2 Actors/Girl 10 0 2", "place 1-2 Items/CharacterExit 10 0 1",
+			"place 1-2 Items/Punchbowl 9 0 7", "place 1-2 Items/FallingBottle 9 3 7", "place 1-2 Items/Gramophone 2 0 3", "place 1-2 Items/Screen 3 0 3", "load 1-2");
+		Get<GirlBehaviour>("Girl").startsOffScreen = true;
+		Get<GramophoneBehaviour>("Gramophone").m_attachedScreen = Get<ScreenBehaviour>("Screen");
+		Get<ScreenBehaviour>("Screen").state = ScreenBehaviour.ChinaScreenState.folded;
+		List<string> events = Events();
+		Run("seconds 4", "tap FallingBottle", "seconds 2", "tap DrinkTable", "seconds 16");
+		Get<DadBehaviour>("Dad").AE_PutDownDrink(); // the event of his drinking clip
+		Run("tap Gramophone", "seconds 5", "tap Screen", "seconds 7");
+
+		Assert.Equal(new[] { "spill DrinkTable", "drunk Dad", "dancing Dad", "caught Dad" }, events);
+		Assert.Equal("ScaredState", Get<DadBehaviour>("Dad").GetState());
+
+		// World 5: the bottle turns the barrel's water to wine; Dad drinks it and, with the screen folded, punches the butler.
+		Start();
+		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/WaterBarrel 9 0 5", "place 1-2 Items/FallingBottle 9 3 5", "place 1-2 Items/Screen 5 0 9",
+			"place 1-2 Tools/Point 5 0 8 ScreenAnchor", "place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10", "load 1-2");
+		Get<DadBehaviour>("Dad").type = DadBehaviour.DadType.bossworld;
+		events = Events();
+		Run("seconds 4", "tap Screen", "seconds 1.2", "tap FallingBottle", "seconds 1.5", "tap WaterBarrel", "seconds 6");
+
+		Assert.Equal(new[] { "punched Butler" }, events);
+		Assert.False(Get<DadBehaviour>("Dad").isDrunk);
+	}
+
+	[Fact]
+	public void P12_DollVomitMakesMomMessyShePrimpsCleanAndTriesOnTheMessedDress()
+	{
+		// The doll vomits on Mom at her vanity and on the dress beside it.
+		Run("place 1-2 Actors/Mom 5 0 5", "place 1-2 Items/Vanity 5 0 8", "place 1-2 Items/Doll 6 0 8", "place 1-2 Items/Dress 7 0 8", "load 1-2", "seconds 6");
+		MomBehaviour mom = Get<MomBehaviour>("Mom");
+		List<string> events = Events();
+		List<string> states = States("Mom");
+
+		Run("tap Doll");
+		Assert.Equal(MomBehaviour.MomState.messy, mom.state);
+		Run("seconds 7");
+		Assert.Equal(MomBehaviour.MomState.clean, mom.state);
+		Run("tap Dress", "seconds 6");
+
+		Assert.Equal(new[] { "messed Dress", "messydress Mom" }, events);
+		Assert.Equal(DressBehaviour.DressState.clean, Get<DressBehaviour>("Dress").state);
+		Assert.Equal(MomBehaviour.MomState.messy, mom.state);
+		Assert.Equal(new[] { "DashState", "MomScreamState", "MomTryOnDress", "DashState" }, states.Select(s => s.Split(' ')[0]).Where(s => s == "DashState" || s.StartsWith("Mom")));
+	}
+
+	[Fact]
+	public void P13_TwinsEatPoisonedCandyPukeFightThenSitOrPullTheSwitch()
+	{
+		// The bottle poisons the barrel; on the way back to her stool the pink twin comes by the glove's lever.
+		Run("place 1-2 Actors/Twin 5 0 5 Pinktwin", "place 1-2 Actors/Twin 6 0 5 Bluetwin", "place 1-2 Items/CandyBarrel 10 0 8", "place 1-2 Items/FallingBottle 10 3 8",
+			"place 1-2 Items/Stool 2 0 2 PinkStool", "place 1-2 Items/Stool 4 0 2 BlueStool", "place 1-2 Items/GloveSwitch 4 0 6", "place 1-2 Items/Glove 12 0 12", "load 1-2");
+		List<string> events = Events();
+		List<string> blue = States("Bluetwin");
+
+		Run("seconds 4", "tap FallingBottle", "seconds 15");
+		TwinBehaviour pink = Get<TwinBehaviour>("Pinktwin");
+		Assert.Equal("TwinPullingSwitchState", pink.GetState());
+		pink.AE_PullSwitch(); // the event of her pulling clip
+
+		Assert.Equal(new[] { "fought Pinktwin", "fought Bluetwin", "sat Bluetwin" }, events);
+		Assert.Equal(new[] { "TwinFollowState", "TwinLeadState", "TwinEatState", "TwinPukeState", "TwinFightingState", "TwinSittingState" },
+			blue.Select(s => s.Split(' ')[0]).Where(s => s.StartsWith("Twin")).Distinct());
+		Assert.True(Get<GloveBehaviour>("Glove").isPunching);
+	}
+
+	[Fact]
+	public void P13_TwinNamedPinktwinIsPink()
+	{
+		Run("place 1-2 Actors/Twin 5 0 5 Pinktwin", "place 1-2 Actors/Twin 6 0 5 Bluetwin", "place 1-2 Items/Stool 2 0 2 PinkStool",
+			"place 1-2 Items/Stool 4 0 2 BlueStool", "load 1-2", "frames 1");
+
+		Assert.True(Get<TwinBehaviour>("Pinktwin").isPink);
+		Assert.False(Get<TwinBehaviour>("Bluetwin").isPink);
+	}
+
+	[Fact]
+	public void P15_TappedTalkieSpeaksTheLevelsTalkieLines()
+	{
+		// 4-1 has no text file of its own: this one holds only the talkie's lines.
+		string file = Path.Combine(Application.dataPath, "StreamingAssets", "4-1English.txt");
+		File.WriteAllText(file, "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
+		TextWriter console = Console.Out;
+		StringWriter shown = new StringWriter();
+		try
+		{
+			Run("place 4-1 Items/Talkie 8 0 8", "load 4-1", "seconds 4");
+			Console.SetOut(shown);
+			Run("tap Talkie", "frames 1", "movie ExitTalkie");
+			Assert.True(GameManager.instance.m_isPaused);
+			Run("movie ExitTalkie");
+		}
+		finally
+		{
+			Console.SetOut(console);
+			File.Delete(file);
+		}
+
+		Assert.Contains("fillTalkieText(\"Who goes there?\")", shown.ToString());
+		Assert.Contains("fillTalkieText(\"Leave this house!\")", shown.ToString());
+		Assert.False(GameManager.instance.m_isPaused);
+		Assert.False(GameManager.instance.isTextBoxActive);
+	}
+}
