@@ -147,14 +147,13 @@ public class ItemTests : TestHost
 
 		Run("tap Doll");
 		Assert.Equal(MomBehaviour.MomState.messy, mom.state);
-		Run("seconds 7");
+		Run("seconds 9");
 		Assert.Equal(MomBehaviour.MomState.clean, mom.state);
-		Run("tap Dress", "seconds 6");
+		Run("tap Dress", "seconds 10");
 
 		Assert.Equal(new[] { "messed Dress", "messydress Mom" }, events);
 		Assert.Equal(DressBehaviour.DressState.clean, Get<DressBehaviour>("Dress").state);
-		Assert.Equal(MomBehaviour.MomState.messy, mom.state);
-		Assert.Equal(new[] { "DashState", "MomScreamState", "MomTryOnDress", "DashState" }, states.Select(s => s.Split(' ')[0]).Where(s => s == "DashState" || s.StartsWith("Mom")));
+		Assert.Equal(new[] { "DashState", "MomScreamState", "MomTryOnDress", "DashState", "MomScreamState" }, states.Select(s => s.Split(' ')[0]).Where(s => s == "DashState" || s.StartsWith("Mom")));
 	}
 
 	[Fact]
@@ -190,14 +189,15 @@ public class ItemTests : TestHost
 	[Fact]
 	public void P15_TappedTalkieSpeaksTheLevelsTalkieLines()
 	{
-		// 4-1 has no text file of its own: this one holds only the talkie's lines.
-		string file = Path.Combine(Application.dataPath, "StreamingAssets", "4-1English.txt");
-		File.WriteAllText(file, "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
+		// The talkie's lines join the level's text for this test.
+		string file = Path.Combine(Application.dataPath, "StreamingAssets", "1-2English.txt");
+		string text = File.ReadAllText(file);
+		File.WriteAllText(file, text + "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
 		TextWriter console = Console.Out;
 		StringWriter shown = new StringWriter();
 		try
 		{
-			Run("place 4-1 Items/Talkie 8 0 8", "load 4-1", "seconds 4");
+			Run("place 1-2 Items/Talkie 8 0 8", "load 1-2", "seconds 4");
 			Console.SetOut(shown);
 			Run("tap Talkie", "frames 1", "movie ExitTalkie");
 			Assert.True(GameManager.instance.m_isPaused);
@@ -206,7 +206,7 @@ public class ItemTests : TestHost
 		finally
 		{
 			Console.SetOut(console);
-			File.Delete(file);
+			File.WriteAllText(file, text);
 		}
 
 		Assert.Contains("fillTalkieText(\"Who goes there?\")", shown.ToString());

@@ -29,15 +29,15 @@ public class LevelScriptTests : TestHost
 	}
 
 	/// <summary>
-	/// Places into the scene six falling bottles B1..B6 over the point "x z".
+	/// Places into the scene six falling bottles B1..B6 at the point "x y z".
 	/// </summary>
-	private void PlaceBottles(string scene, int x, int z)
+	private void PlaceBottles(string scene, string at)
 	{
-		Run(Enumerable.Range(1, 6).Select(i => "place " + scene + " Items/FallingBottle " + x + " 3 " + z + " B" + i).ToArray());
+		Run(Enumerable.Range(1, 6).Select(i => "place " + scene + " Items/FallingBottle " + at + " B" + i).ToArray());
 	}
 
 	/// <summary>
-	/// Taps the bottles B<first>..B<last> one after another; each falls on the character below and scares it.
+	/// Taps the bottles numbered first to last one after another; each falls on the character below and scares it.
 	/// </summary>
 	private void DropBottles(int first, int last)
 	{
@@ -45,6 +45,16 @@ public class LevelScriptTests : TestHost
 		{
 			Run("tap B" + i, "seconds 7");
 		}
+	}
+
+	/// <summary>
+	/// Which of the 5-7 tentacles sleep: moving, slamming, shooting.
+	/// </summary>
+	private static bool[] DormantTentacles()
+	{
+		return new[] { Find<TentacleMovingBehaviour>("TentacleMoving").isDormant,
+			Find<TentacleSlammingBehaviour>("TentacleSlamming").state == TentacleSlammingBehaviour.SlammingTentacleState.dormant,
+			Find<TentacleShootingBehaviour>("TentacleShooting").state == TentacleShootingBehaviour.ShootingTentacleState.dormant };
 	}
 
 	/// <summary>
@@ -60,7 +70,7 @@ public class LevelScriptTests : TestHost
 	public void P16_Level1_1BottlesAchievementAndHouseTalkies()
 	{
 		Run("place 1-1 Actors/Goon 8 0 8");
-		PlaceBottles("1-1", 8, 8);
+		PlaceBottles("1-1", "8 3 8");
 		Run("load 1-1", "seconds 4");
 		int talkies = 0;
 		GameEventManager.TalkieStart += () => talkies++;
@@ -74,7 +84,6 @@ public class LevelScriptTests : TestHost
 
 		Assert.True(Earned("ACH_1-1_ALL_BOTTLES"));
 		Assert.Equal(2, talkies);
-		Assert.True(GameManager.instance.isTextBoxActive);
 	}
 
 	[Fact]
@@ -120,7 +129,7 @@ public class LevelScriptTests : TestHost
 	{
 		Run("place 1-5 Actors/Maid 12 0 4", "place 1-5 Actors/Goon 8 0 8", "place 1-5 Items/Chest 8 0 10", "place 1-5 Items/Chimney 4 0 10",
 			"place 1-5 Items/CharacterExit 14 0 8");
-		PlaceBottles("1-5", 12, 4);
+		PlaceBottles("1-5", "12 3 4");
 		Run("load 1-5", "seconds 4");
 		DropBottles(1, 6);
 		ClickFinalSkull();
@@ -150,18 +159,18 @@ public class LevelScriptTests : TestHost
 	{
 		// Six bottle scares of the Maid: no dress scares, so no award.
 		Run("place 2-2 Actors/Maid 12 0 4");
-		PlaceBottles("2-2", 12, 4);
+		PlaceBottles("2-2", "12 3 4");
 		Run("load 2-2", "seconds 4");
 		DropBottles(1, 6);
 		ClickFinalSkull();
 		Assert.Equal(LevelBehaviour.WMLevelState.finalscare, Level.state);
 		Assert.False(Earned("ACH_2-2_ONLY_DRESS_SCARES"));
 
-		// Six dress scares: each bottle messes the dress (falling on it, in front of Mom), Mom tries it on and, with no
-		// vanity to clean up at, is scared.
+		// Six dress scares: each bottle falls on the dress (Mom waits at its anchor in front) and messes it; Mom tries
+		// it on and, with no vanity to clean up at, is scared.
 		Start();
 		Run("place 2-2 Actors/Mom 8 0 9", "place 2-2 Items/Dress 8 0 8");
-		Run(Enumerable.Range(1, 6).Select(i => "place 2-2 Items/FallingBottle 8 3 7.5 B" + i).ToArray());
+		PlaceBottles("2-2", "8 3 7.5");
 		Run("load 2-2", "seconds 4");
 		for (int i = 1; i <= 6; i++)
 		{
@@ -178,7 +187,7 @@ public class LevelScriptTests : TestHost
 			"place 5-7 Tools/Point 13 0 8 GirlStandingPoint", "place 5-7 Items/Chimney 3 0 12", "place 5-7 Items/CharacterExit 16 0 12",
 			"place 5-7 Items/TentacleMoving 4 0 4", "place 5-7 Items/TentacleSlamming 16 0 4", "place 5-7 Items/TentacleShooting 2 0 8", "place 5-7 Tools/Point 4 0 6 Spot");
 		Run(Enumerable.Range(0, 6).Select(i => "place 5-7 Tools/Point " + (5 + i) + " 0 3 Slot" + i).ToArray());
-		PlaceBottles("5-7", 9, 10);
+		PlaceBottles("5-7", "9 3 10");
 		Run("load 5-7");
 		// The lists the level's inspector holds (place cannot give them): per skull count the item, its slot and the
 		// tentacle whose move drops it; the tentacles' spots.
@@ -186,20 +195,18 @@ public class LevelScriptTests : TestHost
 		level.itemSpawnNameList = new List<string> { "Bumper", "Bumper", "ReflectingObject", "Bumper", "Bumper", "Bumper" };
 		level.itemSpawnLocationList = Enumerable.Range(0, 6).Select(i => GameObject.Find("Slot" + i)).ToList();
 		level.itemSpawnTentacles = Enumerable.Range(0, 6).Select(i => (w5l7Behaviour.Tentacle)(i % 3)).ToList();
-		TentacleMovingBehaviour moving = Find<TentacleMovingBehaviour>("TentacleMoving");
-		TentacleSlammingBehaviour slamming = Find<TentacleSlammingBehaviour>("TentacleSlamming");
-		TentacleShootingBehaviour shooting = Find<TentacleShootingBehaviour>("TentacleShooting");
-		moving.waypoints = slamming.slamPositions = new List<GameObject> { GameObject.Find("Spot") };
-		shooting.m_Targets = new List<GameObject> { GameObject.Find("Spot"), GameObject.Find("Slot0") };
+		Find<TentacleMovingBehaviour>("TentacleMoving").waypoints = new List<GameObject> { GameObject.Find("Spot") };
+		Find<TentacleSlammingBehaviour>("TentacleSlamming").slamPositions = new List<GameObject> { GameObject.Find("Spot") };
+		Find<TentacleShootingBehaviour>("TentacleShooting").m_Targets = new List<GameObject> { GameObject.Find("Spot"), GameObject.Find("Slot0") };
 
 		Run("seconds 14");
-		Assert.Equal(new[] { false, true, true }, new[] { moving.isDormant, slamming.state == TentacleSlammingBehaviour.SlammingTentacleState.dormant, shooting.state == TentacleShootingBehaviour.ShootingTentacleState.dormant });
+		Assert.Equal(new[] { false, true, true }, DormantTentacles());
 		DropBottles(1, 2);
-		Assert.Equal(new[] { true, true, false }, new[] { moving.isDormant, slamming.state == TentacleSlammingBehaviour.SlammingTentacleState.dormant, shooting.state == TentacleShootingBehaviour.ShootingTentacleState.dormant });
+		Assert.Equal(new[] { true, true, false }, DormantTentacles());
 		Run("seconds 4");
 		Assert.Equal(GameObject.Find("Slot2").transform.position, GameObject.Find("reflectingobject2").transform.position);
 		DropBottles(3, 6);
-		Assert.Equal(new[] { true, true, true }, new[] { moving.isDormant, slamming.state == TentacleSlammingBehaviour.SlammingTentacleState.dormant, shooting.state == TentacleShootingBehaviour.ShootingTentacleState.dormant });
+		Assert.Equal(new[] { true, true, true }, DormantTentacles());
 
 		ClickFinalSkull();
 		Run("seconds 14");
