@@ -38,6 +38,36 @@ static class Prefabs
 		{ "Twin", new[] { "CandyLoop", "EatCandy", "Idle" } },
 	};
 
+	/// <summary>
+	/// The beats whose clip ends (1 s) with AE_AnimationEnded(beat), per character ("*": every character): the beats of
+	/// the TimedAnimateStates the scripts queue, Mom's scream and the servant butler's candle lighting, whose states wait for it.
+	/// </summary>
+	private static readonly Dictionary<string, string[]> s_beatEnds = new Dictionary<string, string[]>
+	{
+		{ "*", new[] { "Marbles", "Scold" } },
+		{ "Girl", new[] { "Laugh", "Serve", "GetBunny" } },
+		{ "Mom", new[] { "TaDa", "Scream" } },
+		{ "Twin", new[] { "Laugh", "Spank" } },
+		{ "Brat", new[] { "Spank" } },
+		{ "Dad", new[] { "Scared" } },
+		{ "TentacleButler", new[] { "Tentacle" } },
+		{ "Goon", new[] { "Alert", "ChimneyOut", "Scared" } },
+		{ "Butler", new[] { "Laugh" } },
+		{ "ServantButler", new[] { "CandleOn" } },
+	};
+
+	/// <summary>The other clip events of the characters' beats and loops (a loop sends them every cycle).</summary>
+	private static readonly (string character, string state, float time, string function)[] s_clipEvents =
+	{
+		("ServantButler", "CandleOn", 0.5f, "AE_LightCandle"),
+		("Dad", "IdleChair", 0.25f, "AE_GrabbedDrink"),
+		("Dad", "IdleChair", 0.75f, "AE_PutDownDrink"),
+		("Dad", "Dance", 0.5f, "AE_TriggerDanceEvent"),
+		("Mom", "Scream", 0.5f, "AE_ScreamShockwave"),
+		("Mom", "Scream", 0.5f, "AE_ScreamEvent"),
+		("Twin", "PullSwitch", 0.5f, "AE_PullSwitch"),
+	};
+
 	/// <summary>Items the scripts move through their rigidbody, and the sliding broom: a body lets them meet what they run into.</summary>
 	private static readonly string[] s_bodies = { "Arrow", "Broom", "Cat", "Chest", "FallingBottle", "FlappingObject", "HorizontalBottle", "MovingCart", "Powderkeg", "Rat", "TikiSpitball", "Vanity", "Vase", "WallHangingObstacle" };
 
@@ -95,11 +125,10 @@ static class Prefabs
 		Add("Prefabs/Items/Spitball", () => Item(typeof(TikiSpitballBehaviour), "Spitball"));
 		Add("Prefabs/Items/Jug", () => Item(typeof(VaseBehaviour), "Jug", item => ((VaseBehaviour)item).type = VaseBehaviour.VaseType.jug));
 		Add("Prefabs/Items/FlickingTentacle", () => Item(typeof(TentacleFlickingBehaviour), "FlickingTentacle"));
-		// Items as a level's inspector sets them up, for place: the hole the rat starts in, a stage-2 candle, a cat
-		// window whose anchor is a step inside, and a cat bell that calls the cat window placed before it.
+		// Items as a level's inspector sets them up, for place: the hole the rat starts in, a stage-2 candle, and a cat
+		// bell that calls the cat window placed before it.
 		Add("Prefabs/Items/RatHoleWithRat", () => Item(typeof(RatHoleBehaviour), "RatHoleWithRat", item => ((RatHoleBehaviour)item).hasRat = true));
 		Add("Prefabs/Items/LightStage2", () => Item(typeof(LightBehaviour), "LightStage2", item => { ((LightBehaviour)item).b_stage1 = false; ((LightBehaviour)item).b_stage2 = true; }));
-		Add("Prefabs/Items/CatWindow", () => Item(typeof(CatWindowBehaviour), "CatWindow", item => Child(item.gameObject, "anchor").transform.localPosition = Vector3.forward));
 		Add("Prefabs/Items/CatBell", () => Item(typeof(CatBellBehaviour), "CatBell", item => ((CatBellBehaviour)item).catWindow = GameObject.FindWithTag("catwindow")));
 		// An empty transform, for place: the points level scripts find by name (5-7's ButlerStandingPoint, GirlStandingPoint).
 		Add("Prefabs/Tools/Point", () => new GameObject("Point"));
@@ -146,8 +175,12 @@ static class Prefabs
 		{
 			go.AddComponent<Animator>();
 		}
-		// Mom tries a dress on from its anchor one unit in front: MomTryOnDress walks her one unit into the dress and back out.
-		Child(go, "anchor").transform.localPosition = kind == "Dress" ? Vector3.forward : Vector3.zero;
+		// Characters use an item from its anchor one unit in front (its own cell is blocked): MomTryOnDress walks Mom one unit
+		// into the dress and back out. The glove switch makes its own anchor half a unit in front.
+		if (kind != "GloveSwitch")
+		{
+			Child(go, "anchor").transform.localPosition = Vector3.forward;
+		}
 		// The model child is named by the item ID the item's Start will set (m_itemID is protected).
 		item.SetItemID();
 		string model = (string)typeof(ItemBehaviour).GetField("m_itemID", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
@@ -158,24 +191,42 @@ static class Prefabs
 		if (kind == "CandyBarrel")
 		{
 			Child(go, model + "/candy_bucket/barrel_grp/barrel").renderer.materials = new Material[] { new Material(), new Material() };
+			// The twins eat side by side in front of the barrel, each turned to face it (LeadToAnchor turns along the anchor).
+			Child(go, "AnchorBlue").transform.localPosition = new Vector3(1f, 0f, 1f);
+			Child(go, "AnchorPink").transform.localPosition = new Vector3(-1f, 0f, 1f);
+			Child(go, "AnchorBlue").transform.localEulerAngles = Child(go, "AnchorPink").transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+		}
+		if (kind == "DrinkTable")
+		{
+			// Dad walks to the chair's entrance, turns to the chair at the anchor and steps into it.
+			Child(go, "anchor/chairEntrance").transform.localPosition = Vector3.forward;
 		}
 		return go;
 	}
 
 	/// <summary>
 	/// A character of the class (its required components come with it), tagged "character", its Animator knowing the
-	/// states the scripts ask for.
+	/// states the scripts ask for and the clip events.
 	/// </summary>
 	private static GameObject Actor(Type type, string name)
 	{
 		GameObject go = new GameObject(name, type);
 		go.tag = "character";
 		AddChildren(go, name, null);
+		Animator animator = go.GetComponent<Animator>();
 		string[] states;
 		if (s_states.TryGetValue(name, out states))
 		{
-			go.GetComponent<Animator>().AddState(states[0], states[1]);
-			go.GetComponent<Animator>().AddState(states[2]);
+			animator.AddState(states[0], states[1]);
+			animator.AddState(states[2]);
+		}
+		foreach (string beat in s_beatEnds["*"].Concat(s_beatEnds.ContainsKey(name) ? s_beatEnds[name] : new string[0]))
+		{
+			animator.AddEvent(beat, 1f, "AE_AnimationEnded", beat);
+		}
+		foreach (var e in s_clipEvents.Where(e => e.character == name))
+		{
+			animator.AddEvent(e.state, e.time, e.function);
 		}
 		return go;
 	}

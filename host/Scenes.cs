@@ -50,14 +50,20 @@ static class Scenes
 
 	#region Builders
 	/// <summary>
-	/// The menu camera, the worlds W1..W5 each with a Characters child, and the manor.
+	/// The menu camera (its stage clips end by fading the menu in; a world's clip first shows that world's stage), the
+	/// worlds W1..W5 each with a Characters child, and the manor.
 	/// </summary>
 	private static void MainMenu()
 	{
-		MainCamera(typeof(Animator), typeof(WaywardMainMenuCameraBehaviour));
+		Animator animator = MainCamera(typeof(Animator), typeof(WaywardMainMenuCameraBehaviour)).GetComponent<Animator>();
 		for (int world = 1; world <= 5; world++)
 		{
 			Prefabs.Child(new GameObject("W" + world), "Characters");
+			animator.AddEvent("W" + world, 1f, "AE_PrepareMenuStagePrefab");
+		}
+		foreach (string stage in new[] { "MainMenu", "WorldSelect", "W1", "W2", "W3", "W4", "W5", "ExitPrompt", "Options" })
+		{
+			animator.AddEvent(stage, 1f, "AE_FadeInMenu");
 		}
 		new GameObject("Manor_scene");
 	}
@@ -80,7 +86,8 @@ static class Scenes
 	}
 
 	/// <summary>
-	/// A level: the main camera over the floor grid, LevelManager with the level's script, the grid.
+	/// A level: the main camera over the floor grid, LevelManager with the level's script, the grid with the floor
+	/// under its cells (a solid box tagged "floor", top where the items stand).
 	/// </summary>
 	private static void Level(Type script)
 	{
@@ -88,7 +95,12 @@ static class Scenes
 		camera.transform.position = new Vector3(9.5f, 14f, -4.5f);
 		camera.transform.eulerAngles = new Vector3(45f, 0f, 0f);
 		new GameObject("LevelManager", script);
-		new GameObject("BuildGraph", typeof(BuildGraph));
+		BuildGraph grid = new GameObject("BuildGraph", typeof(BuildGraph)).GetComponent<BuildGraph>();
+		GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+		floor.tag = "floor";
+		floor.transform.parent = grid.transform;
+		floor.transform.position = grid.origin + new Vector3((grid.width - 1) * 0.5f, -1f, (grid.height - 1) * 0.5f);
+		floor.GetComponent<BoxCollider>().size = new Vector3(grid.width, 1f, grid.height);
 	}
 
 	private static GameObject MainCamera(params Type[] components)

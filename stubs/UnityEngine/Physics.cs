@@ -155,9 +155,10 @@ namespace UnityEngine
 			return result;
 		}
 
+		/// <summary>Whether the boxes share some volume; boxes that only touch do not overlap (Unity reports no contact).</summary>
 		private static bool Overlap(Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB)
 		{
-			return minA.x <= maxB.x && maxA.x >= minB.x && minA.y <= maxB.y && maxA.y >= minB.y && minA.z <= maxB.z && maxA.z >= minB.z;
+			return minA.x < maxB.x && maxA.x > minB.x && minA.y < maxB.y && maxA.y > minB.y && minA.z < maxB.z && maxA.z > minB.z;
 		}
 
 		private static long Key(Collider a, Collider b)

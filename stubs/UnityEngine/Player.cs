@@ -89,7 +89,7 @@ namespace UnityEngine
 
 		#region Frame loop
 		/// <summary>One frame: input edges, time, Starts, FixedUpdate, physics, Update, coroutines and Invokes,
-		/// LateUpdate, OnGUI, end-of-frame destroys, pending level load.</summary>
+		/// animation events, LateUpdate, OnGUI, end-of-frame destroys, pending level load.</summary>
 		public static void Step()
 		{
 			Input.NewFrame();
@@ -100,6 +100,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			Coroutine.RunDue();
 			MonoBehaviour.RunTimers();
+			Animator.Step();
 			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
 			EndOfFrame();

@@ -54,8 +54,7 @@ public class CharacterTests : TestHost
 			Run("frames 1");
 		}
 		Assert.Equal("StareAtState", Get<MaidBehaviour>("Maid").GetState());
-		// The event of his CandleOn animation (the stand-in Animator fires no animation events).
-		butler.AE_LightCandle();
+		Run("seconds 0.5"); // half his CandleOn clip, whose event lights it
 		Assert.True(Get<LightBehaviour>("LightStage2").isLit());
 		Run("seconds 12");
 		Assert.Equal(ServantButlerBehaviour.ServantButlerState.idle, butler.state);
@@ -75,7 +74,7 @@ public class CharacterTests : TestHost
 		Run("seconds 3", "tap AnimalHead", "seconds 1");
 		Assert.NotNull(GameObject.FindWithTag("arrow"));
 		// The window calls the looting Goon and pushes the keg into the tentacle, which blows up and hurts the Butler.
-		Run("seconds 4", "tap Bumper", "seconds 1.1", "tap CurtainedWindow", "seconds 14");
+		Run("seconds 5", "tap Bumper", "seconds 1.1", "tap CurtainedWindow", "seconds 14");
 		Assert.Superset(new HashSet<string> { "Brat GoIntoHidingState", "Maid CleaningAnchorState", "Goon GoonCloseWindowState",
 			"Grandpa ArrowShootingState", "Grandpa GrandpaMovingToAnchorState", "Grandpa GrandpaPatrolTurnState", "Butler ScaredState" }, states);
 		Assert.Equal(HidingHoleBehaviour.HidingHoleState.occupied, Get<HidingHoleBehaviour>("HidingHole").state);

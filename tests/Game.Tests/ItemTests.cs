@@ -73,9 +73,9 @@ public class ItemTests : TestHost
 	[Fact]
 	public void P08_GlovePunchSpinsThenKnocksOutThenScares()
 	{
-		// Mom walks to her vanity over the plate that makes the glove beside it punch.
-		Run("place 1-2 Actors/Mom 2 0 5", "place 1-2 Items/Vanity 15 0 5", "place 1-2 Items/PressurePlate 6 0 5",
-			"place 1-2 Items/Glove 6 0 6", "place 1-2 Items/GloveSwitch 10 0 10", "load 1-2");
+		// Mom walks to her vanity over the plate that makes the glove facing it punch.
+		Run("place 1-2 Actors/Mom 2 0 5", "place 1-2 Items/Vanity 15 0 4", "place 1-2 Items/PressurePlate 6 0 5",
+			"place 1-2 Items/Glove 6 0 4", "place 1-2 Items/GloveSwitch 10 0 10", "load 1-2");
 		List<string> states = States("Mom");
 
 		Run("seconds 6");
@@ -118,7 +118,6 @@ public class ItemTests : TestHost
 		Get<ScreenBehaviour>("Screen").state = ScreenBehaviour.ChinaScreenState.folded;
 		List<string> events = Events();
 		Run("seconds 4", "tap FallingBottle", "seconds 2", "tap DrinkTable", "seconds 16");
-		Get<DadBehaviour>("Dad").AE_PutDownDrink(); // the event of his drinking clip
 		Run("tap Gramophone", "seconds 5", "tap Screen", "seconds 7");
 
 		Assert.Equal(new[] { "spill DrinkTable", "drunk Dad", "dancing Dad", "caught Dad" }, events);
@@ -130,7 +129,7 @@ public class ItemTests : TestHost
 			"place 1-2 Tools/Point 5 0 8 ScreenAnchor", "place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10", "load 1-2");
 		Get<DadBehaviour>("Dad").type = DadBehaviour.DadType.bossworld;
 		events = Events();
-		Run("seconds 4", "tap Screen", "seconds 1.2", "tap FallingBottle", "seconds 1.5", "tap WaterBarrel", "seconds 6");
+		Run("seconds 4", "tap Screen", "seconds 1.2", "tap FallingBottle", "seconds 1.5", "tap WaterBarrel", "seconds 7");
 
 		Assert.Equal(new[] { "punched Butler" }, events);
 		Assert.False(Get<DadBehaviour>("Dad").isDrunk);
@@ -140,7 +139,7 @@ public class ItemTests : TestHost
 	public void P12_DollVomitMakesMomMessyShePrimpsCleanAndTriesOnTheMessedDress()
 	{
 		// The doll vomits on Mom at her vanity and on the dress beside it.
-		Run("place 1-2 Actors/Mom 5 0 5", "place 1-2 Items/Vanity 5 0 8", "place 1-2 Items/Doll 6 0 8", "place 1-2 Items/Dress 7 0 8", "load 1-2", "seconds 6");
+		Run("place 1-2 Actors/Mom 5 0 5", "place 1-2 Items/Vanity 5 0 4", "place 1-2 Items/Doll 6 0 4", "place 1-2 Items/Dress 7 0 4", "load 1-2", "seconds 6");
 		MomBehaviour mom = Get<MomBehaviour>("Mom");
 		List<string> events = Events();
 		List<string> states = States("Mom");
@@ -160,15 +159,15 @@ public class ItemTests : TestHost
 	public void P13_TwinsEatPoisonedCandyPukeFightThenSitOrPullTheSwitch()
 	{
 		// The bottle poisons the barrel; on the way back to her stool the pink twin comes by the glove's lever.
-		Run("place 1-2 Actors/Twin 5 0 5 Pinktwin", "place 1-2 Actors/Twin 6 0 5 Bluetwin", "place 1-2 Items/CandyBarrel 10 0 8", "place 1-2 Items/FallingBottle 10 3 8",
+		Run("place 1-2 Actors/Twin 10 0 3 Pinktwin", "place 1-2 Actors/Twin 11 0 3 Bluetwin", "place 1-2 Items/CandyBarrel 10 0 8", "place 1-2 Items/FallingBottle 10 3 8",
 			"place 1-2 Items/Stool 2 0 2 PinkStool", "place 1-2 Items/Stool 4 0 2 BlueStool", "place 1-2 Items/GloveSwitch 4 0 6", "place 1-2 Items/Glove 12 0 12", "load 1-2");
 		List<string> events = Events();
 		List<string> blue = States("Bluetwin");
 
-		Run("seconds 4", "tap FallingBottle", "seconds 15");
+		Run("seconds 4", "tap FallingBottle", "seconds 16");
 		TwinBehaviour pink = Get<TwinBehaviour>("Pinktwin");
 		Assert.Equal("TwinPullingSwitchState", pink.GetState());
-		pink.AE_PullSwitch(); // the event of her pulling clip
+		Run("seconds 0.5"); // her pulling clip's event pulls the lever
 
 		Assert.Equal(new[] { "fought Pinktwin", "fought Bluetwin", "sat Bluetwin" }, events);
 		Assert.Equal(new[] { "TwinFollowState", "TwinLeadState", "TwinEatState", "TwinPukeState", "TwinFightingState", "TwinSittingState" },

@@ -146,7 +146,7 @@ public class LevelScriptTests : TestHost
 	[Fact]
 	public void P21_Level2_1GlovePunchEarnsGloveScare()
 	{
-		Run("place 2-1 Items/Bumper 8 0 6 Bumper", "place 2-1 Actors/Maid 8 0 7", "place 2-1 Items/PressurePlate 8 0 9", "place 2-1 Items/Glove 9 0 9",
+		Run("place 2-1 Items/Bumper 8 0 6 Bumper", "place 2-1 Actors/Maid 8 0 7", "place 2-1 Items/PressurePlate 8 0 9", "place 2-1 Items/Glove 9 0 8",
 			"place 2-1 Items/GloveSwitch 3 0 3", "load 2-1", "seconds 4");
 
 		Run("tap Bumper", "seconds 3");
@@ -224,14 +224,10 @@ public class LevelScriptTests : TestHost
 		girl.startsOffScreen = true;
 		DadBehaviour dad = Find<DadBehaviour>("Dad");
 
-		// The bottle poisons the table before Dad sits down at it. The stand-in plays no clips, so the test sends the
-		// animation events of his drinking and dancing clips.
-		Run("seconds 3", "tap Bottle", "seconds 4");
-		dad.AE_PutDownDrink();
-		Run("tap Gramophone", "seconds 8");
+		// The bottle poisons the table before Dad sits down at it; he drinks there, then dances to the gramophone.
+		Run("seconds 3", "tap Bottle", "seconds 5", "tap Gramophone", "seconds 3");
 		Assert.Equal("DadDancingState", dad.GetState());
-		dad.AE_TriggerDanceEvent();
-		Run("seconds 1.5");
+		Run("seconds 2");
 		Assert.Equal(girl.innerAnchor, girl.transform.position);
 		Run("seconds 8");
 		Assert.Equal(girl.outerAnchor, girl.transform.position);

@@ -78,13 +78,11 @@ public class LevelTests : TestHost
 	}
 
 	/// <summary>
-	/// Makes the item the character's anchor (an inspector field) and puts its anchor child one unit in front of
-	/// it, where a character can stand.
+	/// Makes the item the character's anchor (an inspector field).
 	/// </summary>
 	private static void Anchor(CharacterBehaviour character, string item)
 	{
 		character.m_AnchorObject = GameObject.Find(item);
-		character.m_AnchorObject.transform.Find("anchor").localPosition = Vector3.forward;
 	}
 	#endregion
 
@@ -275,20 +273,22 @@ public class LevelTests : TestHost
 		Assert.Equal("ScaredState", Find<CharacterBehaviour>("Mom").GetState());
 		Assert.True(Find<CharacterBehaviour>("Mom")._machine.QueueContainsState<ThrowingState>());
 
-		// A charge crash makes the bottles fall.
+		// A charge crash makes the bottles fall: this one breaks on the floor and hangs again.
 		Start();
 		Play("Actors/Goon 4 0 4", "Items/FlappingObject 8 0 8", "Items/FallingBottle 14 3 14");
 		Run("tap FlappingObject", "seconds 8");
-		Assert.Equal(FallingBottleBehaviour.FallingBottleState.falling, Find<FallingBottleBehaviour>("FallingBottle").state);
+		Assert.NotNull(GameObject.Find("FallingbottleBroken(Clone)"));
+		Assert.Equal(FallingBottleBehaviour.FallingBottleState.idle, Find<FallingBottleBehaviour>("FallingBottle").state);
 	}
 
 	[Fact]
 	public void P10_PushedAndTappedItemsSlideAndStopOnGrid()
 	{
-		Play("Items/Bumper 8 0 3", "Items/Chest 8 0 4", "Items/Bumper 8 0 9", "Items/Broom 5 0 4", "Items/Bumper 5 0 9");
-		Find<ItemBehaviour>("Chest").b_isMovable = true;
+		// Items at rest beside the bumpers touch them but do not meet them: nothing stops before it moves.
 		List<string> stopped = new List<string>();
 		GameEventManager.SlidingItemHasStoppedEvent += item => stopped.Add(item.name + " " + item.transform.position);
+		Play("Items/Bumper 8 0 3", "Items/Chest 8 0 4", "Items/Bumper 8 0 9", "Items/Broom 5 0 4", "Items/Bumper 5 0 9");
+		Find<ItemBehaviour>("Chest").b_isMovable = true;
 
 		Run("tap Bumper", "seconds 4", "tap Broom", "seconds 6");
 

@@ -83,7 +83,11 @@ public class MenuTests : TestHost
 		Assert.Contains("_root.switchScreen()", Printed("frames 40"));
 		Assert.Equal(true, Member(menu, "clicksActive"));
 
-		Run("movie SFIn_SetState 4", "frames 40", "movie SFIn_SetState 1", "frames 40");
+		// The end of the camera's clip to the world shows that world's stage.
+		Run("movie SFIn_SetState 4", "frames 50");
+		Assert.NotNull(GameObject.Find("W2"));
+		Assert.Null(GameObject.Find("Manor_scene"));
+		Run("movie SFIn_SetState 1", "frames 40");
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("MainMenu"));
 		Assert.True(GameObject.Find("Manor_scene").activeSelf);
 		Assert.Null(GameObject.Find("W2"));
