@@ -8,11 +8,6 @@ using Xunit;
 /// </summary>
 public class CharacterTests : TestHost
 {
-	private static T Get<T>(string name) where T : Component
-	{
-		return GameObject.Find(name).GetComponent<T>();
-	}
-
 	[Fact]
 	public void P14_RatFromTappedHoleScaresMaidAndSheFreesTrappedGoon()
 	{
@@ -23,12 +18,12 @@ public class CharacterTests : TestHost
 		// The trap is armed on the Goon's way to the chest; the rat runs from its hole to the tapped one, past the Maid.
 		Run("seconds 3", "tap MouseTrap", "seconds 1.1", "tap RatHole", "seconds 2");
 		Assert.Equal(1, scaredByRat);
-		Assert.Equal(RatHoleBehaviour.RatHoleState.crumbled, Get<RatHoleBehaviour>("RatHoleWithRat").state);
-		Assert.True(Get<RatHoleBehaviour>("RatHole").hasRat);
+		Assert.Equal(RatHoleBehaviour.RatHoleState.crumbled, Find<RatHoleBehaviour>("RatHoleWithRat").state);
+		Assert.True(Find<RatHoleBehaviour>("RatHole").hasRat);
 		Run("seconds 9");
-		Assert.Equal(MouseTrapBehaviour.MouseTrapState.crumbled, Get<MouseTrapBehaviour>("MouseTrap").state);
-		Assert.Equal("IdleState", Get<GoonBehaviour>("Goon").GetState());
-		Assert.True(Get<MaidBehaviour>("Maid").distanceTo(GameObject.Find("MouseTrap")) < 0.5f);
+		Assert.Equal(MouseTrapBehaviour.MouseTrapState.crumbled, Find<MouseTrapBehaviour>("MouseTrap").state);
+		Assert.Equal("IdleState", Find<GoonBehaviour>("Goon").GetState());
+		Assert.True(Find<MaidBehaviour>("Maid").distanceTo(GameObject.Find("MouseTrap")) < 0.5f);
 	}
 
 	[Fact]
@@ -36,7 +31,7 @@ public class CharacterTests : TestHost
 	{
 		Run("place 1-3 Items/RatHoleWithRat 2 0 5", "place 1-3 Items/RatHole 8 0 5", "load 1-3", "seconds 3", "tap RatHole", "seconds 0.5");
 		// What BratCrackerState does to a rat in reach, here to one no trap ever held.
-		Get<RatBehaviour>("Rat").SetCracker();
+		Find<RatBehaviour>("Rat").SetCracker();
 		Run("seconds 1.1", "tap Rat", "frames 1");
 		Assert.Null(GameObject.Find("Rat"));
 	}
@@ -46,19 +41,19 @@ public class CharacterTests : TestHost
 	{
 		Run("place 1-2 Actors/ServantButler 18 0 2", "place 1-2 Items/CharacterExit 18 0 1", "place 1-2 Items/CurtainedWindow 10 0 5",
 			"place 1-2 Items/Light 10 0 6", "place 1-2 Items/LightStage2 14 0 10", "place 1-2 Actors/Maid 4 0 5", "place 1-2 Items/RatTail 4 0 6", "load 1-2");
-		ServantButlerBehaviour butler = Get<ServantButlerBehaviour>("ServantButler");
+		ServantButlerBehaviour butler = Find<ServantButlerBehaviour>("ServantButler");
 		// The opened window snuffs the only stage-1 candle; the Maid's rat tail scare then ends a HUD skull animation.
 		Run("seconds 3", "tap CurtainedWindow", "seconds 1", "tap RatTail");
 		for (int i = 0; i < 1000 && butler.GetState() != "ButlerLightCandleState"; i++)
 		{
 			Run("frames 1");
 		}
-		Assert.Equal("StareAtState", Get<MaidBehaviour>("Maid").GetState());
+		Assert.Equal("StareAtState", Find<MaidBehaviour>("Maid").GetState());
 		Run("seconds 0.5"); // half his CandleOn clip, whose event lights it
-		Assert.True(Get<LightBehaviour>("LightStage2").isLit());
+		Assert.True(Find<LightBehaviour>("LightStage2").isLit());
 		Run("seconds 12");
 		Assert.Equal(ServantButlerBehaviour.ServantButlerState.idle, butler.state);
-		Assert.Equal("IdleState", Get<MaidBehaviour>("Maid").GetState());
+		Assert.Equal("IdleState", Find<MaidBehaviour>("Maid").GetState());
 	}
 
 	[Fact]
@@ -77,9 +72,9 @@ public class CharacterTests : TestHost
 		Run("seconds 5", "tap Bumper", "seconds 1.1", "tap CurtainedWindow", "seconds 14");
 		Assert.Superset(new HashSet<string> { "Brat GoIntoHidingState", "Maid CleaningAnchorState", "Goon GoonCloseWindowState",
 			"Grandpa ArrowShootingState", "Grandpa GrandpaMovingToAnchorState", "Grandpa GrandpaPatrolTurnState", "Butler ScaredState" }, states);
-		Assert.Equal(HidingHoleBehaviour.HidingHoleState.occupied, Get<HidingHoleBehaviour>("HidingHole").state);
-		Assert.Equal(CurtainedWindowBehaviour.CurtainedWindowState.closed, Get<CurtainedWindowBehaviour>("CurtainedWindow").state);
+		Assert.Equal(HidingHoleBehaviour.HidingHoleState.occupied, Find<HidingHoleBehaviour>("HidingHole").state);
+		Assert.Equal(CurtainedWindowBehaviour.CurtainedWindowState.closed, Find<CurtainedWindowBehaviour>("CurtainedWindow").state);
 		// The window shut once, he is back at the chest.
-		Assert.Equal("GoonTryToLootState", Get<GoonBehaviour>("Goon").GetState());
+		Assert.Equal("GoonTryToLootState", Find<GoonBehaviour>("Goon").GetState());
 	}
 }

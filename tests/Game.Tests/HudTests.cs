@@ -55,25 +55,6 @@ public class HudTests : TestHost
 		Run("movie ExitTalkie", "seconds 4");
 	}
 
-	/// <summary>
-	/// Runs the commands and returns what the game and the engine printed meanwhile.
-	/// </summary>
-	private string Output(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			Run(commands);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return output.ToString();
-	}
-
 	private static bool SteamAchieved(string id)
 	{
 		bool achieved;
@@ -87,7 +68,7 @@ public class HudTests : TestHost
 	public void M14_TalkieShowsLinesAndClosingUnpauses()
 	{
 		LoadLevelWithBottles();
-		string shown = Output("tap B1", "seconds 6");
+		string shown = Printed("tap B1", "seconds 6");
 		Talkie talkie = GameManager.instance.level.cameramgr.talkie;
 		Assert.Contains("fillTalkieText(\"...\")", shown);
 		Assert.Equal("Wayward Manor", talkie.Root.GetMember("labelNameplate").GetMember("htmlText").Data);
@@ -122,7 +103,7 @@ public class HudTests : TestHost
 	[Fact]
 	public void M16_SteamStatsCountTheGameAndUserFolderIsKnown()
 	{
-		string output = Output("load 1-1", "frames 3");
+		string output = Printed("load 1-1", "frames 3");
 		int played;
 		float time;
 		Steamworks.SteamInterface.Stats.GetStat("STAT_GAMES_PLAYED", out played);
@@ -190,16 +171,8 @@ public class HudTests : TestHost
 	[Fact]
 	public void M20_CaptionFloatsOverCharacterForItsTime()
 	{
-		string file = Path.Combine(Application.dataPath, "StreamingAssets", "CaptionMaidEnglish.txt");
-		File.WriteAllText(file, "FT_BOTTLE_HIT\nOuch!\n");
-		try
-		{
-			Run("place 1-1 Actors/Maid 8 0 8 CaptionMaid", "place 1-1 Items/FallingBottle 8 2 8 B1", "load 1-1", "seconds 8", "tap B1", "seconds 0.5");
-		}
-		finally
-		{
-			File.Delete(file);
-		}
+		UseText("CaptionMaidEnglish.txt", "FT_BOTTLE_HIT\nOuch!\n");
+		Run("place 1-1 Actors/Maid 8 0 8 CaptionMaid", "place 1-1 Items/FallingBottle 8 2 8 B1", "load 1-1", "seconds 8", "tap B1", "seconds 0.5");
 		FloatingTextManager captions = GameManager.instance.GetComponent<FloatingTextManager>();
 		Assert.Contains(captions.GetTextBoxes(), box => box.text == "Ouch!" && box.owner.name == "CaptionMaid");
 		Run("seconds 1");
@@ -232,7 +205,7 @@ public class HudTests : TestHost
 	{
 		Run("place 1-1 Tools/CameraTrigger 8 0 8", "place 1-1 Actors/Maid 8 0 8 Maid1", "place 1-1 Actors/Maid 8 0 8 Maid2",
 			"place 1-1 Doodads/BillboardLight 12 1 6");
-		string output = Output("load 1-1", "seconds 1");
+		string output = Printed("load 1-1", "seconds 1");
 		Assert.Equal(0.8, GUI.color.a, 0.05);
 		Assert.Single(Regex.Matches(output, "trigger Cam3"));
 		Assert.True(Camera.main.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Cam3"));

@@ -12,11 +12,6 @@ using Xunit;
 public class ItemTests : TestHost
 {
 	#region Helpers
-	private static T Get<T>(string name) where T : Component
-	{
-		return GameObject.Find(name).GetComponent<T>();
-	}
-
 	/// <summary>
 	/// Records the item and character events these jobs end in, as "event name".
 	/// </summary>
@@ -65,9 +60,9 @@ public class ItemTests : TestHost
 
 		Assert.Equal(new[] { "bottle Goon", "trapped Mom" }, events);
 		Assert.Null(GameObject.Find("FallingBottle"));
-		Assert.Equal("ScaredState", Get<GoonBehaviour>("Goon").GetState());
-		Assert.Equal("TrappedState", Get<MomBehaviour>("Mom").GetState());
-		Assert.Equal(MouseTrapBehaviour.MouseTrapState.occupied, Get<MouseTrapBehaviour>("MouseTrap").state);
+		Assert.Equal("ScaredState", Find<GoonBehaviour>("Goon").GetState());
+		Assert.Equal("TrappedState", Find<MomBehaviour>("Mom").GetState());
+		Assert.Equal(MouseTrapBehaviour.MouseTrapState.occupied, Find<MouseTrapBehaviour>("MouseTrap").state);
 	}
 
 	[Fact]
@@ -88,7 +83,7 @@ public class ItemTests : TestHost
 	{
 		Run("place 1-2 Items/FlappingObject 5 0 6", "place 1-2 Actors/Goon 5 0 2", "load 1-2", "seconds 3", "tap FlappingObject", "seconds 4");
 
-		Assert.Equal("IdleState", Get<GoonBehaviour>("Goon").GetState());
+		Assert.Equal("IdleState", Find<GoonBehaviour>("Goon").GetState());
 		Assert.True(GameObject.Find("FlappingObject/flappingobjectcoathanger").GetComponent<Animation>().IsPlaying("matadorspin"));
 	}
 
@@ -97,7 +92,7 @@ public class ItemTests : TestHost
 	{
 		// The bumper sends the dynamite into the wall.
 		Run("place 1-2 Items/Bumper 5 0 3", "place 1-2 Items/Powderkeg 5 0 4", "place 1-2 Items/FlimsyWall 5 0 7", "load 1-2");
-		Get<PowderkegBehaviour>("Powderkeg").type = PowderkegBehaviour.PowderKegType.dynamite;
+		Find<PowderkegBehaviour>("Powderkeg").type = PowderkegBehaviour.PowderKegType.dynamite;
 		int crumbled = 0;
 		GameEventManager.FlimsyWallDestroyedEvent += wall => crumbled++;
 
@@ -113,26 +108,26 @@ public class ItemTests : TestHost
 		// and closes its screen; folding it shows him to the Girl.
 		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/DrinkTable 5 0 7", "place 1-2 Actors/Girl 10 0 2", "place 1-2 Items/CharacterExit 10 0 1",
 			"place 1-2 Items/Punchbowl 9 0 7", "place 1-2 Items/FallingBottle 9 3 7", "place 1-2 Items/Gramophone 2 0 3", "place 1-2 Items/Screen 3 0 3", "load 1-2");
-		Get<GirlBehaviour>("Girl").startsOffScreen = true;
-		Get<GramophoneBehaviour>("Gramophone").m_attachedScreen = Get<ScreenBehaviour>("Screen");
-		Get<ScreenBehaviour>("Screen").state = ScreenBehaviour.ChinaScreenState.folded;
+		Find<GirlBehaviour>("Girl").startsOffScreen = true;
+		Find<GramophoneBehaviour>("Gramophone").m_attachedScreen = Find<ScreenBehaviour>("Screen");
+		Find<ScreenBehaviour>("Screen").state = ScreenBehaviour.ChinaScreenState.folded;
 		List<string> events = Events();
 		Run("seconds 4", "tap FallingBottle", "seconds 2", "tap DrinkTable", "seconds 16");
 		Run("tap Gramophone", "seconds 5", "tap Screen", "seconds 7");
 
 		Assert.Equal(new[] { "spill DrinkTable", "drunk Dad", "dancing Dad", "caught Dad" }, events);
-		Assert.Equal("ScaredState", Get<DadBehaviour>("Dad").GetState());
+		Assert.Equal("ScaredState", Find<DadBehaviour>("Dad").GetState());
 
 		// World 5: the bottle turns the barrel's water to wine; Dad drinks it and, with the screen folded, punches the butler.
 		Start();
 		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/WaterBarrel 9 0 5", "place 1-2 Items/FallingBottle 9 3 5", "place 1-2 Items/Screen 5 0 9",
 			"place 1-2 Tools/Point 5 0 8 ScreenAnchor", "place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10", "load 1-2");
-		Get<DadBehaviour>("Dad").type = DadBehaviour.DadType.bossworld;
+		Find<DadBehaviour>("Dad").type = DadBehaviour.DadType.bossworld;
 		events = Events();
 		Run("seconds 4", "tap Screen", "seconds 1.2", "tap FallingBottle", "seconds 1.5", "tap WaterBarrel", "seconds 7");
 
 		Assert.Equal(new[] { "punched Butler" }, events);
-		Assert.False(Get<DadBehaviour>("Dad").isDrunk);
+		Assert.False(Find<DadBehaviour>("Dad").isDrunk);
 	}
 
 	[Fact]
@@ -140,7 +135,7 @@ public class ItemTests : TestHost
 	{
 		// The doll vomits on Mom at her vanity and on the dress beside it.
 		Run("place 1-2 Actors/Mom 5 0 5", "place 1-2 Items/Vanity 5 0 4", "place 1-2 Items/Doll 6 0 4", "place 1-2 Items/Dress 7 0 4", "load 1-2", "seconds 6");
-		MomBehaviour mom = Get<MomBehaviour>("Mom");
+		MomBehaviour mom = Find<MomBehaviour>("Mom");
 		List<string> events = Events();
 		List<string> states = States("Mom");
 
@@ -151,7 +146,7 @@ public class ItemTests : TestHost
 		Run("tap Dress", "seconds 10");
 
 		Assert.Equal(new[] { "messed Dress", "messydress Mom" }, events);
-		Assert.Equal(DressBehaviour.DressState.clean, Get<DressBehaviour>("Dress").state);
+		Assert.Equal(DressBehaviour.DressState.clean, Find<DressBehaviour>("Dress").state);
 		Assert.Equal(new[] { "DashState", "MomScreamState", "MomTryOnDress", "DashState", "MomScreamState" }, states.Select(s => s.Split(' ')[0]).Where(s => s == "DashState" || s.StartsWith("Mom")));
 	}
 
@@ -165,14 +160,14 @@ public class ItemTests : TestHost
 		List<string> blue = States("Bluetwin");
 
 		Run("seconds 4", "tap FallingBottle", "seconds 16");
-		TwinBehaviour pink = Get<TwinBehaviour>("Pinktwin");
+		TwinBehaviour pink = Find<TwinBehaviour>("Pinktwin");
 		Assert.Equal("TwinPullingSwitchState", pink.GetState());
 		Run("seconds 0.5"); // her pulling clip's event pulls the lever
 
 		Assert.Equal(new[] { "fought Pinktwin", "fought Bluetwin", "sat Bluetwin" }, events);
 		Assert.Equal(new[] { "TwinFollowState", "TwinLeadState", "TwinEatState", "TwinPukeState", "TwinFightingState", "TwinSittingState" },
 			blue.Select(s => s.Split(' ')[0]).Where(s => s.StartsWith("Twin")).Distinct());
-		Assert.True(Get<GloveBehaviour>("Glove").isPunching);
+		Assert.True(Find<GloveBehaviour>("Glove").isPunching);
 	}
 
 	[Fact]
@@ -181,35 +176,22 @@ public class ItemTests : TestHost
 		Run("place 1-2 Actors/Twin 5 0 5 Pinktwin", "place 1-2 Actors/Twin 6 0 5 Bluetwin", "place 1-2 Items/Stool 2 0 2 PinkStool",
 			"place 1-2 Items/Stool 4 0 2 BlueStool", "load 1-2", "frames 1");
 
-		Assert.True(Get<TwinBehaviour>("Pinktwin").isPink);
-		Assert.False(Get<TwinBehaviour>("Bluetwin").isPink);
+		Assert.True(Find<TwinBehaviour>("Pinktwin").isPink);
+		Assert.False(Find<TwinBehaviour>("Bluetwin").isPink);
 	}
 
 	[Fact]
 	public void P15_TappedTalkieSpeaksTheLevelsTalkieLines()
 	{
 		// The talkie's lines join the level's text for this test.
-		string file = Path.Combine(Application.dataPath, "StreamingAssets", "1-2English.txt");
-		string text = File.ReadAllText(file);
-		File.WriteAllText(file, text + "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
-		TextWriter console = Console.Out;
-		StringWriter shown = new StringWriter();
-		try
-		{
-			Run("place 1-2 Items/Talkie 8 0 8", "load 1-2", "seconds 4");
-			Console.SetOut(shown);
-			Run("tap Talkie", "frames 1", "movie ExitTalkie");
-			Assert.True(GameManager.instance.m_isPaused);
-			Run("movie ExitTalkie");
-		}
-		finally
-		{
-			Console.SetOut(console);
-			File.WriteAllText(file, text);
-		}
+		UseText("1-2English.txt", File.ReadAllText(Application.dataPath + "/StreamingAssets/1-2English.txt") + "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
+		Run("place 1-2 Items/Talkie 8 0 8", "load 1-2", "seconds 4");
+		string shown = Printed("tap Talkie", "frames 1", "movie ExitTalkie");
+		Assert.True(GameManager.instance.m_isPaused);
+		Run("movie ExitTalkie");
 
-		Assert.Contains("fillTalkieText(\"Who goes there?\")", shown.ToString());
-		Assert.Contains("fillTalkieText(\"Leave this house!\")", shown.ToString());
+		Assert.Contains("fillTalkieText(\"Who goes there?\")", shown);
+		Assert.Contains("fillTalkieText(\"Leave this house!\")", shown);
 		Assert.False(GameManager.instance.m_isPaused);
 		Assert.False(GameManager.instance.isTextBoxActive);
 	}

@@ -10,16 +10,6 @@ using Xunit;
 public class LevelScriptTests : TestHost
 {
 	#region Helpers
-	private static LevelBehaviour Level
-	{
-		get { return GameManager.instance.level; }
-	}
-
-	private static T Find<T>(string name) where T : Component
-	{
-		return GameObject.Find(name).GetComponent<T>();
-	}
-
 	/// <summary>
 	/// Whether the profile record of the achievement says earned.
 	/// </summary>

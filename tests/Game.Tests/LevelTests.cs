@@ -11,16 +11,6 @@ using Xunit;
 public class LevelTests : TestHost
 {
 	#region Helpers
-	private static LevelBehaviour Level
-	{
-		get { return GameManager.instance.level; }
-	}
-
-	private static T Find<T>(string name) where T : Component
-	{
-		return GameObject.Find(name).GetComponent<T>();
-	}
-
 	/// <summary>
 	/// Places the objects ("Items/Bumper 3 0 3 [Name]") into 1-2 and loads it; they start on the next frame.
 	/// </summary>
@@ -67,17 +57,6 @@ public class LevelTests : TestHost
 	}
 
 	/// <summary>
-	/// Text content the game does not ship (house boxes, captions): a StreamingAssets folder with the file
-	/// becomes the data folder; delete it with Directory.Delete(Application.dataPath, true).
-	/// </summary>
-	private static void UseText(string file, string text)
-	{
-		Application.dataPath = Path.Combine(Path.GetTempPath(), "t-level-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(Path.Combine(Application.dataPath, "StreamingAssets"));
-		File.WriteAllText(Path.Combine(Application.dataPath, "StreamingAssets", file), text);
-	}
-
-	/// <summary>
 	/// Makes the item the character's anchor (an inspector field).
 	/// </summary>
 	private static void Anchor(CharacterBehaviour character, string item)
@@ -114,7 +93,6 @@ public class LevelTests : TestHost
 			if (Level.state != states.Last()) states.Add(Level.state);
 			frozenInZoom |= Level.state == LevelBehaviour.WMLevelState.introzoom && Find<CharacterBehaviour>("Mom").FROZEN;
 		});
-		Directory.Delete(Application.dataPath, true);
 
 		Assert.Equal(new[] { LevelBehaviour.WMLevelState.showingintrotextboxes, LevelBehaviour.WMLevelState.intro, LevelBehaviour.WMLevelState.introzoom }, states);
 		Assert.Equal(LevelBehaviour.WMLevelState.playing, Level.state);
@@ -188,7 +166,6 @@ public class LevelTests : TestHost
 		Anchor(maid, "Post");
 		Anchor(butler, "Post2");
 		Run("seconds 4");
-		Directory.Delete(Application.dataPath, true);
 		Assert.True(maid.inIdleLoop && maid.IsNearAnchorinState());
 		Assert.Equal("MAID_Idle", GameManager.instance.GetSoundChannelClip("CharacterIdleMusicChannel"));
 		List<Tuple<string, string, float>> log = RecordStates();

@@ -35,24 +35,6 @@ public class MenuTests : TestHost
 		return value.Data;
 	}
 
-	/// <summary>
-	/// Runs the commands and returns what was printed meanwhile (the movie's traced calls among it).
-	/// </summary>
-	private string Printed(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try
-		{
-			Run(commands);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return printed.ToString();
-	}
 	#endregion
 
 	[Fact]

@@ -104,19 +104,11 @@ public class StartTests : TestHost
 	[Fact]
 	public void M13_LevelAndCharacterTextFromStreamingAssets()
 	{
-		string file = Path.Combine(Application.dataPath, "StreamingAssets", "TellerEnglish.txt");
-		File.WriteAllText(file, "FT_BOTTLE_HIT\nMind the glass\n");
-		try
-		{
-			Run("place 1-1 Actors/Maid 8 0 8 Teller", "place 1-1 Items/FallingBottle 8 3 8", "load 1-1", "seconds 3");
-			Assert.Equal("China Crasher", GameManager.instance.level.GetLevelText("_ACH_1_TITLE_"));
-			Run("tap FallingBottle", "seconds 1");
-			Assert.Contains(GameManager.instance.GetComponent<FloatingTextManager>().m_activeFloatingTextboxes, box => box.text == "Mind the glass");
-		}
-		finally
-		{
-			File.Delete(file);
-		}
+		UseText("TellerEnglish.txt", "FT_BOTTLE_HIT\nMind the glass\n");
+		Run("place 1-1 Actors/Maid 8 0 8 Teller", "place 1-1 Items/FallingBottle 8 3 8", "load 1-1", "seconds 3");
+		Assert.Equal("China Crasher", GameManager.instance.level.GetLevelText("_ACH_1_TITLE_"));
+		Run("tap FallingBottle", "seconds 1");
+		Assert.Contains(GameManager.instance.GetComponent<FloatingTextManager>().m_activeFloatingTextboxes, box => box.text == "Mind the glass");
 	}
 	#endregion
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in is static: one test at a time.
@@ -11,6 +13,8 @@ using Xunit;
 public abstract class TestHost : IDisposable
 {
 	protected readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+	/// <summary>The data files this test wrote, with what they held before (null: none).</summary>
+	private readonly Dictionary<string, string> m_texts = new Dictionary<string, string>();
 
 	protected TestHost()
 	{
@@ -38,8 +42,62 @@ public abstract class TestHost : IDisposable
 		return running;
 	}
 
+	/// <summary>
+	/// Runs the commands and returns what the game and the stand-ins printed meanwhile.
+	/// </summary>
+	protected string Printed(params string[] commands)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			Run(commands);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return printed.ToString();
+	}
+
+	/// <summary>
+	/// Text content the game does not ship (captions, house boxes, talkie lines): writes the StreamingAssets file
+	/// for this test; the end of the test puts back what was there.
+	/// </summary>
+	protected void UseText(string file, string text)
+	{
+		string path = Path.Combine(Application.dataPath, "StreamingAssets", file);
+		if (!m_texts.ContainsKey(path))
+		{
+			m_texts[path] = File.Exists(path) ? File.ReadAllText(path) : null;
+		}
+		File.WriteAllText(path, text);
+	}
+
+	protected static LevelBehaviour Level
+	{
+		get { return GameManager.instance.level; }
+	}
+
+	protected static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
 	public void Dispose()
 	{
 		File.Delete(PrefsFile);
+		foreach (KeyValuePair<string, string> text in m_texts)
+		{
+			if (text.Value == null)
+			{
+				File.Delete(text.Key);
+			}
+			else
+			{
+				File.WriteAllText(text.Key, text.Value);
+			}
+		}
 	}
 }
