@@ -486,13 +486,16 @@ public sealed class GameManager : MonoBehaviour
     public float PlayClip(string clip, bool loop = false)
     {
 
-        // A channel is taken from the free list and never handed back here. Once all of them are
-        // taken, PlayClip returns 0 and plays nothing.
+        // A channel is taken from the free list; one that did not play (0) goes straight back. Once
+        // all of them are taken, PlayClip returns 0 and plays nothing.
         if (m_UnusedSoundChannels.Count > 0)
         {
             SoundChannelBehaviour channel = m_UnusedSoundChannels[0];
             m_UnusedSoundChannels.RemoveAt(0);
-            return channel.PlayClip(clip, loop);
+            float length = channel.PlayClip(clip, loop);
+            if (length == 0.0f)
+                m_UnusedSoundChannels.Add(channel);
+            return length;
         }
         return 0.0f;
 

@@ -32,8 +32,8 @@ public class LogoScreenBehaviour : MonoBehaviour {
 		int gcd = GameManager.GCD(Screen.height, Screen.width);
 		string ratio = (Screen.height/gcd).ToString() + (Screen.width/gcd).ToString();
 		
-		// A 10:16 screen uses the 9:16 splash images.
-		if(ratio == "1016")
+		// A 10:16 screen (reduced to 5:8) uses the 9:16 splash images.
+		if(ratio == "58")
 			ratio = "916";
 		
 		// Any ratio without its own images falls back to the 3:4 images.

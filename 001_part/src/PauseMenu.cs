@@ -41,6 +41,8 @@ public class PauseMenu : Movie
 	
 	public void SFIn_GoToMainMenu()
 	{
+		// Unpauses first, as SFIn_Reset does, so the sound channels are not left paused.
+		SFIn_Unpause();
 		GameManager.instance.OpenMenu();
 	}
 	

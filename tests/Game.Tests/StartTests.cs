@@ -91,6 +91,20 @@ public class StartTests : TestHost
 		Assert.Equal("BGM_World1", gm.GetSoundChannelClip("MusicSourceChannel"));
 	}
 
+	/// <summary>Issue 16: a muted click and a pause left by way of the main menu give their channels back.</summary>
+	[Fact]
+	public void M04_MutedClicksAndPauseThenMenuGiveChannelsBack()
+	{
+		GameManager gm = Menu();
+		Run("movie SFIn_SetSfxVolume 0");
+		Run(Enumerable.Repeat("movie SFIn_ButtonClicked", 33).ToArray());
+		Run("movie SFIn_SetSfxVolume 1", "movie SFIn_ButtonClicked");
+		Assert.Equal(31, gm.m_UnusedSoundChannels.Count);
+
+		Run("load 1-1", "seconds 8", "click 1000 740", "frames 1", "movie SFIn_GoToMainMenu", "seconds 3", "movie SFIn_ButtonClicked", "seconds 1.1");
+		Assert.Equal(32, gm.m_UnusedSoundChannels.Count);
+	}
+
 	[Fact]
 	public void M10_QuitSendsOnApplicationQuitSavesPrefsAndEnds()
 	{
