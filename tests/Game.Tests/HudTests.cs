@@ -88,7 +88,9 @@ public class HudTests : TestHost
 		AchievementManager.ReportAchievement(bottles);
 		Assert.Equal(bottles + "/Bottle Storm/Hit characters with four bottles./10/100/True", PlayerPrefs.GetString(bottles));
 		Assert.True(SteamAchieved(bottles));
-		Run(Pause);
+		// The next launch: Steam still has it for the user.
+		Start();
+		Run("load 1-1", "seconds 8", Pause);
 		Assert.True(GameManager.instance.level.achievements[2].earned);
 		AchievementManager.ClearAchievement(bottles);
 		Assert.Equal("", PlayerPrefs.GetString(bottles));
@@ -112,6 +114,11 @@ public class HudTests : TestHost
 		Assert.Equal(0.5f, time);
 		Assert.Contains("steam: stats stored", output);
 		Assert.Equal(Steamworks.SteamInterface.User.GetUserDataFolder().Path, SteamUser.Path);
+		// The next launch counts on from the stored stats.
+		Start();
+		Run("load 1-1", "frames 3");
+		Steamworks.SteamInterface.Stats.GetStat("STAT_GAMES_PLAYED", out played);
+		Assert.Equal(2, played);
 	}
 
 	[Fact]

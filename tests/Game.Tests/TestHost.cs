@@ -88,6 +88,10 @@ public abstract class TestHost : IDisposable
 	public void Dispose()
 	{
 		File.Delete(PrefsFile);
+		if (Directory.Exists(PrefsFile + ".steam"))
+		{
+			Directory.Delete(PrefsFile + ".steam", true);
+		}
 		foreach (KeyValuePair<string, string> text in m_texts)
 		{
 			if (text.Value == null)

@@ -1,8 +1,10 @@
 // Stand-in for ManagedSteam, the C# wrapper of the Steamworks API (no Steam client or servers here): a
-// plain local Steam for one user, up from the start. Stats and achievements live as long as the Steam
-// session (Initialize to Shutdown); callbacks wait in a queue until RunCallbacks, as Steam's do.
+// plain local Steam for one user, up from the start. The user's data folder sits beside the PlayerPrefs
+// file (a fresh prefs file is a fresh user); StoreStats writes the stats and achievements to a file there,
+// which the next session reads back. Callbacks wait in a queue until RunCallbacks, as Steam's do.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using ManagedSteam.CallbackStructures;
@@ -88,6 +90,30 @@ namespace ManagedSteam
 		public LocalSteam(uint appID)
 		{
 			m_appID = appID;
+			if (File.Exists(StoreFile))
+			{
+				foreach (string line in File.ReadAllLines(StoreFile))
+				{
+					string[] f = line.Split('\t');
+					if (f[0] == "achievement")
+					{
+						m_achieved.Add(f[1]);
+					}
+					else
+					{
+						m_stats[f[1]] = f[0] == "int" ? (object)int.Parse(f[2], CultureInfo.InvariantCulture) : float.Parse(f[2], CultureInfo.InvariantCulture);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The file in the user's data folder that holds what StoreStats uploaded: "int|float TAB name TAB value"
+		/// and "achievement TAB name" lines.
+		/// </summary>
+		string StoreFile
+		{
+			get { return Path.Combine(GetUserDataFolder().Path, "stats.txt"); }
 		}
 
 		#region ISteam
@@ -115,7 +141,7 @@ namespace ManagedSteam
 		public UserDataFolder GetUserDataFolder()
 		{
 			UserDataFolder folder;
-			folder.Path = Path.Combine(Path.GetTempPath(), "ManagedSteam", "userdata", m_appID.ToString(), "local");
+			folder.Path = Path.Combine(Player.PrefsFile + ".steam", "userdata", m_appID.ToString(), "local");
 			Directory.CreateDirectory(folder.Path);
 			return folder;
 		}
@@ -189,6 +215,16 @@ namespace ManagedSteam
 
 		public bool StoreStats()
 		{
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, object> stat in m_stats)
+			{
+				lines.Add((stat.Value is int ? "int" : "float") + "\t" + stat.Key + "\t" + Convert.ToString(stat.Value, CultureInfo.InvariantCulture));
+			}
+			foreach (string name in m_achieved)
+			{
+				lines.Add("achievement\t" + name);
+			}
+			File.WriteAllLines(StoreFile, lines);
 			Player.Trace("steam: stats stored");
 			m_callbacks.Enqueue(() =>
 			{
