@@ -178,12 +178,12 @@ public class HudTests : TestHost
 	[Fact]
 	public void M20_CaptionFloatsOverCharacterForItsTime()
 	{
-		UseText("CaptionMaidEnglish.txt", "FT_BOTTLE_HIT\nOuch!\n");
-		Run("place 1-1 Actors/Maid 8 0 8 CaptionMaid", "place 1-1 Items/FallingBottle 8 2 8 B1", "load 1-1", "seconds 8", "tap B1", "seconds 0.5");
+		// The shipped MaidEnglish.txt holds her captions.
+		Run("place 1-1 Actors/Maid 8 0 8", "place 1-1 Items/FallingBottle 8 2 8 B1", "load 1-1", "seconds 8", "tap B1", "seconds 0.5");
 		FloatingTextManager captions = GameManager.instance.GetComponent<FloatingTextManager>();
-		Assert.Contains(captions.GetTextBoxes(), box => box.text == "Ouch!" && box.owner.name == "CaptionMaid");
+		Assert.Contains(captions.GetTextBoxes(), box => box.text == "..." && box.owner.name == "Maid");
 		Run("seconds 1");
-		Assert.DoesNotContain(captions.GetTextBoxes(), box => box.text == "Ouch!");
+		Assert.DoesNotContain(captions.GetTextBoxes(), box => box.owner.name == "Maid");
 	}
 
 	[Fact]

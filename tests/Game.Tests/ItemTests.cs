@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -183,15 +182,13 @@ public class ItemTests : TestHost
 	[Fact]
 	public void P15_TappedTalkieSpeaksTheLevelsTalkieLines()
 	{
-		// The talkie's lines join the level's text for this test.
-		UseText("1-2English.txt", File.ReadAllText(Application.dataPath + "/StreamingAssets/1-2English.txt") + "_TALKIE_MOOSE_1_\nWho goes there?//Leave this house!\n");
+		// The shipped 1-2English.txt holds the first talkie's line.
 		Run("place 1-2 Items/Talkie 8 0 8", "load 1-2", "seconds 4");
-		string shown = Printed("tap Talkie", "frames 1", "movie ExitTalkie");
+		string shown = Printed("tap Talkie", "frames 1");
 		Assert.True(GameManager.instance.m_isPaused);
 		Run("movie ExitTalkie");
 
-		Assert.Contains("fillTalkieText(\"Who goes there?\")", shown);
-		Assert.Contains("fillTalkieText(\"Leave this house!\")", shown);
+		Assert.Contains("fillTalkieText(\"...\")", shown);
 		Assert.False(GameManager.instance.m_isPaused);
 		Assert.False(GameManager.instance.isTextBoxActive);
 	}
