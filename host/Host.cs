@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The Unity player's part: starts the game at LogoScene and runs the typed commands of the design
-/// (frames, seconds, click, hold, tap, movie, place, load, prefs, quit).
+/// (frames, seconds, click, hold, tap, movie, place, set, load, prefs, quit).
 /// </summary>
 public static class Host
 {
@@ -19,6 +19,8 @@ public static class Host
 	private static Dictionary<FieldInfo, object> s_statics;
 	/// <summary>What place queued, per scene: added each time that scene loads.</summary>
 	private static Dictionary<string, List<Action>> s_placed = new Dictionary<string, List<Action>>();
+	/// <summary>What set queued, per scene: applied each time that scene loads, after the placed objects.</summary>
+	private static Dictionary<string, List<Action>> s_set = new Dictionary<string, List<Action>>();
 	#endregion
 
 	#region Start
@@ -38,6 +40,7 @@ public static class Host
 			field.Key.SetValue(null, field.Value);
 		}
 		s_placed.Clear();
+		s_set.Clear();
 		Player.PrefsFile = prefsFile;
 		Screen.SetSize(width, height);
 		Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
@@ -92,12 +95,13 @@ public static class Host
 				case "hold": Press(Number(a[1]), Number(a[2]), Number(a[3])); break;
 				case "tap": Tap(a[1]); break;
 				case "movie":
-					if (!SFManager.CallMovie(a[1], a.Skip(2).ToArray()))
+					if (!SFManager.CallMovie(a[1], a.Skip(2).ToArray()) && !CallHandler(a[1], a.Skip(2).ToArray()))
 					{
-						Console.WriteLine("no live movie has " + a[1] + " for these arguments");
+						Console.WriteLine("no live movie or script has " + a[1] + " for these arguments");
 					}
 					break;
 				case "place": Place(a[1], a[2], new Vector3(Number(a[3]), Number(a[4]), Number(a[5])), a.Length > 6 ? a[6] : null); break;
+				case "set": Set(a[1], a[2], a[3], a.Skip(4).ToArray()); break;
 				case "load": Load(a[1]); break;
 				case "prefs": Prefs(); break;
 				case "quit": Application.Quit(); break;
@@ -156,27 +160,151 @@ public static class Host
 			Console.WriteLine("no prefab " + path);
 			return;
 		}
-		if (!s_placed.ContainsKey(scene))
-		{
-			s_placed[scene] = new List<Action>();
-		}
-		s_placed[scene].Add(() =>
-		{
-			GameObject go = (GameObject)Object.Instantiate(Resources.Load(path), position, Quaternion.identity);
-			go.name = name ?? path.Substring(path.LastIndexOf('/') + 1);
-		});
+		Queue(s_placed, scene, () => Instantiate(path, position, name));
 	}
 
 	/// <summary>
-	/// Adds what place queued for the scene (called by the scene's builder).
+	/// A fresh copy of the prefab at the position, named after the prefab unless a name is given.
+	/// </summary>
+	internal static GameObject Instantiate(string path, Vector3 position, string name = null)
+	{
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load(path), position, Quaternion.identity);
+		go.name = name ?? path.Substring(path.LastIndexOf('/') + 1);
+		return go;
+	}
+
+	private static void Queue(Dictionary<string, List<Action>> queued, string scene, Action action)
+	{
+		if (!queued.ContainsKey(scene))
+		{
+			queued[scene] = new List<Action>();
+		}
+		queued[scene].Add(action);
+	}
+
+	/// <summary>
+	/// Adds what place queued for the scene, then applies what set queued (called by the scene's builder).
 	/// </summary>
 	internal static void AddPlaced(string scene)
 	{
-		List<Action> placed;
-		if (s_placed.TryGetValue(scene, out placed))
+		foreach (Dictionary<string, List<Action>> queued in new[] { s_placed, s_set })
 		{
-			placed.ForEach(add => add());
+			List<Action> actions;
+			if (queued.TryGetValue(scene, out actions))
+			{
+				actions.ForEach(act => act());
+			}
 		}
+	}
+
+	/// <summary>
+	/// Queues what a scene's inspector holds: when the scene loads, sets the public field or property on the first
+	/// component of the named object that has it; a List or array takes each value as one element.
+	/// </summary>
+	private static void Set(string scene, string objectName, string member, string[] values)
+	{
+		Queue(s_set, scene, () => Apply(objectName, member, values));
+	}
+
+	private static void Apply(string objectName, string member, string[] values)
+	{
+		GameObject go = GameObject.Find(objectName);
+		foreach (Component component in go == null ? new Component[0] : go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go))
+		{
+			FieldInfo field = component.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public);
+			PropertyInfo property = component.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public);
+			if (field != null || (property != null && property.CanWrite))
+			{
+				try
+				{
+					Type type = field != null ? field.FieldType : property.PropertyType;
+					object value = Values(type, values);
+					if (field != null)
+					{
+						field.SetValue(component, value);
+					}
+					else
+					{
+						property.SetValue(component, value);
+					}
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("set failed: " + objectName + " " + member + ": " + e.GetType().Name + ": " + e.Message);
+				}
+				return;
+			}
+		}
+		Console.WriteLine("set: no object " + objectName + " with a component that has " + member);
+	}
+
+	/// <summary>
+	/// The values as the type: one value, or a List or array of one element each.
+	/// </summary>
+	private static object Values(Type type, string[] values)
+	{
+		if (type.IsArray)
+		{
+			Array array = Array.CreateInstance(type.GetElementType(), values.Length);
+			for (int i = 0; i < values.Length; i++)
+			{
+				array.SetValue(Value(type.GetElementType(), values[i]), i);
+			}
+			return array;
+		}
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+		{
+			System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+			foreach (string value in values)
+			{
+				list.Add(Value(type.GetGenericArguments()[0], value));
+			}
+			return list;
+		}
+		return Value(type, type == typeof(string) ? string.Join(" ", values) : values[0]);
+	}
+
+	/// <summary>
+	/// The text as the type: a number, true/false, an enum name, a string, or a scene object by name for a
+	/// GameObject, Transform or component.
+	/// </summary>
+	private static object Value(Type type, string text)
+	{
+		if (type == typeof(string))
+		{
+			return text;
+		}
+		if (type.IsEnum)
+		{
+			return Enum.Parse(type, text, true);
+		}
+		if (type == typeof(GameObject))
+		{
+			return GameObject.Find(text);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			return GameObject.Find(text).GetComponent(type);
+		}
+		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
+	/// A menu button's handler: calls the method on each of the scene's scripts that has it; false if none has.
+	/// </summary>
+	private static bool CallHandler(string method, string[] args)
+	{
+		bool called = false;
+		foreach (MonoBehaviour script in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+		{
+			MethodInfo info = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
+			if (info != null)
+			{
+				info.Invoke(script, BindingFlags.DoNotWrapExceptions, null, info.GetParameters().Select((p, i) => Value(p.ParameterType, args[i])).ToArray(), null);
+				called = true;
+			}
+		}
+		return called;
 	}
 
 	/// <summary>

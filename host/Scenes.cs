@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -94,13 +96,39 @@ static class Scenes
 		GameObject camera = MainCamera(typeof(Animator), typeof(CameraManager));
 		camera.transform.position = new Vector3(9.5f, 14f, -4.5f);
 		camera.transform.eulerAngles = new Vector3(45f, 0f, 0f);
-		new GameObject("LevelManager", script);
+		GameObject manager = new GameObject("LevelManager", script);
 		BuildGraph grid = new GameObject("BuildGraph", typeof(BuildGraph)).GetComponent<BuildGraph>();
 		GameObject floor = new GameObject("Floor", typeof(BoxCollider));
 		floor.tag = "floor";
 		floor.transform.parent = grid.transform;
 		floor.transform.position = grid.origin + new Vector3((grid.width - 1) * 0.5f, -1f, (grid.height - 1) * 0.5f);
 		floor.GetComponent<BoxCollider>().size = new Vector3(grid.width, 1f, grid.height);
+		if (script == typeof(w5l7Behaviour))
+		{
+			TentacleRoom(manager.GetComponent<w5l7Behaviour>());
+		}
+	}
+
+	/// <summary>
+	/// Level 5-7's own content: the Butler and the Girl by their standing points, the chimney and the exit, the three
+	/// tentacles with the spot they move, slam and shoot at, and the six item slots; the lists the level's inspector
+	/// holds give per skull count the item, its slot and the tentacle whose move drops it.
+	/// </summary>
+	private static void TentacleRoom(w5l7Behaviour level)
+	{
+		Host.Instantiate("Prefabs/Actors/Butler", new Vector3(9f, 0f, 10f));
+		Host.Instantiate("Prefabs/Tools/Point", new Vector3(9f, 0f, 10f), "ButlerStandingPoint");
+		Host.Instantiate("Prefabs/Actors/Girl", new Vector3(13f, 0f, 6f));
+		Host.Instantiate("Prefabs/Tools/Point", new Vector3(13f, 0f, 8f), "GirlStandingPoint");
+		Host.Instantiate("Prefabs/Items/Chimney", new Vector3(3f, 0f, 12f));
+		Host.Instantiate("Prefabs/Items/CharacterExit", new Vector3(16f, 0f, 12f));
+		GameObject spot = Host.Instantiate("Prefabs/Tools/Point", new Vector3(4f, 0f, 6f), "Spot");
+		level.itemSpawnLocationList = Enumerable.Range(0, 6).Select(i => Host.Instantiate("Prefabs/Tools/Point", new Vector3(5f + i, 0f, 3f), "Slot" + i)).ToList();
+		level.itemSpawnNameList = new List<string> { "Bumper", "Bumper", "ReflectingObject", "Bumper", "Bumper", "Bumper" };
+		level.itemSpawnTentacles = Enumerable.Range(0, 6).Select(i => (w5l7Behaviour.Tentacle)(i % 3)).ToList();
+		Host.Instantiate("Prefabs/Items/TentacleMoving", new Vector3(4f, 0f, 4f)).GetComponent<TentacleMovingBehaviour>().waypoints = new List<GameObject> { spot };
+		Host.Instantiate("Prefabs/Items/TentacleSlamming", new Vector3(16f, 0f, 4f)).GetComponent<TentacleSlammingBehaviour>().slamPositions = new List<GameObject> { spot };
+		Host.Instantiate("Prefabs/Items/TentacleShooting", new Vector3(2f, 0f, 8f)).GetComponent<TentacleShootingBehaviour>().m_Targets = new List<GameObject> { spot, level.itemSpawnLocationList[0] };
 	}
 
 	private static GameObject MainCamera(params Type[] components)

@@ -1,6 +1,7 @@
 // Stand-in for Unity 4's UnityEngine.GameObject (Unity cannot run here): components, tag, active state, Find by name/path/tag.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -102,8 +103,20 @@ namespace UnityEngine
 				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			if (c is MonoBehaviour) EmptyLists(c);
 			AttachComponent(c);
 			return c;
+		}
+
+		/// <summary>A script's public List and array fields start empty, not null, as Unity's serializer gives them.</summary>
+		static void EmptyLists(Component c)
+		{
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.IsNotSerialized || f.GetValue(c) != null) continue;
+				if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

@@ -106,10 +106,8 @@ public class ItemTests : TestHost
 		// The Girl refills the spilt drink from the bowl the bottle poisoned; drunk, Dad dances at the gramophone
 		// and closes its screen; folding it shows him to the Girl.
 		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/DrinkTable 5 0 7", "place 1-2 Actors/Girl 10 0 2", "place 1-2 Items/CharacterExit 10 0 1",
-			"place 1-2 Items/Punchbowl 9 0 7", "place 1-2 Items/FallingBottle 9 3 7", "place 1-2 Items/Gramophone 2 0 3", "place 1-2 Items/Screen 3 0 3", "load 1-2");
-		Find<GirlBehaviour>("Girl").startsOffScreen = true;
-		Find<GramophoneBehaviour>("Gramophone").m_attachedScreen = Find<ScreenBehaviour>("Screen");
-		Find<ScreenBehaviour>("Screen").state = ScreenBehaviour.ChinaScreenState.folded;
+			"place 1-2 Items/Punchbowl 9 0 7", "place 1-2 Items/FallingBottle 9 3 7", "place 1-2 Items/Gramophone 2 0 3", "place 1-2 Items/Screen 3 0 3",
+			"set 1-2 Girl startsOffScreen true", "set 1-2 Gramophone m_attachedScreen Screen", "set 1-2 Screen state folded", "load 1-2");
 		List<string> events = Events();
 		Run("seconds 4", "tap FallingBottle", "seconds 2", "tap DrinkTable", "seconds 16");
 		Run("tap Gramophone", "seconds 5", "tap Screen", "seconds 7");
@@ -120,8 +118,8 @@ public class ItemTests : TestHost
 		// World 5: the bottle turns the barrel's water to wine; Dad drinks it and, with the screen folded, punches the butler.
 		Start();
 		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/WaterBarrel 9 0 5", "place 1-2 Items/FallingBottle 9 3 5", "place 1-2 Items/Screen 5 0 9",
-			"place 1-2 Tools/Point 5 0 8 ScreenAnchor", "place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10", "load 1-2");
-		Find<DadBehaviour>("Dad").type = DadBehaviour.DadType.bossworld;
+			"place 1-2 Tools/Point 5 0 8 ScreenAnchor", "place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10",
+			"set 1-2 Dad type bossworld", "load 1-2");
 		events = Events();
 		Run("seconds 4", "tap Screen", "seconds 1.2", "tap FallingBottle", "seconds 1.5", "tap WaterBarrel", "seconds 7");
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -173,23 +172,9 @@ public class LevelScriptTests : TestHost
 	[Fact]
 	public void P23_Level5_7TentaclesFollowSkullsItemsFallFinalScareVictory()
 	{
-		Run("place 5-7 Actors/Butler 9 0 10", "place 5-7 Tools/Point 9 0 10 ButlerStandingPoint", "place 5-7 Actors/Girl 13 0 6",
-			"place 5-7 Tools/Point 13 0 8 GirlStandingPoint", "place 5-7 Items/Chimney 3 0 12", "place 5-7 Items/CharacterExit 16 0 12",
-			"place 5-7 Items/TentacleMoving 4 0 4", "place 5-7 Items/TentacleSlamming 16 0 4", "place 5-7 Items/TentacleShooting 2 0 8", "place 5-7 Tools/Point 4 0 6 Spot");
-		Run(Enumerable.Range(0, 6).Select(i => "place 5-7 Tools/Point " + (5 + i) + " 0 3 Slot" + i).ToArray());
+		// From the menu; the level holds its tentacles, butler, girl and item slots. The bottles fall on the butler.
 		PlaceBottles("5-7", "9 3 10");
-		Run("load 5-7");
-		// The lists the level's inspector holds (place cannot give them): per skull count the item, its slot and the
-		// tentacle whose move drops it; the tentacles' spots.
-		w5l7Behaviour level = (w5l7Behaviour)Level;
-		level.itemSpawnNameList = new List<string> { "Bumper", "Bumper", "ReflectingObject", "Bumper", "Bumper", "Bumper" };
-		level.itemSpawnLocationList = Enumerable.Range(0, 6).Select(i => GameObject.Find("Slot" + i)).ToList();
-		level.itemSpawnTentacles = Enumerable.Range(0, 6).Select(i => (w5l7Behaviour.Tentacle)(i % 3)).ToList();
-		Find<TentacleMovingBehaviour>("TentacleMoving").waypoints = new List<GameObject> { GameObject.Find("Spot") };
-		Find<TentacleSlammingBehaviour>("TentacleSlamming").slamPositions = new List<GameObject> { GameObject.Find("Spot") };
-		Find<TentacleShootingBehaviour>("TentacleShooting").m_Targets = new List<GameObject> { GameObject.Find("Spot"), GameObject.Find("Slot0") };
-
-		Run("seconds 14");
+		Run("load WaywardMainMenu", "seconds 3", "movie SFIn_UnlockAllLevels", "movie SFIn_LoadLevel 5-7", "frames 2", "seconds 14");
 		Assert.Equal(new[] { false, true, true }, DormantTentacles());
 		DropBottles(1, 2);
 		Assert.Equal(new[] { true, true, false }, DormantTentacles());
@@ -209,9 +194,9 @@ public class LevelScriptTests : TestHost
 	public void P24_Level4_1GirlPeeksWhenMomCatchesDadDancing()
 	{
 		Run("place 4-1 Actors/Dad 13 0 7", "place 4-1 Items/DrinkTable 5 0 7", "place 4-1 Actors/Mom 9 0 3", "place 4-1 Actors/Girl 14 0 2",
-			"place 4-1 Items/CharacterExit 14 0 1", "place 4-1 Items/Gramophone 10 0 6", "place 4-1 Items/FallingBottle 5 3 7 Bottle", "load 4-1");
+			"place 4-1 Items/CharacterExit 14 0 1", "place 4-1 Items/Gramophone 10 0 6", "place 4-1 Items/FallingBottle 5 3 7 Bottle",
+			"set 4-1 Girl startsOffScreen true", "load 4-1");
 		GirlBehaviour girl = Find<GirlBehaviour>("Girl");
-		girl.startsOffScreen = true;
 		DadBehaviour dad = Find<DadBehaviour>("Dad");
 
 		// The bottle poisons the table before Dad sits down at it; he drinks there, then dances to the gramophone.

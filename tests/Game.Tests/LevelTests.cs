@@ -104,9 +104,8 @@ public class LevelTests : TestHost
 	[Fact]
 	public void P03_TapRunsOnTapOnlyAtGhostLevelUnlockedAndClickable()
 	{
+		Run("set 1-2 High Level 2", "set 1-2 Off clickable false");
 		Play("Items/Bumper 5 0 5", "Items/Bumper 8 0 5 Other", "Items/Bumper 11 0 5 High", "Items/Bumper 14 0 5 Off");
-		Find<ItemBehaviour>("High").Level = 2;
-		Find<ItemBehaviour>("Off").clickable = false;
 		List<string> tapped = new List<string>(), bumped = new List<string>();
 		GameEventManager.ItemTappedEvent += item => tapped.Add(item.name);
 		GameEventManager.BumperEvent += item => bumped.Add(item.name);
@@ -242,10 +241,17 @@ public class LevelTests : TestHost
 		Run("seconds 2");
 		Assert.Equal(new[] { "TimedLoopState", "TimedLoopState", "ScaredState" }, StatesOf(log, "Butler").Take(3));
 
+		// The bunny the Maid takes from the Girl and throws away (to no anchor) turns monster and roars when tapped.
+		Start();
+		Run("place 2-1 Items/Bunny 10 3 12", "place 2-1 Actors/Girl 10 0 12", "place 2-1 Actors/Maid 13 0 12", "place 2-1 Items/CharacterExit 16 0 1",
+			"load 2-1", "seconds 4", "tap Bunny", "seconds 16");
+		Assert.True(Find<BunnyBehaviour>("Bunny").isMonster);
+		Assert.Contains("bunny plays monster", Printed("tap Bunny", "frames 1"));
+
 		// A monster bunny's roar scares its neighbour, who throws it away.
 		Start();
+		Run("set 1-2 Bunny isMonster true");
 		Load("Items/Bunny 10 0 12", "Actors/Mom 11 0 12");
-		Find<BunnyBehaviour>("Bunny").isMonster = true;
 		Run("seconds 4", "tap Bunny", "frames 1");
 		Assert.Equal("ScaredState", Find<CharacterBehaviour>("Mom").GetState());
 		Assert.True(Find<CharacterBehaviour>("Mom")._machine.QueueContainsState<ThrowingState>());
@@ -264,8 +270,8 @@ public class LevelTests : TestHost
 		// Items at rest beside the bumpers touch them but do not meet them: nothing stops before it moves.
 		List<string> stopped = new List<string>();
 		GameEventManager.SlidingItemHasStoppedEvent += item => stopped.Add(item.name + " " + item.transform.position);
+		Run("set 1-2 Chest b_isMovable true");
 		Play("Items/Bumper 8 0 3", "Items/Chest 8 0 4", "Items/Bumper 8 0 9", "Items/Broom 5 0 4", "Items/Bumper 5 0 9");
-		Find<ItemBehaviour>("Chest").b_isMovable = true;
 
 		Run("tap Bumper", "seconds 4", "tap Broom", "seconds 6");
 

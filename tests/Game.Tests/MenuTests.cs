@@ -188,9 +188,7 @@ public class MenuTests : TestHost
 			"click 255 580", "click 635 580", "click 445 168", "frames 3");
 		Assert.Equal("2-2", Application.loadedLevelName);
 
-		Run("load WaywardMainMenu");
-		GameObject.Find("TestMenus").GetComponent<MenuBehaviour>().LevelButton(3);
-		Run("frames 3");
+		Run("load WaywardMainMenu", "movie LevelButton 3", "frames 3");
 		Assert.Equal("1-3", Application.loadedLevelName);
 	}
 
