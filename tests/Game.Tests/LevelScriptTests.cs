@@ -178,6 +178,9 @@ public class LevelScriptTests : TestHost
 		Assert.Equal(new[] { false, true, true }, DormantTentacles());
 		DropBottles(1, 2);
 		Assert.Equal(new[] { true, true, false }, DormantTentacles());
+		// Each scare moves a skull from the butler meter to the ghost meter.
+		HUDBehaviour hud = GameManager.instance.GetComponent<HUDBehaviour>();
+		Assert.Equal(new[] { 2, 4 }, new[] { hud.HighlightedSkulls, hud.HighlightedButlerSkulls });
 		Run("seconds 4");
 		Assert.Equal(GameObject.Find("Slot2").transform.position, GameObject.Find("reflectingobject2").transform.position);
 		DropBottles(3, 6);
