@@ -90,9 +90,10 @@ namespace ManagedSteam
 		public LocalSteam(uint appID)
 		{
 			m_appID = appID;
-			if (File.Exists(StoreFile))
+			string storeFile = StoreFile;
+			if (File.Exists(storeFile))
 			{
-				foreach (string line in File.ReadAllLines(StoreFile))
+				foreach (string line in File.ReadAllLines(storeFile))
 				{
 					string[] f = line.Split('\t');
 					if (f[0] == "achievement")
