@@ -79,7 +79,7 @@ public class FloatingTextManager : MonoBehaviour
 	
 	void FixedUpdate()
 	{
-		for (int i = 0; i < m_activeFloatingTextboxes.Count; i++)
+		for (int i = m_activeFloatingTextboxes.Count - 1; i >= 0; i--)
 		{
 			FloatingTextBox box = m_activeFloatingTextboxes[i];
 			if (box == null)

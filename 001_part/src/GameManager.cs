@@ -136,9 +136,10 @@ public sealed class GameManager : MonoBehaviour
 
     void SetSavedPreferencesOnLaunch()
     {
-        // On a later launch with no saved resolution, the string is empty. StringToResolution then
-        // falls back to Screen.resolutions[0], and the setter saves that value.
-        _screenresolution = StringToResolution(getProfileDataString(SAVESETTINGS.SCREENRESOLUTIONKEY));
+        // A resolution is applied only once the player has saved one; with none the display is
+        // left as it is.
+        if (ProfileHasKey(SAVESETTINGS.SCREENRESOLUTIONKEY))
+            _screenresolution = StringToResolution(getProfileDataString(SAVESETTINGS.SCREENRESOLUTIONKEY));
         _fullScreen = getProfileDataBool(SAVESETTINGS.FULLSCREENTOGGLEKEY);
         MUSIC_VOLUME = getProfileDataFloat(SAVESETTINGS.MUSICVOLUMEKEY);
         SOUND_VOLUME = getProfileDataFloat(SAVESETTINGS.SFXVOLUMEKEY);
@@ -224,6 +225,7 @@ public sealed class GameManager : MonoBehaviour
                 PlayBGMusic();
                 break;
             case "LogoScene":
+            case "bootscene":
                 GameState = WMState.Logos;
                 currentLevel[0] = 0;
                 currentLevel[1] = 0;
@@ -667,7 +669,7 @@ public sealed class GameManager : MonoBehaviour
 
         if(toggle)
         {
-            transform.Find("MusicSourceChannel").GetComponent<AudioSource>().volume = 1.0f;
+            transform.Find("MusicSourceChannel").GetComponent<AudioSource>().volume = MUSIC_VOLUME;
         }
         else
         {
@@ -939,11 +941,11 @@ public sealed class GameManager : MonoBehaviour
 
     public void ResetProgress()
     {
-		// The bounds here, 5 worlds, 5 levels and 7 goals, cover every key shape written by this
-		// loop. A key is only cleared if it matches this exact string format.
+		// The bounds here, 5 worlds, 5 levels (7 in world 5) and 7 goals, cover every key shape written
+		// by this loop. A key is only cleared if it matches this exact string format.
 		for(int x = 1; x <= 5; x ++)
 		{
-			for(int y = 1; y <= 5; y ++)
+			for(int y = 1; y <= ((x == 5) ? 7 : 5); y ++)
 			{
 				for(int z = 1 ; z <= 7; z ++)
 				{

@@ -579,7 +579,7 @@ public class HUDBehaviour : MonoBehaviour
 		}
 
 		public void PlayFinalScareAnimation() {
-			string animationName = UnityEngine.Random.Range(1, 2) >= 2 ? "reveal" : "singing";
+			string animationName = UnityEngine.Random.Range(1, 3) >= 2 ? "reveal" : "singing";
 			skullObject.GetComponent<SkullScript>().PlayLoopAnimation(animationName);
 		}
 	}
@@ -649,8 +649,8 @@ public class HUDBehaviour : MonoBehaviour
 				Color temp = GUI.color;
 				// The final skull's button is drawn fully transparent, so only the texture drawn
 				// after it is visible. The colour is restored before that texture is drawn.
-				GUI.color = new Color(0, 0, 0, 0);
 				if (!hasClickedSkullButton) {
+					GUI.color = new Color(0, 0, 0, 0);
 					if (isEnabled
 					    && !hasClickedSkullButton
 					    && !GameManager.instance.isTextBoxActive

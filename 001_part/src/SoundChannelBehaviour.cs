@@ -106,7 +106,8 @@ public class SoundChannelBehaviour : MonoBehaviour {
         if (source == null)
             source = transform.gameObject.GetComponent<AudioSource>();
 
-        if (!source.isPlaying)
+        // A paused clip is stopped too; only a channel with no clip has nothing to stop.
+        if (source.clip == null)
             return;
 
         source.Stop();
@@ -124,7 +125,7 @@ public class SoundChannelBehaviour : MonoBehaviour {
 
     public void FadeIn()
     {
-        transform.gameObject.GetComponent<AudioSource>().volume = 1.0f;
+        transform.gameObject.GetComponent<AudioSource>().volume = _MusicSource ? GameManager.instance.MUSIC_VOLUME : GameManager.instance.SOUND_VOLUME;
     }
 
     void Update()

@@ -52,7 +52,7 @@ public class TextBox : MonoBehaviour {
 				line = line.Remove(i,1);
 				
 				// A '/' right after '[' marks a closing tag.
-				if(line[i] != '/')
+				if(i >= line.Length || line[i] != '/')
 					start = true;
 				else
 					start = false;

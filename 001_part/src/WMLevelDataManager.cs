@@ -81,12 +81,12 @@ public static class WMLevelDataManager
         // or a later one. A furthest level in an earlier world is left unchanged.
         if (furthest.world >= level.world)
         {
-            furthest.world = level.world;
-
-            if (furthest.level >= level.level)
+            if (furthest.world > level.world || furthest.level >= level.level)
             {
                 // This moves the furthest level back to the level before the one being locked. For
-                // example, locking 2-3 while the furthest is 2-4 makes the furthest 2-2.
+                // example, locking 2-3 while the furthest is 3-2 makes the furthest 2-2, and locking
+                // 2-1 makes it 1-5.
+                furthest.world = (level.level > 1) ? level.world : (level.world - 1);
                 furthest.level = (level.level > 1) ? (level.level - 1) : 5;
             }
             SetFurthestLevelPlayed(furthest);

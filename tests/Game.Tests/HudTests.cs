@@ -175,6 +175,18 @@ public class HudTests : TestHost
 		Assert.Equal(new[] { 1, 2 }, GameManager.instance.currentLevel);
 	}
 
+	/// <summary>Issue 23 find 26: once the final skull is clicked, the HUD leaves the GUI colour for the captions.</summary>
+	[Fact]
+	public void M19_ClickedFinalSkullLeavesCaptionsTheirColour()
+	{
+		SixSkulls();
+		Run(FinalSkull, "frames 3");
+		Assert.Equal(HUDBehaviour.WMSkullHUDState.centerskullbutton, GameManager.instance.GetComponent<HUDBehaviour>().ghostmeterstate);
+		GUI.color = Color.white;
+		Run("frames 1");
+		Assert.Equal(Color.white, GUI.color);
+	}
+
 	[Fact]
 	public void M20_CaptionFloatsOverCharacterForItsTime()
 	{

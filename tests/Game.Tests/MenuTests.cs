@@ -135,6 +135,20 @@ public class MenuTests : TestHost
 		Assert.Equal(0, PlayerPrefs.GetInt("_UNLOCKED_LEVEL_2-1"));
 	}
 
+	/// <summary>Issue 23 finds 22 and 34: locking a level leaves the furthest level on the one before it.</summary>
+	[Fact]
+	public void M09_LockingALevelLeavesTheFurthestOnTheLevelBefore()
+	{
+		OpenMenu();
+		Run("movie SFIn_UnlockAllLevels");
+		WMLevelDataManager.Lock(new WMLevel(3, 3));
+		Assert.Equal("3-2", PlayerPrefs.GetString("_FURTHESTLEVELUNLOCKED_"));
+		WMLevelDataManager.Lock(new WMLevel(2, 4));
+		Assert.Equal("2-3", PlayerPrefs.GetString("_FURTHESTLEVELUNLOCKED_"));
+		WMLevelDataManager.Lock(new WMLevel(2, 1));
+		Assert.Equal("1-5", PlayerPrefs.GetString("_FURTHESTLEVELUNLOCKED_"));
+	}
+
 	/// <summary>Issue 11 item 6: locking all levels clears the achievements the level files name.</summary>
 	[Fact]
 	public void M09_LockAllLevelsClearsEveryAchievement()

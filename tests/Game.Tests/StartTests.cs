@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The program's start and frame: splash screens, game manager, scene switching, sound, quit, text files.
@@ -55,6 +56,18 @@ public class StartTests : TestHost
 		Assert.Equal(0.25f, gm.SOUND_VOLUME);
 	}
 
+	/// <summary>Issue 23 find 25: a later launch with no saved resolution keeps the display.</summary>
+	[Fact]
+	public void M02_SecondLaunchWithNoSavedResolutionKeepsTheDisplay()
+	{
+		Menu();
+		Run("quit");
+		Start(1280, 800);
+		Menu();
+		Assert.Equal(1280, Screen.width);
+		Assert.False(PlayerPrefs.HasKey("_SCREEN_RESOLUTION_"));
+	}
+
 	[Fact]
 	public void M03_LevelLoadsThroughLoadingSceneWithItsStateAndMusic()
 	{
@@ -68,6 +81,16 @@ public class StartTests : TestHost
 		Assert.Equal(GameManager.WMState.Playing, gm.GameState);
 		Assert.Equal(new[] { 2, 2 }, gm.currentLevel);
 		Assert.Equal("BGM_World2", gm.GetSoundChannelClip("MusicSourceChannel"));
+	}
+
+	/// <summary>Issue 22 find 4: a manager that starts in the boot scene goes on to the main menu.</summary>
+	[Fact]
+	public void M03_BootSceneOpensTheMainMenu()
+	{
+		Player.RegisterScene("bootscene", () => Object.Instantiate(Resources.Load("Prefabs/GameManager")));
+		Run("load bootscene", "frames 2");
+		Assert.Equal("WaywardMainMenu", Application.loadedLevelName);
+		Assert.Equal(GameManager.WMState.MainMenu, GameManager.instance.GameState);
 	}
 
 	[Fact]
@@ -103,6 +126,35 @@ public class StartTests : TestHost
 
 		Run("load 1-1", "seconds 8", "click 1000 740", "frames 1", "movie SFIn_GoToMainMenu", "seconds 3", "movie SFIn_ButtonClicked", "seconds 1.1");
 		Assert.Equal(32, gm.m_UnusedSoundChannels.Count);
+	}
+
+	/// <summary>Issue 22 find 14: a clip stopped while paused stays stopped on resume and its channel is free.</summary>
+	[Fact]
+	public void M04_ClipStoppedWhilePausedStaysStoppedAndFreesItsChannel()
+	{
+		Run("load 1-1", "seconds 8");
+		GameManager gm = GameManager.instance;
+		gm.PlayClip("Interface/CLICK_01");
+		Run("click 1000 740", "frames 1");
+		gm.CullSoundChannels();
+		Run("movie SFIn_Unpause");
+		Assert.Equal("", gm.GetSoundChannelClip("MusicSourceChannel"));
+		Assert.Equal("", gm.GetSoundChannelClip("SFXChannel1"));
+		Run("seconds 1.1");
+		Assert.Equal(32, gm.m_UnusedSoundChannels.Count);
+	}
+
+	/// <summary>Issue 23 find 38: music faded in comes back at the player's volume.</summary>
+	[Fact]
+	public void M04_MusicFadesInAtTheChosenVolume()
+	{
+		GameManager gm = Menu();
+		Run("movie SFIn_SetMusicVolume 0.5");
+		gm.FadeMusic(false);
+		gm.FadeMusic(true);
+		Assert.Equal(0.5f, Channel(gm, "MusicSourceChannel").volume);
+		gm.transform.Find("MusicSourceChannel").GetComponent<SoundChannelBehaviour>().FadeIn();
+		Assert.Equal(0.5f, Channel(gm, "MusicSourceChannel").volume);
 	}
 
 	[Fact]
