@@ -68,10 +68,9 @@ public class CharacterExitBehaviour : ItemBehaviour
                 case "character":
                     // Remove returns false for a name that is not present or was removed earlier.
                     bool removed = levelCharacters.Remove(collider.name);
-                    // Close only after every tracked character has gone, and only when this exit
-                    // was for a name that was no longer tracked, which means a character leaving
-                    // after everyone has already exited. The close waits one second.
-                    if (levelCharacters.Count == 0 && isOpen && !removed && !hasClosed)
+                    // Close once the last tracked character has gone, on that character's exit.
+                    // The close waits one second.
+                    if (levelCharacters.Count == 0 && isOpen && removed && !hasClosed)
                     {
                         hasClosed = true;
                         Invoke("Close", 1.0f);

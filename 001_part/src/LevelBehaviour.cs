@@ -405,7 +405,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		{
 			// Excluded characters are unfrozen rather than left as they were, so this call also
 			// releases them.
-			if (System.Array.Exists(excludedObjects, element => element == character.Value.gameObject) == false && character.Value != null)
+			if (character.Value != null && System.Array.Exists(excludedObjects, element => element == character.Value.gameObject) == false)
 			{
 				character.Value.FROZEN = true; 
 				character.Value.GetComponent<Seeker>().FROZEN = true;
@@ -425,11 +425,10 @@ public abstract class LevelBehaviour : MonoBehaviour {
 				{
 					item.FROZEN = true; 
 				}
-					
-			}
-			else
-			{
-				item.FROZEN = false;
+				else
+				{
+					item.FROZEN = false;
+				}
 			}
 		}
 	}
@@ -507,7 +506,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 			// dropped here.
 			if (pausingObjects[i] == null)
 			{
-				pausingObjects.RemoveAt(i);
+				pausingObjects.RemoveAt(i--);
 			}
 		}
 		
@@ -523,7 +522,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		{
 			if (pausingObjects[i] == null)
 			{
-				pausingObjects.RemoveAt(i);
+				pausingObjects.RemoveAt(i--);
 			}
 		}
 		// The game counts as paused while at least one live object holds the gesture lock.

@@ -22,7 +22,8 @@ using Vectrosity;
     {
       if ((UnityEngine.Object) target == (UnityEngine.Object) null)
       {
-        this._machine.popState();
+        // No target, no line: the state only holds for its last second, then pops.
+        this.lineDrawn = true;
       }
       else
       {
@@ -50,7 +51,6 @@ using Vectrosity;
 
     public override void update(float deltaTime)
     {
-      this._machine.popState();
       if (this.lineDrawn)
       {
         if ((double) Time.time - (double) this.starttime < 1.0)

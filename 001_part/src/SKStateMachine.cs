@@ -27,12 +27,13 @@ public class SKStateMachine<T>
 	}
 
     /// <summary>
-    /// Unlike the other constructor, this one does not put the initial state in the queue.
+    /// Like the other constructor, this one puts the initial state in the queue.
     /// </summary>
     public SKStateMachine(T context, Type initialState)
     {
         this.context = context;
         _currentState = getOrCreate(initialState);
+        queue.Add(_currentState);
         _currentState.begin();
     }
 
@@ -117,11 +118,11 @@ public class SKStateMachine<T>
 
         if ((context as CharacterBehaviour).traceStateChanges)
             Debug.Log((context as MonoBehaviour).name + " interrupting state to: <b>" + _currentState + "</b>");
-        _currentState.begin();
 
         // The rest of the queue is kept. The previous state sits behind this one and gets begin
         // called again when this one pops.
         queue.Insert(0, _currentState);
+        _currentState.begin();
 
         GameEventManager.TriggerCharStateChanged(context as CharacterBehaviour);
     }
@@ -179,8 +180,8 @@ public class SKStateMachine<T>
             _currentState.end();
 
         _currentState = getOrCreate(newType, parameters);
-        _currentState.begin();
         queue.Insert(0, _currentState);
+        _currentState.begin();
     }
 
     public bool canChangeState
@@ -208,7 +209,7 @@ public class SKStateMachine<T>
 
     /// <summary>
     /// Ends the current state and begins the next one. If the queue is empty it falls back to a
-    /// default IdleState that is not put in the queue.
+    /// default IdleState, queued like any other.
     /// </summary>
     public void popState()
     {
@@ -227,6 +228,7 @@ public class SKStateMachine<T>
         {
             // create state that shouldn't do anything
             _currentState = getOrCreate(typeof(IdleState));
+            queue.Add(_currentState);
             _currentState.begin();
         }
 

@@ -90,12 +90,12 @@ public sealed class Sequencer : MonoBehaviour {
             // that pending entry.
             if (correctCharacter && correctState && idx == 0)
             {
-                m_sequenceQueue.RemoveAt(0);
+                m_sequenceQueue.RemoveAt(idx--);
                 shouldSwitchSequence = true;                
             }
             else if(correctCharacter && correctState && idx != 0)
             {
-                m_sequenceQueue.RemoveAt(idx);
+                m_sequenceQueue.RemoveAt(idx--);
             }
         }
         

@@ -176,6 +176,15 @@ public class HudTests : TestHost
 	}
 
 	[Fact]
+	public void M19_LastCharacterOutShutsTheExitDoor()
+	{
+		Run("place 1-2 Actors/Maid 5 0 5", "place 1-2 Items/CharacterExit 10 0 1", "load 1-2", "seconds 4");
+		GameManager.instance.level.ShowOutroTextBoxes();
+
+		Assert.Contains("characterexit plays closed", Printed("seconds 9"));
+	}
+
+	[Fact]
 	public void M20_CaptionFloatsOverCharacterForItsTime()
 	{
 		// The shipped MaidEnglish.txt holds her captions.

@@ -80,7 +80,7 @@ public class ItemTests : TestHost
 	[Fact]
 	public void P08_ChargingGoonMakesFlappingObjectMatadorSpin()
 	{
-		Run("place 1-2 Items/FlappingObject 5 0 6", "place 1-2 Actors/Goon 5 0 2", "load 1-2", "seconds 3", "tap FlappingObject", "seconds 4");
+		Run("place 1-2 Items/FlappingObject 5 0 6", "place 1-2 Actors/Goon 5 0 2", "load 1-2", "seconds 3", "tap FlappingObject", "seconds 6");
 
 		Assert.Equal("IdleState", Find<GoonBehaviour>("Goon").GetState());
 		Assert.True(GameObject.Find("FlappingObject/flappingobjectcoathanger").GetComponent<Animation>().IsPlaying("matadorspin"));

@@ -92,7 +92,7 @@ public class LevelScriptTests : TestHost
 			"place 1-3 Items/FlimsyWall 9 0 6 WallCenter", "place 1-3 Items/CharacterExit 14 0 8 GoonOptionalExit", "load 1-3", "seconds 4");
 		CharacterBehaviour goon = Find<CharacterBehaviour>("Goon");
 
-		Run("tap FlappingObject", "seconds 10");
+		Run("tap FlappingObject", "seconds 13");
 
 		Assert.True(Earned("ACH_1-3_MAID_SEES_GOON"));
 		Assert.Equal("FinalScaredState", goon.GetState());

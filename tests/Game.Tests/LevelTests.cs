@@ -135,6 +135,48 @@ public class LevelTests : TestHost
 	}
 
 	[Fact]
+	public void P04_SequenceLeavesItsOwnItemsUnfrozen()
+	{
+		// Dad spills the drink; the Girl's refill sequence holds her and the drink table, and freezes the rest.
+		Play("Actors/Dad 5 0 5", "Items/DrinkTable 5 0 7", "Actors/Girl 10 0 2", "Items/Punchbowl 9 0 7", "Items/CharacterExit 10 0 1");
+		Run("tap DrinkTable");
+		RunUntil(() => Find<CharacterBehaviour>("Girl").GetState() == "MovingToState", 3f);
+
+		Assert.True(Find<ItemBehaviour>("Punchbowl").FROZEN);
+		Assert.False(Find<ItemBehaviour>("DrinkTable").FROZEN);
+	}
+
+	[Fact]
+	public void P04_TwoSequencesAwaitingOneStateEndTogether()
+	{
+		Play("Actors/Mom 4 0 4", "Actors/Maid 8 0 4");
+		CharacterBehaviour mom = Find<CharacterBehaviour>("Mom");
+		Level.sequencer.StartSequence("Mom", "TimedLoopState", new[] { mom.gameObject });
+		Level.sequencer.StartSequence("Mom", "TimedLoopState", new[] { mom.gameObject });
+
+		mom._machine.changeState<TimedLoopState>("KO", "_KO", 1f);
+
+		Assert.False(Find<CharacterBehaviour>("Maid").FROZEN || Level.isPaused());
+	}
+
+	[Fact]
+	public void P04_GesturesUnlockPastDestroyedHolders()
+	{
+		Play("Items/Bumper 4 0 4 A", "Items/Bumper 8 0 4 B");
+		Level.lockGestures(GameObject.Find("A"));
+		Level.lockGestures(GameObject.Find("B"));
+		UnityEngine.Object.Destroy(GameObject.Find("A"));
+		UnityEngine.Object.Destroy(GameObject.Find("B"));
+		Run("frames 1");
+		bool unlocked = false;
+		GameEventManager.GesturesUnlocked += () => unlocked = true;
+
+		Level.unlockGestures(Level.gameObject);
+
+		Assert.True(unlocked);
+	}
+
+	[Fact]
 	public void P05_QueuedStatesRunAndCharacterWalksRoundBlockedCell()
 	{
 		Play("Actors/Butler 4 0 4", "Items/Bumper 6 0 4 Block");
@@ -151,6 +193,45 @@ public class LevelTests : TestHost
 		Assert.Equal(new[] { "TurnState", "MovingToState", "TimedLoopState", "IdleState" }, StatesOf(log, "Butler"));
 		Assert.True(nearest >= 1f);
 		Assert.Equal(target, butler.transform.position);
+	}
+
+	[Fact]
+	public void P05_FallbackIdlePopsAndSelfPoppingInterruptResumesTheQueue()
+	{
+		Play("Actors/Butler 4 0 4");
+		CharacterBehaviour butler = Find<CharacterBehaviour>("Butler");
+		// The queue runs out into the idle fallback, which pops like any state.
+		butler._machine.changeState<TimedLoopState>("KO", "_KO", 0.5f);
+		Run("seconds 1");
+		butler._machine.popState();
+		Assert.Equal("IdleState", butler.GetState());
+
+		// A state that pops as it begins hands back to the state it interrupted, the queue intact.
+		butler._machine.changeState<TimedLoopState>("KO", "_KO", 1f);
+		butler._machine.AddToQueue<TurnState>(new Vector3(8f, 0f, 4f));
+		butler._machine.InterruptState<ReturnToAnchorState>();
+		Assert.Equal("TimedLoopState", butler.GetState());
+		Assert.Equal(2, butler._machine.GetSizeofStateQueue());
+	}
+
+	[Fact]
+	public void P05_LookingAtStateDrawsItsSightLineThenPops()
+	{
+		Play("Actors/Butler 4 0 4", "Items/Bumper 4 0 8", "Items/Bumper 8 0 8 Gone");
+		CharacterBehaviour butler = Find<CharacterBehaviour>("Butler");
+		GameObject gone = GameObject.Find("Gone");
+		UnityEngine.Object.Destroy(gone);
+		Run("frames 1");
+		List<Tuple<string, string, float>> log = RecordStates();
+
+		butler._machine.changeState<LookingAtState>(GameObject.Find("Bumper"));
+		butler._machine.AddToQueue<LookingAtState>(gone);
+		RunUntil(() => butler.GetState() == "IdleState", 5f);
+
+		// The line grows a point each 0.1 s up to the bumper, stays a second, then the state pops; a destroyed target gets no line, only the second.
+		Assert.Equal(new[] { "LookingAtState", "LookingAtState", "IdleState" }, StatesOf(log, "Butler"));
+		Assert.InRange(log[1].Item3 - log[0].Item3, 1.4f, 1.6f);
+		Assert.InRange(log[2].Item3 - log[1].Item3, 1f, 1.05f);
 	}
 
 	[Fact]
