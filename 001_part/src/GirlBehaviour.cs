@@ -78,6 +78,7 @@ public class GirlBehaviour : CharacterBehaviour {
 	}
 	
 	private void HandleBunnyPinnedOrInPunchEvent(ItemBehaviour item){
+		inIdleLoop = false;
 		GameManager.instance.level.lockGestures(item.gameObject,true);
 		DisplayFloatingText("FT_BUNNY_IN_DANGER");
 		_machine.changeState<SurprisedState>();

@@ -15,7 +15,7 @@ using UnityEngine;
     public override void begin()
     {
       this.girl = this._machine.context as GirlBehaviour;
-      this.exitDir = this.girl.outerAnchor - this.girl.transform.position;
+      this.exitDir = (this.girl.outerAnchor - this.girl.transform.position).normalized;
       this.girl.transform.LookAt(this.girl.outerAnchor);
     }
 
@@ -31,8 +31,7 @@ using UnityEngine;
       }
       else
       {
-        // exitDir is not normalized, so pace scales with the starting distance. From 4 units away
-        // at speed 1, she covers 4 units per second.
+        // exitDir is normalized, so she walks at her own speed.
         this.girl.transform.Translate(this.exitDir * step, Space.World);
       }
     }

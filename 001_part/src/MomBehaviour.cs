@@ -18,8 +18,8 @@ public class MomBehaviour : CharacterBehaviour
     /// </summary>
     public MomState state;
     /// <summary>
-    /// Set once a spank walk is queued and cleared in SpankKid, so further collisions cannot queue
-    /// a second spank meanwhile.
+    /// Set once a spank walk is queued and cleared in SpankKid, or by a reaction that replaces the
+    /// walk, so further collisions cannot queue a second spank meanwhile.
     /// </summary>
     bool b_movingToSpank=false; 
     // Use this for initialization
@@ -124,6 +124,7 @@ public class MomBehaviour : CharacterBehaviour
     public override void GetHitByArrow()
     {
         inIdleLoop=false;
+        b_movingToSpank=false;
         GrandpaBehaviour grandpa = GameManager.instance.level.levelcharacters["Grandpa"] as GrandpaBehaviour;
         // Without Grandpa there is nobody to blame, so she falls back to the default arrow
         // reaction.
@@ -190,6 +191,7 @@ public class MomBehaviour : CharacterBehaviour
             && !BuildGraph.instance.AreNeighbors(this.gameObject, item.gameObject, 0))
         {
             inIdleLoop=false;
+            b_movingToSpank=false;
             DisplayFloatingText("FT_BOTTLE_CRASH_NEAR");
             _machine.changeState<MomScreamState>();
             ToggleAllDressesClickable(true);
@@ -199,6 +201,7 @@ public class MomBehaviour : CharacterBehaviour
     public override void GetHitByBottle(Vector3 hitSpot)
     {
         MakeMomMessy();
+        GameEventManager.TriggerCharGotHitByBottle(this);
     }
 
     public override void GetHitByCart()
@@ -264,6 +267,7 @@ public class MomBehaviour : CharacterBehaviour
 	public void MakeMomMessy()
 	{
 		inIdleLoop=false;
+		b_movingToSpank=false;
 		// This only goes from clean to messy, so a call while already messy still re-queues the
 		// whole vanity sequence.
 		if (this.state == MomState.clean) {
@@ -304,6 +308,7 @@ public class MomBehaviour : CharacterBehaviour
 				transform.LookAt(anchor.transform.position - anchor.transform.forward);
 				ToggleAllDressesClickable(true);
 				SpawnFloatingSkull(HUDBehaviour.HUDSkullType.normal);
+				GameEventManager.TriggerActorScared(gameObject, HUDBehaviour.HUDSkullType.normal);
             }
 		);
 		_machine.AddToQueue<MomScreamState> ();

@@ -90,11 +90,9 @@ public class TwinBehaviour : CharacterBehaviour
 		float closestBarrelSqrDist = 
 			barrelList.Min ( barrel => (barrel.transform.position - transform.position).sqrMagnitude * (barrel.GetComponent<CandyBarrelBehaviour>().Level == 1 ? 1 : 500));
 
-		// This compares the raw squared distance, without the level weight, against the weighted
-		// minimum. The two only agree when the winning barrel is level 1 or its weighted score
-		// still lands within 0.01, so First can throw if no barrel matches.
+		// The barrel whose weighted score is the minimum.
 		GameObject go 			= barrelList.First(barrel =>  
-								  Mathf.Abs((barrel.transform.position - transform.position).sqrMagnitude - closestBarrelSqrDist) < 0.01f);
+								  Mathf.Abs((barrel.transform.position - transform.position).sqrMagnitude * (barrel.GetComponent<CandyBarrelBehaviour>().Level == 1 ? 1 : 500) - closestBarrelSqrDist) < 0.01f);
 
 		targetCandyBarrel 		= go.GetComponent<CandyBarrelBehaviour>();
 

@@ -46,7 +46,7 @@ public class TwinPukeState : SKState<CharacterBehaviour>
 	public override void end()
 	{
     	// Clears the EatCandy animator bool before the barrel replays usedout under the same
-    	// attachment rule.
+    	// attachment rule, then frees the barrel.
     	_machine.context.GetComponent<Animator>().SetBool( "EatCandy", false );
 		TwinBehaviour twin = _machine.context as TwinBehaviour;
         if (twin.attachedToTwin)
@@ -60,5 +60,6 @@ public class TwinPukeState : SKState<CharacterBehaviour>
         {
             twin.targetCandyBarrel.PlayAnimation("usedout", -1.0f, true, 1.0f);
         }
+        twin.targetCandyBarrel.b_isBeingUsed = false;
     }
 }

@@ -128,6 +128,33 @@ public class ItemTests : TestHost
 	}
 
 	[Fact]
+	public void P11_GirlFollowingDadLeavesHimForThePinnedBunny()
+	{
+		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/DrinkTable 5 0 7", "place 1-2 Actors/Girl 8 0 3", "place 1-2 Items/CharacterExit 10 0 1",
+			"place 1-2 Items/Bumper 11 0 3", "place 1-2 Items/MovingCart 11 0 4", "place 1-2 Items/Bunny 11 0 6", "set 1-2 Girl attachedCharacter Dad",
+			"load 1-2", "seconds 4");
+
+		// The bumper rolls the cart onto the bunny and pins it.
+		Run("tap Bumper", "seconds 10");
+
+		Assert.Equal(BunnyBehaviour.BunnyState.holding, Find<BunnyBehaviour>("Bunny").state);
+	}
+
+	[Fact]
+	public void P11_GirlLeavingTheRoomStopsAtHerOuterAnchor()
+	{
+		Run("place 1-2 Actors/Girl 8 0 3", "place 1-2 Items/CharacterExit 10 0 1", "load 1-2", "seconds 4");
+		GirlBehaviour girl = Find<GirlBehaviour>("Girl");
+		girl.outerAnchor = new Vector3(8, 0, 7); // the inspector's, for a girl who does not start off screen
+
+		girl._machine.changeState<GirlExitRoom>();
+		Run("seconds 3");
+
+		Assert.Equal(new Vector3(8, 0, 7), girl.transform.position);
+		Assert.Equal("IdleState", girl.GetState());
+	}
+
+	[Fact]
 	public void P12_DollVomitMakesMomMessyShePrimpsCleanAndTriesOnTheMessedDress()
 	{
 		// The doll vomits on Mom at her vanity and on the dress beside it.
@@ -148,6 +175,23 @@ public class ItemTests : TestHost
 	}
 
 	[Fact]
+	public void P12_MomSpanksTheTrappedBratAgainAfterABottleBreakCutHerWalkToHimShort()
+	{
+		// The armed trap catches the Brat on his way to his hole; Mom walks by him to the dress.
+		Run("place 1-2 Actors/Mom 12 0 6", "place 1-2 Items/Vanity 12 0 6", "place 1-2 Items/Dress 2 0 5", "place 1-2 Actors/Brat 7 0 3",
+			"place 1-2 Items/HidingHole 7 0 8", "place 1-2 Items/MouseTrap 7 0 6", "set 1-2 MouseTrap state active", "place 1-2 Items/FallingBottle 9 3 8",
+			"load 1-2", "seconds 10");
+		int spanked = 0;
+		GameEventManager.CharacterSpankedEvent += character => spanked++;
+
+		Run("tap Dress", "seconds 2", "tap FallingBottle", "seconds 15");
+		Assert.Equal(0, spanked);
+		Run("tap Dress", "seconds 5");
+
+		Assert.Equal(1, spanked);
+	}
+
+	[Fact]
 	public void P13_TwinsEatPoisonedCandyPukeFightThenSitOrPullTheSwitch()
 	{
 		// The bottle poisons the barrel; on the way back to her stool the pink twin comes by the glove's lever.
@@ -165,6 +209,28 @@ public class ItemTests : TestHost
 		Assert.Equal(new[] { "TwinFollowState", "TwinLeadState", "TwinEatState", "TwinPukeState", "TwinFightingState", "TwinSittingState" },
 			blue.Select(s => s.Split(' ')[0]).Where(s => s.StartsWith("Twin")).Distinct());
 		Assert.True(Find<GloveBehaviour>("Glove").isPunching);
+	}
+
+	[Fact]
+	public void P13_PukingTwinsLeaveTheCandyBarrelFree()
+	{
+		Run("place 1-2 Actors/Twin 10 0 3 Pinktwin", "place 1-2 Actors/Twin 11 0 3 Bluetwin", "place 1-2 Items/CandyBarrel 10 0 8", "place 1-2 Items/FallingBottle 10 3 8",
+			"place 1-2 Items/Stool 2 0 2 PinkStool", "place 1-2 Items/Stool 4 0 2 BlueStool", "load 1-2");
+
+		Run("seconds 4", "tap FallingBottle", "seconds 16");
+
+		Assert.False(Find<CandyBarrelBehaviour>("CandyBarrel").b_isBeingUsed);
+	}
+
+	[Fact]
+	public void P13_TwinsEatFromTheirOnlyCandyBarrelOfLevelTwo()
+	{
+		Run("place 1-2 Actors/Twin 10 0 3 Pinktwin", "place 1-2 Actors/Twin 11 0 3 Bluetwin", "place 1-2 Items/CandyBarrel 10 0 8",
+			"place 1-2 Items/Stool 2 0 2 PinkStool", "place 1-2 Items/Stool 4 0 2 BlueStool", "set 1-2 CandyBarrel Level 2", "load 1-2");
+
+		Run("seconds 10");
+
+		Assert.Equal("TwinEatState", Find<TwinBehaviour>("Pinktwin").GetState());
 	}
 
 	[Fact]

@@ -37,6 +37,18 @@ public class LevelScriptTests : TestHost
 	}
 
 	/// <summary>
+	/// Six dress scares: each bottle in turn falls on the dress and messes it, Mom is called to try it on; then the
+	/// seconds she takes.
+	/// </summary>
+	private void DressScares(int seconds)
+	{
+		for (int i = 1; i <= 6; i++)
+		{
+			Run("tap B" + i, "seconds 1", "tap Dress", "seconds " + seconds);
+		}
+	}
+
+	/// <summary>
 	/// Which of the 5-7 tentacles sleep: moving, slamming, shooting.
 	/// </summary>
 	private static bool[] DormantTentacles()
@@ -161,12 +173,30 @@ public class LevelScriptTests : TestHost
 		Run("place 2-2 Actors/Mom 8 0 9", "place 2-2 Items/Dress 8 0 8");
 		PlaceBottles("2-2", "8 3 7.5");
 		Run("load 2-2", "seconds 4");
-		for (int i = 1; i <= 6; i++)
-		{
-			Run("tap B" + i, "seconds 1", "tap Dress", "seconds 11");
-		}
+		DressScares(11);
 		ClickFinalSkull();
 		Assert.True(Earned("ACH_2-2_ONLY_DRESS_SCARES"));
+	}
+
+	[Fact]
+	public void P22_Level2_2DressScaresCountAlsoWhenMomCleansUpAtHerVanity()
+	{
+		Run("place 2-2 Actors/Mom 12 0 9", "place 2-2 Items/Vanity 12 0 9", "place 2-2 Items/Dress 8 0 8");
+		PlaceBottles("2-2", "8 3 7.5");
+		Run("load 2-2", "seconds 4");
+		DressScares(19);
+		ClickFinalSkull();
+		Assert.True(Earned("ACH_2-2_ONLY_DRESS_SCARES"));
+	}
+
+	[Fact]
+	public void P22_Level2_2TwoBottlesOnMomEarnBottleRain()
+	{
+		Run("place 2-2 Actors/Mom 12 0 4");
+		PlaceBottles("2-2", "12 3 4");
+		Run("load 2-2", "seconds 4");
+		DropBottles(1, 2);
+		Assert.True(Earned("ACH_2-2_BOTTLES_ON_MOM"));
 	}
 
 	[Fact]
