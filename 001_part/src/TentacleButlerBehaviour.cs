@@ -178,7 +178,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
         {
             return;
         }
-        if (b_recoveringFromPunch)
+        if (b_recoveringFromPunch && currentTentacle < this.tentacles.Length)
 		{
 			this.m_timer.Update();
             // After one second of recovery the current tentacle flicks and the screen unfolds

@@ -143,8 +143,8 @@ public class TentacleMovingBehaviour : ItemBehaviour
     private void TakeDamage()
     {
         GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit", false);
-        animator.SetTrigger("Hit");
         butler.GetHurt();
         GoDormant();
+        animator.SetTrigger("Hit");
     }
 }

@@ -103,6 +103,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
         GameObject spineClone = GameManager.instance.level.SpawnItem("Spine", spawnPosition, "Spine");
         spineClone.transform.LookAt(target);
         state = ShootingTentacleState.waitingcooldown;
+        m_stopwatch.Start(false);
         // Random.Range(1, 2) with ints always returns 1.
         GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Shoot_"+UnityEngine.Random.Range(1, 2) ,false);
         GameEventManager.TriggerTentacleShootEvent(this);
@@ -197,9 +198,9 @@ public class TentacleShootingBehaviour : ItemBehaviour
     private void TakeDamage()
     {
         GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit", false);
-        animator.SetTrigger("Hit");
         butler.GetHurt();
         GoDormant();
+        animator.SetTrigger("Hit");
 
     }
 	/// <summary>

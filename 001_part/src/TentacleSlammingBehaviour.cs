@@ -113,7 +113,8 @@ public class TentacleSlammingBehaviour : ItemBehaviour
         if(summonCircle != null)
           summonCircle.ParentTentacleReadyToSlam();
         
-        GoToAnchor();
+        if(state != SlammingTentacleState.trapped)
+          GoToAnchor();
       }
       break;
     case SlammingTentacleState.returningFromSlam:
@@ -304,6 +305,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
     state = SlammingTentacleState.dormant;
     m_stopwatch.Stop();
     m_stopwatch.Reset();
+    CancelInvoke("Rise");
     if(summonCircle != null)
       summonCircle.Die();
     

@@ -100,8 +100,8 @@ public class TikiBehaviour : ItemBehaviour {
   
   public void GetHitByFlamingArrow() 
   {
-    // Hits while spitting are ignored; gestures stay locked until the turn ends.
-    if(state == TikiState.spitting) 
+    // Hits while spitting or exploding are ignored; gestures stay locked until the turn ends.
+    if(state == TikiState.spitting || state == TikiState.exploding) 
       return;
     
     GameManager.instance.level.lockGestures(gameObject);
@@ -220,7 +220,7 @@ public class TikiBehaviour : ItemBehaviour {
           // Example: an initial 270 gives 450, wrapped to 90.
           m_goalRotation = m_initialRotation + 180;
 
-          while(m_goalRotation > 360) {
+          while(m_goalRotation >= 360) {
             m_goalRotation -= 360;
           }
 

@@ -65,6 +65,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
       MoveForward();
       elapsedtime = Time.time - starttime - timefrozen;
       if(elapsedtime >= 1.5f) {
+        GameManager.instance.level.unlockGestures(gameObject);
         Destroy(gameObject);
       }
     }
@@ -185,6 +186,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
     }
     state = SpitballState.stopped;
     starttime = Time.time;
+    timefrozen = 0;
     // The ball drops as a solid body instead of passing through.
     rigidbody.constraints = RigidbodyConstraints.None;
     rigidbody.useGravity = true;
@@ -195,7 +197,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
   
   public void RedirectTo(Vector3 newDirection) 
   {
-    transform.LookAt(newDirection);
+    transform.LookAt(transform.position + newDirection);
   }
   
   public void SetCosmeticFireball() {

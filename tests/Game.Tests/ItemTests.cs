@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,15 @@ public class ItemTests : TestHost
 		};
 		return states;
 	}
+
+	/// <summary>
+	/// Whether the trigger is set on the named object's Animator (the stand-in keeps it set once set, until reset).
+	/// </summary>
+	private static bool Triggered(string name, string trigger)
+	{
+		FieldInfo triggers = typeof(Animator).GetField("m_triggers", BindingFlags.Instance | BindingFlags.NonPublic);
+		return ((HashSet<string>)triggers.GetValue(Find<Animator>(name))).Contains(trigger);
+	}
 	#endregion
 
 	[Fact]
@@ -62,6 +72,26 @@ public class ItemTests : TestHost
 		Assert.Equal("ScaredState", Find<GoonBehaviour>("Goon").GetState());
 		Assert.Equal("TrappedState", Find<MomBehaviour>("Mom").GetState());
 		Assert.Equal(MouseTrapBehaviour.MouseTrapState.occupied, Find<MouseTrapBehaviour>("MouseTrap").state);
+	}
+
+	[Fact]
+	public void P08_ArmedTrapCatchesSlammingTentacleThenLetsItGo()
+	{
+		// The tentacle slams beside the armed trap; caught, it stays there until it is let go.
+		Run("place 1-2 Items/TentacleSlamming 10 0 4", "place 1-2 Tools/Point 8 0 6 Spot", "place 1-2 Items/MouseTrap 8 0 7",
+			"place 1-2 Actors/Butler 16 0 12", "place 1-2 Actors/Girl 2 0 12", "set 1-2 TentacleSlamming slamPositions Spot", "load 1-2",
+			"seconds 4", "tap MouseTrap", "seconds 1.1");
+		TentacleSlammingBehaviour tentacle = Find<TentacleSlammingBehaviour>("TentacleSlamming");
+		tentacle.Wake();
+		for (int i = 0; i < 1000 && tentacle.state != TentacleSlammingBehaviour.SlammingTentacleState.slamming; i++)
+		{
+			Run("frames 1");
+		}
+		Run("seconds 1");
+
+		Assert.Equal(TentacleSlammingBehaviour.SlammingTentacleState.trapped, tentacle.state);
+		Run("seconds 3");
+		Assert.Equal(MouseTrapBehaviour.MouseTrapState.crumbled, Find<MouseTrapBehaviour>("MouseTrap").state);
 	}
 
 	[Fact]
@@ -101,6 +131,39 @@ public class ItemTests : TestHost
 	}
 
 	[Fact]
+	public void P09_KegsBlownUpAtTentaclesPlayTheirHitAndKeepThemHome()
+	{
+		// Bumpers roll kegs into the moving and the shooting tentacle, both awake as level 5-7 wakes them.
+		Run("place 1-2 Items/Bumper 4 0 3 BumperA", "place 1-2 Items/Powderkeg 4 0 4 KegA", "place 1-2 Items/TentacleMoving 4 0 6",
+			"place 1-2 Tools/Point 4 0 6 Spot", "place 1-2 Items/Bumper 12 0 3 BumperB", "place 1-2 Items/Powderkeg 12 0 4 KegB",
+			"place 1-2 Items/TentacleShooting 12 0 6", "place 1-2 Actors/Butler 8 0 12", "set 1-2 TentacleMoving waypoints Spot", "load 1-2", "seconds 4");
+
+		// The Butler each one hurts is scared, which levels the ghost up; the shooting tentacle wakes after that.
+		Run("tap BumperA", "seconds 8");
+		Find<TentacleShootingBehaviour>("TentacleShooting").Wake();
+		Run("tap BumperB", "seconds 2");
+
+		Assert.True(Find<TentacleMovingBehaviour>("TentacleMoving").isDormant);
+		Assert.Equal(TentacleShootingBehaviour.ShootingTentacleState.dormant, Find<TentacleShootingBehaviour>("TentacleShooting").state);
+		Assert.True(Triggered("TentacleMoving", "Hit"));
+		Assert.True(Triggered("TentacleShooting", "Hit"));
+
+		// The slamming tentacle is hit while it burrows on its way to the slam spot: it stays home.
+		Start();
+		Run("place 1-2 Items/Bumper 10 0 2", "place 1-2 Items/Powderkeg 10 0 3", "place 1-2 Items/TentacleSlamming 10 0 4", "place 1-2 Tools/Point 8 0 6 Spot",
+			"place 1-2 Actors/Butler 16 0 12", "place 1-2 Actors/Girl 2 0 12", "set 1-2 TentacleSlamming slamPositions Spot", "load 1-2", "seconds 4");
+		TentacleSlammingBehaviour tentacle = Find<TentacleSlammingBehaviour>("TentacleSlamming");
+		tentacle.Wake();
+		for (int i = 0; i < 1000 && tentacle.state != TentacleSlammingBehaviour.SlammingTentacleState.burrowingToSlam; i++)
+		{
+			Run("frames 1");
+		}
+		Run("tap Bumper", "seconds 2");
+		Assert.Equal(TentacleSlammingBehaviour.SlammingTentacleState.dormant, tentacle.state);
+		Assert.Equal(new Vector3(10f, 0f, 4f), tentacle.transform.position);
+	}
+
+	[Fact]
 	public void P11_SpiltDrinkRefilledWithPoisonDadDrunkDancesIsCaughtOrPunchesButler()
 	{
 		// The Girl refills the spilt drink from the bowl the bottle poisoned; drunk, Dad dances at the gramophone
@@ -125,6 +188,20 @@ public class ItemTests : TestHost
 
 		Assert.Equal(new[] { "punched Butler" }, events);
 		Assert.False(Find<DadBehaviour>("Dad").isDrunk);
+	}
+
+	[Fact]
+	public void P11_TentacleButlerLosingHisLastTentacleWhileRecoveringStaysDown()
+	{
+		// Behind the folded screen two bottles fall on the butler one after the other and knock off both his tentacles.
+		Run("place 1-2 Actors/Dad 5 0 5", "place 1-2 Items/WaterBarrel 9 0 5", "place 1-2 Items/Screen 5 0 9", "place 1-2 Tools/Point 5 0 8 ScreenAnchor",
+			"place 1-2 Actors/TentacleButler 4 0 10 Butler", "place 1-2 Items/TentaclePunching 3 0 10", "place 1-2 Items/TentaclePunching 3 0 11",
+			"place 1-2 Items/FallingBottle 4 3 10 B1", "place 1-2 Items/FallingBottle 4 3 10 B2", "set 1-2 Dad type bossworld", "set 1-2 Screen state folded",
+			"load 1-2", "seconds 4");
+
+		string printed = Printed("tap B1", "seconds 0.5", "tap B2", "seconds 2");
+
+		Assert.DoesNotContain("Exception", printed);
 	}
 
 	[Fact]

@@ -118,6 +118,33 @@ public class LevelTests : TestHost
 	}
 
 	[Fact]
+	public void P03_TappedTikisFireballsTurnTheOtherTikiRoundEachTime()
+	{
+		// The fire-spitting tiki's balls light the tiki in front, which turns half round each time and frees the gestures.
+		Run("set 1-2 TikiA shootsFire true");
+		Play("Items/Tiki 5 0 5 TikiA", "Items/Tiki 5 0 8 TikiB");
+		TikiBehaviour tiki = Find<TikiBehaviour>("TikiB");
+
+		Run("tap TikiA", "seconds 6");
+		Assert.Equal(180f, tiki.transform.eulerAngles.y);
+		Run("tap TikiA", "seconds 6");
+
+		Assert.Equal(TikiBehaviour.TikiState.idle, tiki.state);
+		Assert.Equal(0f, tiki.transform.eulerAngles.y);
+		Assert.False(Level.isPaused());
+	}
+
+	[Fact]
+	public void P03_TikiSpitballFlyingThroughAPauseLandsAndGoes()
+	{
+		// The game is paused while the ball flies; after the pause it hits the wall, drops and is gone 0.3 s later.
+		Play("Items/Tiki 5 0 5", "Items/FlimsyWall 5 0 9");
+		Run("tap Tiki", "frames 10", "click 1000 740", "frames 1", "seconds 3", "movie SFIn_Unpause", "seconds 1");
+
+		Assert.Null(GameObject.Find("Spitball"));
+	}
+
+	[Fact]
 	public void P04_SequenceFreezesOthersUntilAwaitedState()
 	{
 		Play("Actors/Goon 4 0 4", "Actors/Mom 12 0 4", "Items/FlappingObject 8 0 8", "Items/Bumper 14 0 8");
