@@ -22,8 +22,8 @@ public class ArrowBehaviour : ItemBehaviour
 
     public override void Start()
     {
-        // Only a flying arrow that is not a tentacle spine locks gestures here, and Stop always
-        // unlocks them again for this object.
+        // Only a flying arrow that is not a tentacle spine locks gestures here, and Stop or a hit
+        // on a character unlocks them again for this object.
         if (state == ArrowState.flying && !b_tentacleSpine)
         {
             //lock gestures here b/c the level controller doesn't check for this type of item.
@@ -96,6 +96,7 @@ public class ArrowBehaviour : ItemBehaviour
                 {
                     collision.GetComponent<CharacterBehaviour>().GetHitByArrow();
                     GameManager.instance.PlayClip("Items/Arrow/ARROW_Hit");
+                    GameManager.instance.level.unlockGestures(gameObject);
                     Destroy(gameObject);
                 }
 
@@ -293,8 +294,8 @@ public class ArrowBehaviour : ItemBehaviour
     public void RedirectTo(Vector3 newDirection)
     {
         b_redirected = true;
-        // LookAt treats its argument as a world point, not a direction.
-        transform.LookAt(newDirection);
+        // LookAt takes a world point, so the direction is added to the arrow's position.
+        transform.LookAt(transform.position + newDirection);
         GameManager.instance.PlayClip("Items/Arrow/ARROW_Reflect");
     }
 

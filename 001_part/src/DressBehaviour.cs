@@ -47,6 +47,7 @@ public class DressBehaviour : ItemBehaviour
     {
         if(BuildGraph.instance.AreNeighbors(gameObject, item.gameObject, 1))
         {
+            messcause = DressMessCause.dollvomit;
             MessDress();
             // A dress adjacent to the vomiting doll also uses up the doll's vomit.
             item.GetComponent<DollBehaviour>().RunOutOfVomit();
@@ -110,9 +111,8 @@ public class DressBehaviour : ItemBehaviour
     {
         state = DressState.messy;
 
-        // Each call adds another insects child; CleanDress removes only the first one found by
-        // name.
-        GameObject flys = Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+        // A messy dress keeps its one insects child, which CleanDress removes by name.
+        GameObject flys = transform.Find("insects") != null ? transform.Find("insects").gameObject : Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
         flys.transform.parent = transform;
         flys.transform.localPosition = new Vector3(0,.5f,0);
         flys.name = "insects";

@@ -36,9 +36,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 	{
 		m_itemID = tag + type.ToString();
 		
-		// The ID is the tag plus the type name, so an empty tag still yields at least the type
-		// text; this check only fires when both are near empty.
-		if (m_itemID.Length <= 1) {
+		if (tag == "Untagged") {
 			Debug.LogWarning(name + "doesn't have a tag or type");
 		}
 	}

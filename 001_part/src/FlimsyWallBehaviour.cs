@@ -101,7 +101,7 @@ public class FlimsyWallBehaviour : ItemBehaviour
 			
 			if(animation == null)
 			{
-				break;
+				continue;
 			}
 			
 			animation.Stop ();

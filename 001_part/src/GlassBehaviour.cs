@@ -141,7 +141,7 @@ public class GlassBehaviour : ItemBehaviour
 			
 			if(animation == null)
 			{
-				break;
+				continue;
 			}
 			
 			animation.Stop ();
@@ -156,7 +156,7 @@ public class GlassBehaviour : ItemBehaviour
 			
 			if(animation == null)
 			{
-				return;
+				continue;
 			}
 			
 			animation.Stop (oldanimation);

@@ -108,5 +108,6 @@ public class GramophoneBehaviour : ItemBehaviour
         RewindAnimation("playing");
         PlayAnimation("crumble");
         state = GramophoneState.crumbled;
+		b_waitingToTurnOnMusic = false;
     }
 }

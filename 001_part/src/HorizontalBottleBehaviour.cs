@@ -182,10 +182,12 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 	private void CrashAndRespawn() {
 		state = HorizontalBottleState.breaking;
 		GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
-		Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBroken"), transform.position, Quaternion.Euler(270,0,0));
+		if(GameManager.instance.currentLevel[0] != 5 || GameManager.instance.currentLevel[1] != 7)
+			Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBroken"), transform.position, Quaternion.Euler(270,0,0));
 		rigidbody.velocity = Vector3.zero;
 		m_watch.Start(false);
-		// In that level a crash consumes the bottle rather than sending it back.
+		// In that level a crash consumes the bottle rather than sending it back, and OnDestroy
+		// leaves the broken bottle.
 		if(GameManager.instance.currentLevel[0] == 5 && GameManager.instance.currentLevel[1] == 7) {
 			Destroy(gameObject);
 		}

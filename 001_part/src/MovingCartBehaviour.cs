@@ -15,7 +15,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 
 	public override void SetItemID() {
 		m_itemID = tag + type.ToString();
-		if(m_itemID.Length <= 1){
+		if(tag == "Untagged"){
 			Debug.LogWarning(name + "doesn't have a tag");
 		}
 	}
@@ -42,10 +42,9 @@ public class MovingCartBehaviour : ItemBehaviour {
 	public override void ShowClickableEffect(bool isBW) {
 		Transform[] allChildren = GetComponentsInChildren<Transform>();
 		foreach (Transform child in allChildren) {
-			// Stops at the first tagged transform; GetComponentsInChildren lists the cart itself
-			// first, so a tagged cart tints nothing.
-			if(child.tag != "untagged") {
-				break;
+			// Skips tagged transforms: the cart itself and the items it carries.
+			if(child.tag != "Untagged") {
+				continue;
 			}
 			if(child.renderer != null){
 				foreach (Material mat in child.renderer.materials) {

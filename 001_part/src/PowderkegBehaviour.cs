@@ -6,7 +6,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 
 	public override void SetItemID() {
 		m_itemID = tag + type.ToString();
-		if(m_itemID.Length <= 1){
+		if(tag == "Untagged"){
 			Debug.LogWarning(name + "doesn't have a tag");
 		}
 	}

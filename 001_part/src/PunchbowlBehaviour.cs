@@ -42,12 +42,12 @@ public class PunchbowlBehaviour : ItemBehaviour
         if (fireFX == null)
         {
             fireFX = Instantiate(Resources.Load("Prefabs/Particles/FireFX"), transform.position, Quaternion.Euler(0, 0, 0)) as GameObject;
+            fireFX.name = "FireFX";
             fireFX.transform.parent = transform;
         }
 
         fireFX.SetActive(isOn);
-        // Set to true even when isOn is false, so IsOnFire keeps reporting true once lit.
-        b_isOnFire = true;
+        b_isOnFire = isOn;
     }
 
     public bool IsOnFire()

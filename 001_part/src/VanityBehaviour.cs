@@ -67,6 +67,7 @@ public class VanityBehaviour : ItemBehaviour {
   public void StopSliding()
   {
     state = VanityState.idle;
+    rigidbody.velocity = Vector3.zero;
     // The pathfinding graph is rescanned because the dresser now blocks a different cell.
     BuildGraph.instance.DynamicScan();
     b_isMoving = false;
@@ -85,7 +86,8 @@ public class VanityBehaviour : ItemBehaviour {
       break;
 
     default: 
-      StopSliding();
+      if(state == VanityState.moving)
+        StopSliding();
       break;
     }
   }

@@ -77,7 +77,7 @@ public class WallHangingObstacleBehaviour : ItemBehaviour
         GameManager.instance.PlayClip("Items/WallHangingObject/WALLHANGINGOBJECT_Jiggle");
         state = HangingObjectState.jiggling;
         // Gestures stay locked for the 1 second jiggle and are unlocked in FixedUpdate when it
-        // ends.
+        // ends, or by a charge crash that cuts it short.
         GameManager.instance.level.lockGestures(gameObject,true);
         m_stopwatch.Start();
         PlayAnimation("jiggle", -1, true);
@@ -113,6 +113,8 @@ public class WallHangingObstacleBehaviour : ItemBehaviour
 
     private void HandleCharChargeCrash(CharacterBehaviour character)
     {
+        if(this.state==HangingObjectState.jiggling)
+            GameManager.instance.level.unlockGestures(gameObject);
         if(this.state!=HangingObjectState.crumbled)
             DoHangingObjectCrash();
     }

@@ -87,6 +87,31 @@ public class ItemTests : TestHost
 	}
 
 	[Fact]
+	public void P08_ArrowThatHitsACharacterUnlocksGestures()
+	{
+		// Grandpa shoots at the roaring head; the servant butler on the way takes the arrow after the tap's lock is over.
+		Run("place 1-2 Actors/Grandpa 3 0 11", "place 1-2 Items/AnimalHead 3 0 18", "place 1-2 Actors/ServantButler 3 0 16",
+			"place 1-2 Items/CharacterExit 18 0 1", "load 1-2", "seconds 3", "tap AnimalHead", "seconds 2");
+
+		Assert.Equal("TimedLoopState", Find<CharacterBehaviour>("ServantButler").GetState());
+		Assert.True(GameObject.Find("MousePointer").GetComponent<TrailRenderer>().enabled);
+	}
+
+	[Fact]
+	public void P08_RedirectedArrowFliesTheGivenWay()
+	{
+		Run("place 1-2 Items/Arrow 5 0.5 5", "load 1-2", "frames 1");
+		ArrowBehaviour arrow = Find<ArrowBehaviour>("Arrow");
+		Vector3 from = arrow.transform.position;
+
+		arrow.RedirectTo(Vector3.right);
+		Run("frames 10");
+
+		Assert.Equal(1.0, arrow.transform.position.x - from.x, 2);
+		Assert.Equal(0.0, arrow.transform.position.z - from.z, 2);
+	}
+
+	[Fact]
 	public void P09_ExplosionCrumblesFlimsyWallOnce()
 	{
 		// The bumper sends the dynamite into the wall.

@@ -118,6 +118,15 @@ public class LevelTests : TestHost
 	}
 
 	[Fact]
+	public void P03_UsableCartShowsItCanBeTapped()
+	{
+		Load("Items/MovingCart 5 0 5");
+		Run("frames 2");
+
+		Assert.Equal(1f, GameObject.Find("MovingCart/movingcartchina").renderer.material.GetFloat("_EffectAmount"));
+	}
+
+	[Fact]
 	public void P04_SequenceFreezesOthersUntilAwaitedState()
 	{
 		Play("Actors/Goon 4 0 4", "Actors/Mom 12 0 4", "Items/FlappingObject 8 0 8", "Items/Bumper 14 0 8");
@@ -279,5 +288,16 @@ public class LevelTests : TestHost
 		Assert.False(BuildGraph.instance.GetCell(new BuildGraph.GridPosition(8, 8)).walkable);
 		Assert.True(BuildGraph.instance.GetCell(new BuildGraph.GridPosition(8, 4)).walkable);
 		Assert.False(Level.isPaused());
+	}
+
+	[Fact]
+	public void P10_BumpedVanityStopsAtTheWallAndStays()
+	{
+		Run("set 1-2 Vanity b_isMovable true");
+		Play("Items/Bumper 8 0 3", "Items/Vanity 8 0 4", "Items/Bumper 8 0 9 Wall");
+
+		Run("tap Bumper", "seconds 6");
+
+		Assert.Equal(new Vector3(8f, 0f, 8f), GameObject.Find("Vanity").transform.position);
 	}
 }
