@@ -112,7 +112,8 @@ public class DressBehaviour : ItemBehaviour
         state = DressState.messy;
 
         // A messy dress keeps its one insects child, which CleanDress removes by name.
-        GameObject flys = transform.Find("insects") != null ? transform.Find("insects").gameObject : Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+        Transform insects = transform.Find("insects");
+        GameObject flys = insects != null ? insects.gameObject : Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
         flys.transform.parent = transform;
         flys.transform.localPosition = new Vector3(0,.5f,0);
         flys.name = "insects";
