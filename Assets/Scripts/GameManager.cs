@@ -453,7 +453,7 @@ public sealed class GameManager : MonoBehaviour
 			m_clickMelodyCounter = 1;
 		}
 		
-		PlayClip("Interface/CLICK_0"+m_clickMelodyCounter.ToString());
+		PlayClip(GLOBALS.CLICKSOUNDCLIPPREFIX+m_clickMelodyCounter.ToString());
     }
 
     public void CreateSoundChannels(int numberofchannels)
@@ -605,7 +605,7 @@ public sealed class GameManager : MonoBehaviour
 		switch(GameState)
 		{
             case WMState.MainMenu:
-                track = "Music/BGM_MainMenu";
+                track = GLOBALS.MENUMUSICTRACK;
 				break;
 			case WMState.Credits:
 			       track = "Cinematics/WORLD5_CREDITS";
@@ -626,7 +626,7 @@ public sealed class GameManager : MonoBehaviour
             case WMState.InGameMenu:
                 // Only World 1 and World 2 music tracks are picked here. Worlds 3 to 5, and the
                 // world 0 used by the menus, are clamped into that range.
-                track = "Music/BGM_World" + Mathf.Clamp(currentLevel[0], 1, 2).ToString();
+                track = GLOBALS.INGAMEMUSICCLIPPREFIX + Mathf.Clamp(currentLevel[0], 1, 2).ToString();
 			        	break;	
 		}
         
