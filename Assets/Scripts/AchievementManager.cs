@@ -102,7 +102,7 @@ public static class AchievementManager {
     /// Clears every achievement the levels' text files name (their _ACH_n_API_NAME_ keys).
     /// </summary>
     public static void ResetAllAchievements() {
-        for (int world = 1; world <= 5; world++) {
+        for (int world = 1; world <= GLOBALS.NUMBEROFWORLDS; world++) {
             for (int level = 1; level <= 7; level++) {
                 string fullpath = Application.dataPath + "/StreamingAssets/" + world + "-" + level + GameManager.instance.language + ".txt";
                 if (!System.IO.File.Exists(fullpath)) {

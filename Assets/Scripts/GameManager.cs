@@ -943,9 +943,9 @@ public sealed class GameManager : MonoBehaviour
     {
 		// The bounds here, 5 worlds, 5 levels (7 in world 5) and 7 goals, cover every key shape written
 		// by this loop. A key is only cleared if it matches this exact string format.
-		for(int x = 1; x <= 5; x ++)
+		for(int x = 1; x <= GLOBALS.NUMBEROFWORLDS; x ++)
 		{
-			for(int y = 1; y <= ((x == 5) ? 7 : 5); y ++)
+			for(int y = 1; y <= ((x == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD); y ++)
 			{
 				for(int z = 1 ; z <= 7; z ++)
 				{
@@ -962,7 +962,7 @@ public sealed class GameManager : MonoBehaviour
 		int level = currentLevel[1];
 		// World 5 has 7 levels and every other world has 5. Finishing the last level loads the
 		// world's ending cinematic in place of level N+1.
-		int maxlevel = (currentLevel[0] == 5)?7:5;
+		int maxlevel = (currentLevel[0] == 5)?GLOBALS.LEVELSINWORLD5:GLOBALS.LEVELSPERWORLD;
 		if(level >= maxlevel)
 		{
 

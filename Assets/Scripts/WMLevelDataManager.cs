@@ -11,10 +11,10 @@ public static class WMLevelDataManager
     public static void UnlockAllLevels()
     {
         // iterate from World 1 to World 5
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= GLOBALS.NUMBEROFWORLDS; i++)
         {
             // iterate from Level 1 to Level 5 for Worlds 1 - 4, and Level 1 to 7 for World 5
-            int numLevels = (i == 5) ? 7 : 5;
+            int numLevels = (i == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD;
             for (int j = 1; j <= numLevels; j++)
             {
                 Unlock(new WMLevel(i, j));
@@ -22,7 +22,7 @@ public static class WMLevelDataManager
         }
 
         // set the furthest world to unlock and level to select to the last level on World 5
-        WMLevel level = new WMLevel(5, 7);
+        WMLevel level = new WMLevel(5, GLOBALS.LEVELSINWORLD5);
         // The Unlock calls already raise the furthest level to 5-7. Setting it here fixes that
         // value directly as well.
         SetFurthestLevelPlayed(level);
@@ -34,10 +34,10 @@ public static class WMLevelDataManager
     public static void ResetLevelProgress()
     {
         // iterate from World 1 to World 5
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= GLOBALS.NUMBEROFWORLDS; i++)
         {
             // iterate from Level 1 to Level 5 for Worlds 1 - 4, and Level 1 to 7 for World 5
-            int numLevels = (i == 5) ? 7 : 5;
+            int numLevels = (i == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD;
             for (int j = 1; j <= numLevels; j++)
             {
                 // Each Lock call may move the furthest level. Line 51 overwrites whatever value is
@@ -66,10 +66,10 @@ public static class WMLevelDataManager
     public static void Lock(WMLevel level)
     {
         // clamp the level so it is valid
-        level.world = Mathf.Clamp(level.world, 1, 5);
+        level.world = Mathf.Clamp(level.world, 1, GLOBALS.NUMBEROFWORLDS);
         // The world is clamped first because the level range depends on it: world 5 allows levels
         // 1 to 7, other worlds allow 1 to 5. For example, 9-9 becomes 5-7.
-        level.level = Mathf.Clamp(level.level, 1, (level.world == 5) ? 7 : 5);
+        level.level = Mathf.Clamp(level.level, 1, (level.world == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD);
 
         // set in save data
         GameManager.instance.recordProfileData(SAVESETTINGS.LEVELUNLOCKEDKEYPREFIX + level.ToString(), false);
@@ -87,7 +87,7 @@ public static class WMLevelDataManager
                 // example, locking 2-3 while the furthest is 3-2 makes the furthest 2-2, and locking
                 // 2-1 makes it 1-5.
                 furthest.world = (level.level > 1) ? level.world : (level.world - 1);
-                furthest.level = (level.level > 1) ? (level.level - 1) : 5;
+                furthest.level = (level.level > 1) ? (level.level - 1) : GLOBALS.LEVELSPERWORLD;
             }
             SetFurthestLevelPlayed(furthest);
         }
@@ -106,7 +106,7 @@ public static class WMLevelDataManager
         // The starting value of 1-1 is overwritten on every path that reaches Unlock.
         WMLevel level = new WMLevel(1,1);
         // if we are in last level, no level to unlock
-        if ((currentWorld == 5) && (currentLevel == 7))
+        if ((currentWorld == 5) && (currentLevel == GLOBALS.LEVELSINWORLD5))
         {
             return;
         }
@@ -115,13 +115,13 @@ public static class WMLevelDataManager
         {
             level.world = 5;
             // This is a guard for out-of-range values above 7 in world 5.
-            if (currentLevel >= 7)
+            if (currentLevel >= GLOBALS.LEVELSINWORLD5)
                 return;
             else
                 level.level = currentLevel + 1;
         }
         // if we are at the last level in a world, unlock next world
-        else if (currentLevel >= 5)
+        else if (currentLevel >= GLOBALS.LEVELSPERWORLD)
         {
             // This applies to the last level of worlds 1 to 4. It opens level 1 of the next world,
             // so 4-5 leads to 5-1.
@@ -146,8 +146,8 @@ public static class WMLevelDataManager
     public static void Unlock(WMLevel level)
     {
         // clamp the level so it is valid
-        level.world = Mathf.Clamp(level.world, 1, 5);
-        level.level = Mathf.Clamp(level.level, 1, (level.world == 5) ? 7 : 5);
+        level.world = Mathf.Clamp(level.world, 1, GLOBALS.NUMBEROFWORLDS);
+        level.level = Mathf.Clamp(level.level, 1, (level.world == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD);
 
         // set in save data
         GameManager.instance.recordProfileData(SAVESETTINGS.LEVELUNLOCKEDKEYPREFIX + level.ToString(), true);
@@ -189,10 +189,10 @@ public static class WMLevelDataManager
     public static void PrintLevelProgress()
     {
         // iterate from World 1 to World 5
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= GLOBALS.NUMBEROFWORLDS; i++)
         {
             // iterate from Level 1 to Level 5 for Worlds 1 - 4, and Level 1 to 7 for World 5
-            int numLevels = (i == 5) ? 7 : 5;
+            int numLevels = (i == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD;
             for (int j = 1; j <= numLevels; j++)
             {
                 WMLevel level = new WMLevel(i, j);
