@@ -58,14 +58,13 @@ public static class AchievementManager {
     public static string SerializeAchievementToString(WMAchievement achievement) {
         // Name and description must not contain '/'. Each one adds a field, and the six-field
         // check then rejects the record.
-        string jsonString = achievement.ID + "" +
+        return achievement.ID + "" +
             "/" + achievement.name +
             "/" + achievement.description +
             "/" + achievement.pointvalue.ToString() +
             "/" + achievement.progress.ToString() +
             "/" + achievement.earned.ToString()
             ;
-        return jsonString;
     }
 
     public static WMAchievement ReadAchievementFromString(string serializedAchievement)
@@ -93,9 +92,9 @@ public static class AchievementManager {
     /// Valid means exactly six fields and an ID of at least two characters.
     /// </summary>
     public static bool isValidSerializedAchievement(string achievementstring) {
-        string[] jsonparams = achievementstring.Split('/'); 
+        string[] achievementParams = achievementstring.Split('/'); 
         // Has an ID and the expected amount of member variables.
-        return ( jsonparams[0].Length > 1 && jsonparams.Length == 6 ); 
+        return ( achievementParams[0].Length > 1 && achievementParams.Length == 6 ); 
     }
 
     /// <summary>

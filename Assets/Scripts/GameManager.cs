@@ -582,9 +582,9 @@ public sealed class GameManager : MonoBehaviour
 
         //check so we dont overlap the same music
 
-        string[] serializedpath_ = track.Split('/');
+        string[] serializedpath = track.Split('/');
         // If the requested track is already on this channel, it keeps playing without restarting.
-        if (serializedpath_[serializedpath_.Length - 1] == transform.Find("CharacterIdleMusicChannel").GetComponent<SoundChannelBehaviour>().clip.ToString())
+        if (serializedpath[serializedpath.Length - 1] == transform.Find("CharacterIdleMusicChannel").GetComponent<SoundChannelBehaviour>().clip.ToString())
         {
             return 0.0f; // trackalready playing
         }
@@ -896,11 +896,11 @@ public sealed class GameManager : MonoBehaviour
     {
         // The distance is measured only in the XZ plane, and the result keeps P1's height. It
         // extends the line from P2 through P1 by the given distance: for P1=(3,0,4) and
-        // P2=(0,0,0), with distance 2, the result is (4.2,0,5.6). If P1 and P2 share x and z, m is
-        // 0 and the result is NaN.
-        float m = Mathf.Sqrt(Mathf.Pow(P1.x - P2.x, 2) + Mathf.Pow(P1.z - P2.z, 2));
-        float pointx = (P1.x + distance * (P1.x - P2.x) / m);
-        float pointz = (P1.z + distance * (P1.z - P2.z) / m);
+        // P2=(0,0,0), with distance 2, the result is (4.2,0,5.6). If P1 and P2 share x and z,
+        // magnitude is 0 and the result is NaN.
+        float magnitude = Mathf.Sqrt(Mathf.Pow(P1.x - P2.x, 2) + Mathf.Pow(P1.z - P2.z, 2));
+        float pointx = (P1.x + distance * (P1.x - P2.x) / magnitude);
+        float pointz = (P1.z + distance * (P1.z - P2.z) / magnitude);
         return new Vector3(pointx, P1.y, pointz);
     }
 

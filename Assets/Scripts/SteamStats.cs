@@ -31,23 +31,23 @@ public class SteamStats : MonoBehaviour {
 
 		var stats = Steamworks.SteamInterface.Stats;
 
-		int testStatInt;
-		if (!stats.GetStat("STAT_GAMES_PLAYED", out testStatInt))
+		int gamesPlayed;
+		if (!stats.GetStat("STAT_GAMES_PLAYED", out gamesPlayed))
 			Debug.LogWarning("Failed to read TestStatInt");
 
-		float testStatFloat;
-		if (!stats.GetStat("STAT_TIME_PLAYED", out testStatFloat))
+		float timePlayed;
+		if (!stats.GetStat("STAT_TIME_PLAYED", out timePlayed))
 			Debug.LogWarning("Failed to read TestStatFloat");
 
 		// Each successful stats download counts as one more game played and adds 0.5 to time
 		// played.
-		testStatInt++;
-		testStatFloat += 0.5f;
+		gamesPlayed++;
+		timePlayed += 0.5f;
 
-		if (!stats.SetStat("STAT_GAMES_PLAYED", testStatInt))
+		if (!stats.SetStat("STAT_GAMES_PLAYED", gamesPlayed))
 			Debug.LogWarning("Failed to write TestStatInt");
 
-		if (!stats.SetStat("STAT_TIME_PLAYED", testStatFloat))
+		if (!stats.SetStat("STAT_TIME_PLAYED", timePlayed))
 			Debug.LogWarning("Failed to write TestStatFloat");
 
 		// This uploads the changed values. The outcome arrives in UserStatsStored.

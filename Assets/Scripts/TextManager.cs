@@ -43,14 +43,14 @@ public class TextManager : MonoBehaviour
                 string key = null;
                 string text = null;
 
-                int increment = 1;
+                int lineNumber = 1;
                 // Read lines from the file until the end of 
                 // the file is reached; odd lines are keys, even lines are texts.
                 while ((line = sr.ReadLine()) != null)
                 {
                     // Blank lines count as lines, so one stray blank line swaps keys and texts for
                     // the rest of the file. A trailing key with no text is dropped.
-                    if (increment % 2 == 0)
+                    if (lineNumber % 2 == 0)
                     {
                         text = line;
                     }
@@ -67,7 +67,7 @@ public class TextManager : MonoBehaviour
                         key = null;
 
                     }
-                    increment++;
+                    lineNumber++;
 
 
                 }

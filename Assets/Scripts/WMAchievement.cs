@@ -29,10 +29,10 @@ public class WMAchievement
         ID = GameManager.instance.level.GetLevelText("_ACH_" + achievementNum.ToString() + "_API_NAME_");
 
         // if this achievement has no valid record yet, record it in the profile
-        string jsonChunk = GameManager.instance.getProfileDataString(ID);
+        string achievementFromProfile = GameManager.instance.getProfileDataString(ID);
         // Only a malformed record is replaced, with 10 points, no progress and not earned. A valid
         // record keeps its stored progress.
-        if ( !AchievementManager.isValidSerializedAchievement( jsonChunk ) )
+        if ( !AchievementManager.isValidSerializedAchievement( achievementFromProfile ) )
         {
             Debug.Log(ID + " doesnt have a valid ID in playerdata, writing it");
             pointvalue = 10;
