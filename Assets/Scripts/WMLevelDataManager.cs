@@ -40,8 +40,8 @@ public static class WMLevelDataManager
             int numLevels = (i == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD;
             for (int j = 1; j <= numLevels; j++)
             {
-                // Each Lock call may move the furthest level. Line 51 overwrites whatever value is
-                // left after the loop.
+                // Each Lock call may move the furthest level. The SetFurthestLevelPlayed call below
+                // overwrites whatever value is left after the loop.
                 Lock(new WMLevel(i, j));
             }
         }
