@@ -453,7 +453,7 @@ public sealed class GameManager : MonoBehaviour
 			m_clickMelodyCounter = 1;
 		}
 		
-		PlayClip("Interface/CLICK_0"+m_clickMelodyCounter.ToString());
+		PlayClip(GLOBALS.CLICKSOUNDCLIPPREFIX+m_clickMelodyCounter.ToString());
     }
 
     public void CreateSoundChannels(int numberofchannels)
@@ -582,9 +582,9 @@ public sealed class GameManager : MonoBehaviour
 
         //check so we dont overlap the same music
 
-        string[] serializedpath_ = track.Split('/');
+        string[] serializedpath = track.Split('/');
         // If the requested track is already on this channel, it keeps playing without restarting.
-        if (serializedpath_[serializedpath_.Length - 1] == transform.Find("CharacterIdleMusicChannel").GetComponent<SoundChannelBehaviour>().clip.ToString())
+        if (serializedpath[serializedpath.Length - 1] == transform.Find("CharacterIdleMusicChannel").GetComponent<SoundChannelBehaviour>().clip.ToString())
         {
             return 0.0f; // trackalready playing
         }
@@ -605,7 +605,7 @@ public sealed class GameManager : MonoBehaviour
 		switch(GameState)
 		{
             case WMState.MainMenu:
-                track = "Music/BGM_MainMenu";
+                track = GLOBALS.MENUMUSICTRACK;
 				break;
 			case WMState.Credits:
 			       track = "Cinematics/WORLD5_CREDITS";
@@ -626,7 +626,7 @@ public sealed class GameManager : MonoBehaviour
             case WMState.InGameMenu:
                 // Only World 1 and World 2 music tracks are picked here. Worlds 3 to 5, and the
                 // world 0 used by the menus, are clamped into that range.
-                track = "Music/BGM_World" + Mathf.Clamp(currentLevel[0], 1, 2).ToString();
+                track = GLOBALS.INGAMEMUSICCLIPPREFIX + Mathf.Clamp(currentLevel[0], 1, 2).ToString();
 			        	break;	
 		}
         
@@ -896,11 +896,11 @@ public sealed class GameManager : MonoBehaviour
     {
         // The distance is measured only in the XZ plane, and the result keeps P1's height. It
         // extends the line from P2 through P1 by the given distance: for P1=(3,0,4) and
-        // P2=(0,0,0), with distance 2, the result is (4.2,0,5.6). If P1 and P2 share x and z, m is
-        // 0 and the result is NaN.
-        float m = Mathf.Sqrt(Mathf.Pow(P1.x - P2.x, 2) + Mathf.Pow(P1.z - P2.z, 2));
-        float pointx = (P1.x + distance * (P1.x - P2.x) / m);
-        float pointz = (P1.z + distance * (P1.z - P2.z) / m);
+        // P2=(0,0,0), with distance 2, the result is (4.2,0,5.6). If P1 and P2 share x and z,
+        // magnitude is 0 and the result is NaN.
+        float magnitude = Mathf.Sqrt(Mathf.Pow(P1.x - P2.x, 2) + Mathf.Pow(P1.z - P2.z, 2));
+        float pointx = (P1.x + distance * (P1.x - P2.x) / magnitude);
+        float pointz = (P1.z + distance * (P1.z - P2.z) / magnitude);
         return new Vector3(pointx, P1.y, pointz);
     }
 
@@ -943,9 +943,9 @@ public sealed class GameManager : MonoBehaviour
     {
 		// The bounds here, 5 worlds, 5 levels (7 in world 5) and 7 goals, cover every key shape written
 		// by this loop. A key is only cleared if it matches this exact string format.
-		for(int x = 1; x <= 5; x ++)
+		for(int x = 1; x <= GLOBALS.NUMBEROFWORLDS; x ++)
 		{
-			for(int y = 1; y <= ((x == 5) ? 7 : 5); y ++)
+			for(int y = 1; y <= ((x == 5) ? GLOBALS.LEVELSINWORLD5 : GLOBALS.LEVELSPERWORLD); y ++)
 			{
 				for(int z = 1 ; z <= 7; z ++)
 				{
@@ -962,7 +962,7 @@ public sealed class GameManager : MonoBehaviour
 		int level = currentLevel[1];
 		// World 5 has 7 levels and every other world has 5. Finishing the last level loads the
 		// world's ending cinematic in place of level N+1.
-		int maxlevel = (currentLevel[0] == 5)?7:5;
+		int maxlevel = (currentLevel[0] == 5)?GLOBALS.LEVELSINWORLD5:GLOBALS.LEVELSPERWORLD;
 		if(level >= maxlevel)
 		{
 
