@@ -164,7 +164,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		m_IntroZoomWatch.Update();
 		// The zoom runs over 2.5 seconds of stopwatch time. At 1.25 s the percentage is 0.5, so
 		// the FOV sits halfway between original+5 and original.
-		float percentage = m_IntroZoomWatch.RetrieveTimeElapsed()/ 2.5f;
+		float percentage = m_IntroZoomWatch.RetrieveTimeElapsed()/ GLOBALS.LEVELINTROZOOMDURATION;
 		float val = (m_originalFOV / Camera.main.fieldOfView);
 		// The zoom ends when the FOV has shrunk back to the original, which Lerp reaches once the
 		// percentage hits 1. The camera is snapped to its exact original FOV and position to clear
@@ -200,7 +200,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		
 		// The camera is pulled 1.5 units along its own forward axis and widened by 5 degrees.
 		// DoIntroZoomIn eases both back to the values captured just before.
-		Camera.main.transform.Translate(0,0,1.5f, Space.Self);
+		Camera.main.transform.Translate(0,0,GLOBALS.LEVELINTROZOOMDISTANCE, Space.Self);
 		m_introZoomCamPos = Camera.main.transform.position;
 		
 		Camera.main.fieldOfView = Camera.main.fieldOfView + 5;
@@ -772,8 +772,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	
 	public virtual void DisplayNextIntroTextBox()
 	{
-		string introHouseBoxKey = "_HOUSE_BOX_";
-		string key = introHouseBoxKey + m_IntroAndOutroTextBoxIndex + "_" ;
+		string key = GLOBALS.LEVELINTROBOXPREFIX + m_IntroAndOutroTextBoxIndex + "_" ;
 		// Keys run _HOUSE_BOX_1_, _HOUSE_BOX_2_, and so on. The first missing index ends the intro
 		// and resets the counter for the outro.
 		if (m_LevelTextTable[key] != null)
@@ -792,8 +791,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	
 	public virtual void DisplayNextOutroTextBox()
 	{
-		string outroHouseBoxkey = "_HOUSE_BOX_END_";
-		string key = outroHouseBoxkey + m_IntroAndOutroTextBoxIndex + "_" ;
+		string key = GLOBALS.LEVELOUTROBOXPREFIX + m_IntroAndOutroTextBoxIndex + "_" ;
 		if (m_LevelTextTable[key] != null)
 		{
 			GameManager.instance.ShowTalkie(gameObject, "Wayward Manor", GetLevelTextQueue(key), Talkie.Portrait.HOUSE);
@@ -819,7 +817,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	public virtual void StartIntroZoom()
 	{
 		FreezeActors();	
-		GameManager.instance.PlayClip("Interface/HARPSISCARED_0" + Random.Range (1,6),false);
+		GameManager.instance.PlayClip(GLOBALS.HARPSICORDINTROPREFIX + Random.Range (1,6),false);
 		m_IntroZoomWatch.Start(true);
 		lockGestures(gameObject, false);
 		state = WMLevelState.introzoom;
