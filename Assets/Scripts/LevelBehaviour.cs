@@ -165,11 +165,11 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		// The zoom runs over 2.5 seconds of stopwatch time. At 1.25 s the percentage is 0.5, so
 		// the FOV sits halfway between original+5 and original.
 		float percentage = m_IntroZoomWatch.RetrieveTimeElapsed()/ GLOBALS.LEVELINTROZOOMDURATION;
-		float val = (m_originalFOV / Camera.main.fieldOfView);
+		float fovRatio = (m_originalFOV / Camera.main.fieldOfView);
 		// The zoom ends when the FOV has shrunk back to the original, which Lerp reaches once the
 		// percentage hits 1. The camera is snapped to its exact original FOV and position to clear
 		// float drift.
-		if (val >= 1.0f)
+		if (fovRatio >= 1.0f)
 		{
 			Camera.main.fieldOfView = m_originalFOV;
 			Camera.main.transform.position = m_originalCamPos;
@@ -188,8 +188,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		else
 	   	{
 			Camera.main.fieldOfView = Mathf.Lerp (m_originalFOV + 5,m_originalFOV, percentage);
-			Vector3 vec = Vector3.Lerp(m_introZoomCamPos, m_originalCamPos, percentage);
-			Camera.main.transform.position = vec;
+			Camera.main.transform.position = Vector3.Lerp(m_introZoomCamPos, m_originalCamPos, percentage);
 		}
 	}
 	
@@ -219,11 +218,11 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		
 		foreach(GameObject charObj in GameObject.FindGameObjectsWithTag("character"))
 		{
-			if((CharacterBehaviour) charObj.GetComponent<CharacterBehaviour>() != null)
+			if(charObj.GetComponent<CharacterBehaviour>() != null)
 			{
 				// Characters are keyed by GameObject name. Two tagged objects with the same name
 				// make Dictionary.Add throw, which aborts the rest of setup in Start.
-				levelcharacters.Add(charObj.name,(CharacterBehaviour)charObj.GetComponent<CharacterBehaviour>());
+				levelcharacters.Add(charObj.name,charObj.GetComponent<CharacterBehaviour>());
 			}
 		}
 		
@@ -347,12 +346,12 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		GameObject[] talkies = GameObject.FindGameObjectsWithTag("talkie");
 		for (int i = 0; i < talkies.Length; i++)
 		{
-			TalkieBehaviour t = talkies[i].GetComponent<TalkieBehaviour>();
+			TalkieBehaviour talkie = talkies[i].GetComponent<TalkieBehaviour>();
 			// A talkie with index 0 gets its 1-based position in the tag search. Indices set in
 			// the scene are kept, so two talkies can end up sharing an index.
-			if (t.index == 0)
+			if (talkie.index == 0)
 			{
-				t.index = (i + 1);
+				talkie.index = (i + 1);
 			}
 		}
 	}
@@ -360,11 +359,11 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	
 	public virtual GameObject SpawnItem(string newItem, Vector3 itemposition, string name = null)
 	{
-		GameObject obj = Instantiate(Resources.Load("Prefabs/Items/"+newItem), itemposition, Quaternion.identity) as GameObject;
+		GameObject itemObj = Instantiate(Resources.Load("Prefabs/Items/"+newItem), itemposition, Quaternion.identity) as GameObject;
 		// Without an explicit name, the spawned item takes its tag as its name.
-		obj.name = name == null ? obj.tag : name;
-		levelitems.Add(obj.GetComponent<ItemBehaviour>());
-		return obj;
+		itemObj.name = name == null ? itemObj.tag : name;
+		levelitems.Add(itemObj.GetComponent<ItemBehaviour>());
+		return itemObj;
 	}
 	
 	public virtual void DestroyItem(ItemBehaviour item)
@@ -375,10 +374,10 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	
 	public virtual void SpawnCharacter(string newCharacter, Vector3 charPosition)
 	{
-		GameObject obj  = Instantiate(Resources.Load("Prefabs/Actors/" + newCharacter), charPosition, Quaternion.identity) as GameObject;
-		obj.name = newCharacter;
+		GameObject charObj  = Instantiate(Resources.Load("Prefabs/Actors/" + newCharacter), charPosition, Quaternion.identity) as GameObject;
+		charObj.name = newCharacter;
 		// Spawning a second character under a name already in the dictionary throws.
-		levelcharacters.Add(newCharacter, obj.GetComponent<CharacterBehaviour>());
+		levelcharacters.Add(newCharacter, charObj.GetComponent<CharacterBehaviour>());
 		
 	}
 	
@@ -395,8 +394,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	
 	public void FreezeActors()
 	{
-		GameObject[] array = new GameObject[0];
-		FreezeActors(array);
+		FreezeActors(new GameObject[0]);
 	}
 	
 	public void FreezeActors(GameObject[] excludedObjects)
@@ -608,12 +606,12 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		int randomZ = 0;
 		Vector3 position = Vector3.zero;
 		// This makes six particle bursts, from 0 through 5 inclusive.
-		for (int num = 0; num <= 5; num++)
+		for (int i = 0; i <= 5; i++)
 		{
 			// Random.Range with ints excludes the upper bound, so cells fall between 1 and width-1
 			// and between 1 and height-1.
-			randomX = UnityEngine.Random.Range (1, width);
-			randomZ = UnityEngine.Random.Range (1, height);
+			randomX = Random.Range (1, width);
+			randomZ = Random.Range (1, height);
 			position = BuildGraph.instance.GetWorldPosition (randomX,randomZ);
 			Instantiate (Resources.Load ("Prefabs/Particles/GhostParticles/sacredGround"),position,Quaternion.identity);
 		}
@@ -626,10 +624,10 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		int randomX;
 		int randomZ = 0;
 		Vector3 position = Vector3.zero;
-		for (int num = 0; num <= 3; num++)
+		for (int i = 0; i <= 3; i++)
 		{
-			randomX = UnityEngine.Random.Range (1, width);
-			randomZ = UnityEngine.Random.Range (1, height);
+			randomX = Random.Range (1, width);
+			randomZ = Random.Range (1, height);
 			position = BuildGraph.instance.GetWorldPosition (randomX,randomZ);
 			Instantiate (Resources.Load ("Prefabs/Particles/FinalScareFXHelix"),position,Quaternion.identity);
 		}
@@ -748,9 +746,9 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		string dialogue = GetLevelText(key);
 		// Dialogue entries use "//" to separate the lines of a talkie. Empty pieces are dropped,
 		// so a missing key gives an empty queue.
-		string[] text = dialogue.Split(new string[]{"//"}, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] lines = dialogue.Split(new string[]{"//"}, System.StringSplitOptions.RemoveEmptyEntries);
 		Queue<string> messages= new Queue<string>();
-		foreach(string message in text)
+		foreach(string message in lines)
 		{
 			messages.Enqueue(message);
 		}
@@ -928,15 +926,15 @@ public abstract class LevelBehaviour : MonoBehaviour {
 			string idle = character.GetIdleMusicTrack();
 			// Only the last path segment of the track is compared against the clip on the idle
 			// channel.
-			string[] array = idle.Split(new char[]{'/'});
-			string check = GameManager.instance.GetSoundChannelClip("CharacterIdleMusicChannel");
+			string[] idlePath = idle.Split(new char[]{'/'});
+			string playingClip = GameManager.instance.GetSoundChannelClip("CharacterIdleMusicChannel");
 			// A clip name longer than one character counts as already playing, so the track is
 			// left unchanged.
-			if (check.Length > 1)//If any idle music is playing, keep on playing it
+			if (playingClip.Length > 1)//If any idle music is playing, keep on playing it
 			{
 				return;
 			}
-			if (array[array.Length-1] != check)
+			if (idlePath[idlePath.Length-1] != playingClip)
 			{
 				GameManager.instance.PlayCharacterIdleMusic(idle, true);
 			}
