@@ -352,7 +352,7 @@ public class HUDBehaviour : MonoBehaviour
 		skull.type = type;
 		foreach (Transform child in skull.skullObject.transform) {
 						if (child.renderer != null) {
-								child.renderer.material = Resources.Load ("Models/Interface/skull/Materials/" + type.ToString ()) as Material;
+								child.renderer.material = Resources.Load (GLOBALS.SKULLMATERIALPATH + type.ToString ()) as Material;
 						}
 				}
 	}
@@ -370,7 +370,7 @@ public class HUDBehaviour : MonoBehaviour
 	/// <param name="destination">Destination.</param>
 	/// <param name="floatingSkull">Floating skull.</param>
 	private void ShootSkullParticle(HUDSkullType skulltype, GhostSkullParticle.GhostSKullParticleType particletype, Vector3 origin, Vector3 destination, GameObject floatingSkull = null) {
-		GameObject particleObject = Instantiate (Resources.Load ("Prefabs/Particles/GhostParticles/SkullParticle" + skulltype.ToString ())) as GameObject;
+		GameObject particleObject = Instantiate (Resources.Load (GLOBALS.SKULLPARTICLE + skulltype.ToString ())) as GameObject;
 		GhostSkullParticle particle = particleObject.GetComponent<GhostSkullParticle> ();
 			particle.Init (origin, destination, particletype, floatingSkull);
 	}
@@ -503,7 +503,7 @@ public class HUDBehaviour : MonoBehaviour
 		} else {
 			skulls.GetRange(1, skulls.Count - 1).ForEach(skull => {
 				Rect position = skull.position;
-				position.x -= 100 * Time.deltaTime;
+				position.x -= GLOBALS.HUDSKULLMERGESPEED * Time.deltaTime;
 				skull.position = position;
 			});
 
@@ -530,8 +530,8 @@ public class HUDBehaviour : MonoBehaviour
 		m_movingskullwatch.Update();
 		// The skull takes one second to lerp to the top centre at twice the vertical margin. After
 		// that it snaps to the end point, and the state changes so the code does not run again.
-		if (m_movingskullwatch.RetrieveTimeElapsed() <= 1.0f) {
-			Vector2 newpos = Vector2.Lerp(m_movingskullorigin, endpos, m_movingskullwatch.RetrieveTimeElapsed() / 1.0f);
+		if (m_movingskullwatch.RetrieveTimeElapsed() <= GLOBALS.HUDSKULLBUTTONMOVEDURATION) {
+			Vector2 newpos = Vector2.Lerp(m_movingskullorigin, endpos, m_movingskullwatch.RetrieveTimeElapsed() / GLOBALS.HUDSKULLBUTTONMOVEDURATION);
 			skulls[0].position = new Rect(newpos.x, newpos.y, skulls[0].position.width, skulls[0].position.height);
 		}else {
 			skulls[0].position = new Rect(endpos.x, endpos.y, skulls[0].position.width, skulls[0].position.height);
@@ -557,7 +557,7 @@ public class HUDBehaviour : MonoBehaviour
 			SmokePlane.transform.Rotate(90, 0, 0, Space.Self);
 			SmokePlane.transform.position = ray.origin + ray.direction * 0.5f;
 			// The smoke sprite sheet runs at 8 by 8 frames and 24 fps.
-			SmokePlane.GetComponent<AnimateSpriteSheet>().Init(8, 8, 24f);
+			SmokePlane.GetComponent<AnimateSpriteSheet>().Init(GLOBALS.GHOSTCLICKABLESPRITESHEETSIZE, GLOBALS.GHOSTCLICKABLESPRITESHEETSIZE, GLOBALS.ITEMCLICKABLESMOKEFPS);
 		}
 	}
 
