@@ -515,13 +515,13 @@ public class HUDBehaviour : MonoBehaviour
 
 	private void GrowSkull() {
 		Rect growingSkullOrigin = skulls[0].position;
-		// With a 0.02 s step, r = 100 * 0.02 * 0.2 = 0.4 px per step. The skull grows twice as
-		// much in height as in width, and x and y shift by r/2 to keep it roughly centred.
-		float r = 100 * Time.deltaTime * growAnimationSize;
-		growingSkullOrigin.x -= r / 2;
-		growingSkullOrigin.y -= r / 2;
-		growingSkullOrigin.height += r * 2;
-		growingSkullOrigin.width += r;
+		// With a 0.02 s step, growth = 100 * 0.02 * 0.2 = 0.4 px per step. The skull grows twice as
+		// much in height as in width, and x and y shift by growth/2 to keep it roughly centred.
+		float growth = 100 * Time.deltaTime * growAnimationSize;
+		growingSkullOrigin.x -= growth / 2;
+		growingSkullOrigin.y -= growth / 2;
+		growingSkullOrigin.height += growth * 2;
+		growingSkullOrigin.width += growth;
 		skulls[0].position = growingSkullOrigin;
 	}
 
@@ -646,7 +646,7 @@ public class HUDBehaviour : MonoBehaviour
 		if (level != null) {
 			if (ghostmeterstate == WMSkullHUDState.centerskullbutton) {
 				//It's time for the last skull
-				Color temp = GUI.color;
+				Color previousColor = GUI.color;
 				// The final skull's button is drawn fully transparent, so only the texture drawn
 				// after it is visible. The colour is restored before that texture is drawn.
 				if (!hasClickedSkullButton) {
@@ -659,7 +659,7 @@ public class HUDBehaviour : MonoBehaviour
 						GameManager.instance.MakeClickSound();
 						OnSkullButtonPress();
 					}
-					GUI.color = temp;
+					GUI.color = previousColor;
 					Graphics.DrawTexture(skulls[0].position, skullsTexture, skulls[0].texCoords, 0, 0, 0, 0);
 				}
 			} else {
