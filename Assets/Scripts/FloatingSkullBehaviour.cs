@@ -64,9 +64,9 @@ public class FloatingSkullBehaviour : MonoBehaviour
 	
 	private void SetTexture(HUDBehaviour.HUDSkullType type)
 	{
-		transform.Find("skull").transform.Find("R:jaw").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
-		transform.Find("skull").transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
-		transform.Find("skull").transform.Find("R:skull1").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:jaw").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:skull1").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
 	}	
 	
 	private void PlayAnimation(string animationname)
@@ -104,11 +104,11 @@ public class FloatingSkullBehaviour : MonoBehaviour
 		switch (state) {
 		case FloatingSkullState.laughing:
 		
-			if(watch.RetrieveTimeElapsed() < 2.0f)
+			if(watch.RetrieveTimeElapsed() < GLOBALS.FLOATINGSKULLDURATION)
 			{
 				// The skull reaches 1.5 after two thirds of a second, because Lerp clamps. It then
 				// holds there until 2 seconds. At 0.33 s it is at 0.75.
-				m_newY = Mathf.Lerp(0, 1.5f, watch.RetrieveTimeElapsed() / (2.0f / 3.0f));
+				m_newY = Mathf.Lerp(0, GLOBALS.FLOATINGSKULLMAXHEIGHT, watch.RetrieveTimeElapsed() / (2.0f / 3.0f));
 				transform.localPosition = new Vector3(0.0f, m_newY, 0.0f);
 			}
 			else

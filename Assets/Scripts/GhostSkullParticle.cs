@@ -59,11 +59,11 @@ public class GhostSkullParticle : MonoBehaviour
         {
             // The flight lasts 0.5 s and t = elapsed / 0.5, so at 0.25 s elapsed the skull sits
             // halfway between start and end.
-            if (m_stopwatch.RetrieveTimeElapsed() < 0.5f)
+            if (m_stopwatch.RetrieveTimeElapsed() < GLOBALS.SKULLFLIGHTTOHUDDURATION)
             {
-                m_newSkullPosition.x = Mathf.Lerp(m_startPos.x, m_endPos.x, m_stopwatch.RetrieveTimeElapsed() / 0.5f);
-                m_newSkullPosition.y = Mathf.Lerp(m_startPos.y, m_endPos.y, m_stopwatch.RetrieveTimeElapsed() / 0.5f);
-                m_newSkullPosition.z = Mathf.Lerp(m_startPos.z, m_endPos.z, m_stopwatch.RetrieveTimeElapsed() / 0.5f);
+                m_newSkullPosition.x = Mathf.Lerp(m_startPos.x, m_endPos.x, m_stopwatch.RetrieveTimeElapsed() / GLOBALS.SKULLFLIGHTTOHUDDURATION);
+                m_newSkullPosition.y = Mathf.Lerp(m_startPos.y, m_endPos.y, m_stopwatch.RetrieveTimeElapsed() / GLOBALS.SKULLFLIGHTTOHUDDURATION);
+                m_newSkullPosition.z = Mathf.Lerp(m_startPos.z, m_endPos.z, m_stopwatch.RetrieveTimeElapsed() / GLOBALS.SKULLFLIGHTTOHUDDURATION);
 
                 transform.position = m_newSkullPosition;
             }

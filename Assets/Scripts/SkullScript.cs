@@ -51,8 +51,8 @@ public class SkullScript : MonoBehaviour {
 	public void SetTexture(HUDBehaviour.HUDSkullType type)
 	{
 		// The material is looked up by the skull type's name.
-		transform.Find("R:jaw").renderer.material = Resources.Load("Models/Interface/skull/Materials/"+type) as Material;
-		transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load("Models/Interface/skull/Materials/"+type) as Material;
-		transform.Find("R:skull1").renderer.material = Resources.Load("Models/Interface/skull/Materials/"+type) as Material;
+		transform.Find("R:jaw").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH+type) as Material;
+		transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH+type) as Material;
+		transform.Find("R:skull1").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH+type) as Material;
 	}
 }
