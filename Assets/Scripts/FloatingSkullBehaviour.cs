@@ -38,25 +38,25 @@ public class FloatingSkullBehaviour : MonoBehaviour
 		
 		if(!fakeSkull)
 		{
-			int hlskulls = 1;
+			int note = 1;
 			
 			if(type == HUDBehaviour.HUDSkullType.evil)
 			{
 				// The note is one above the highlighted count, capped at 6. For example, 2
 				// highlighted plays NOTE3, and 7 plays NOTE6.
-				hlskulls = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedButlerSkulls + 1);
+				note = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedButlerSkulls + 1);
 			}
 			else
 			{
-				hlskulls = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedSkulls + 1);
+				note = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedSkulls + 1);
 			}
 
-			GameManager.instance.PlayClip("Skulls/"+type.ToString().ToUpper()+"SKULL_NOTE"+hlskulls, false);
+			GameManager.instance.PlayClip("Skulls/"+type.ToString().ToUpper()+"SKULL_NOTE"+note, false);
 		}
 		else
 		{
 			// Integer Random.Range excludes its upper bound, so fake skulls play NOTE1 or NOTE2.
-			GameManager.instance.PlayClip("Skulls/NORMALSKULL_NOTE"+UnityEngine.Random.Range(1, 3).ToString(), false);
+			GameManager.instance.PlayClip("Skulls/NORMALSKULL_NOTE"+Random.Range(1, 3).ToString(), false);
 		}
 
         state = FloatingSkullState.laughing;
