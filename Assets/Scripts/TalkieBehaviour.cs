@@ -82,10 +82,10 @@ public class TalkieBehaviour : ItemBehaviour
     public void DoTalkieSound(){
         int numberOfTalkieSoundVariations = 3;
         switch (type) {
-        case TalkieType.raven: GameManager.instance.PlayClip("Items/Talkie/TALKIERAVEN_Speak_0"+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
-        case TalkieType.moose: numberOfTalkieSoundVariations = 2; GameManager.instance.PlayClip("Items/Talkie/TALKIEMOOSE_Speak_0"+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
-        case TalkieType.cat: GameManager.instance.PlayClip("Items/Talkie/TALKIECAT_Speak_0"+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
-        case TalkieType.gargoyle: GameManager.instance.PlayClip("Items/Talkie/TALKIEGARGOYLE_Speak_0"+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
+        case TalkieType.raven: GameManager.instance.PlayClip(GLOBALS.TALKIERAVENSPEECHCLIP+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
+        case TalkieType.moose: numberOfTalkieSoundVariations = 2; GameManager.instance.PlayClip(GLOBALS.TALKIEMOOSESPEECHCLIP+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
+        case TalkieType.cat: GameManager.instance.PlayClip(GLOBALS.TALKIECATSPEECHCLIP+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
+        case TalkieType.gargoyle: GameManager.instance.PlayClip(GLOBALS.TALKIEGARGOYLESPEECHCLIP+Random.Range(1, numberOfTalkieSoundVariations+1) ,false); break;
         }
     }
 	/// <summary>
