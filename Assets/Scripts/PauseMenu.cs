@@ -66,14 +66,14 @@ public class PauseMenu : Movie
 	{
 		SetLabels();
 		// Needs the movie to have registered; before that movieId is null.
-		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(true, movieId.GetMovieId()));
 		this.SetFocus(true);
 	}
 	
 	// Called by the scaleform pause menu's continue button
 	public void SFIn_Unpause()
 	{
-		movieId.SetMember("visible", new Scaleform.GFx.Value(false, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(false, movieId.GetMovieId()));
 		this.SetFocus(false);
 		
 		GameEventManager.TriggerGameUnpause();

@@ -77,7 +77,7 @@ public class Talkie : Movie
   	{
     	this.movieId = movieRef;
     	this.SetElements();
-		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(true, movieId.GetMovieId()));
 		
 		// tell the game logic that the talkie has started
 		GameEventManager.TriggerTalkieStart();
@@ -109,7 +109,7 @@ public class Talkie : Movie
 		GameEventManager.TriggerTalkieStart();
 		
 		// Show the movie
-		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(true, movieId.GetMovieId()));
 	}
 	
 	// Sets all talkie elements
@@ -137,7 +137,7 @@ public class Talkie : Movie
 		// Closes only after the last line; until then each click shows the next one.
 		if(talkieHtmlText.Count == 0)
 		{
-			movieId.SetMember("visible", new Scaleform.GFx.Value(false, movieId.GetMovieId()));
+			movieId.SetMember("visible", new Value(false, movieId.GetMovieId()));
 			// Unfreeze the actors
 			GameManager.instance.level.UnFreezeActors();
 			// Tell the game logic that the talkie is off
