@@ -62,8 +62,7 @@ public class CameraManager : SFCamera
     {
         blackTexture = Resources.Load("Textures/BlackSquare") as Texture2D;
 
-        GameObject obj = new GameObject("previousCamera", typeof(Camera));
-        previousCamera = obj.camera;
+        previousCamera = new GameObject("previousCamera", typeof(Camera)).camera;
         previousCamera.enabled = false;
 
         // Seeds the snapshot so the first move starts from the scene's own camera settings.
@@ -94,7 +93,7 @@ public class CameraManager : SFCamera
         GameEventManager.HUDScareAnimationFinishedEvent += HandleOnHUDAnimationDone;
 		// The handler is empty, but it stays subscribed here and unsubscribed in OnDisable so the
 		// static event holds no reference once this is disabled.
-		GameEventManager.CharStateChangeEvent += new GameEventManager.CharacterEvent(HandleCharStateChangeEvent);
+		GameEventManager.CharStateChangeEvent += HandleCharStateChangeEvent;
     }
 
     void OnDisable()
@@ -175,7 +174,7 @@ public class CameraManager : SFCamera
         }
     }
 
-    public void ShowTalkie(GameObject obj, string nameplate, Queue<string> talkieHtmlText, Talkie.Portrait portrait)
+    public void ShowTalkie(GameObject talkieGo, string nameplate, Queue<string> talkieHtmlText, Talkie.Portrait portrait)
     {
         if (talkie == null)
         {
@@ -183,11 +182,11 @@ public class CameraManager : SFCamera
             movieCP.IsInitFirstFrame = false;
             // Constructing the talkie shows it at once; later calls only refresh its text,
             // portrait and owner.
-            talkie = new Talkie(SFCamera.SFMgr, movieCP, nameplate, talkieHtmlText, portrait, obj);
+            talkie = new Talkie(SFCamera.SFMgr, movieCP, nameplate, talkieHtmlText, portrait, talkieGo);
         }
         else
         {
-            talkie.ShowTalkie(nameplate, talkieHtmlText, portrait, obj);
+            talkie.ShowTalkie(nameplate, talkieHtmlText, portrait, talkieGo);
         }
     }
 

@@ -28,7 +28,7 @@ public class Talkie : Movie
 	private Portrait portrait;
 	private GameObject talkieGo;
 	
-  	public Talkie(SFManager sfmgr, SFMovieCreationParams cp, string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject obj) : base(sfmgr, cp)
+  	public Talkie(SFManager sfmgr, SFMovieCreationParams cp, string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject talkieGo) : base(sfmgr, cp)
   	{
     	this.SFMgr = sfmgr;
     	this.SetFocus(true);
@@ -38,7 +38,7 @@ public class Talkie : Movie
 		// Copied so the caller's queue is left untouched when lines are dequeued.
 		this.talkieHtmlText = new Queue<string>(talkieHtmlText);
 		this.portrait = portrait;
-		this.talkieGo = obj;
+		this.talkieGo = talkieGo;
 		
 		// pause game:
 		GameManager.instance.Pause();
@@ -84,13 +84,13 @@ public class Talkie : Movie
   	}
 	
 	// Reloads all the textboxcomponents with new/ pushed text
-	public void ShowTalkie(string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject obj)
+	public void ShowTalkie(string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject talkieGo)
 	{
 		// inits:
 		this.nameplate = nameplate;
 		this.talkieHtmlText = new Queue<string>(talkieHtmlText);
 		this.portrait = portrait;
-		this.talkieGo = obj;
+		this.talkieGo = talkieGo;
 		
 		// set elements to the new values
 		SetElements();
