@@ -74,11 +74,11 @@ public class CameraManager : SFCamera
         // gives 16 and 9.
         int GCD = GameManager.GCD(Screen.height, Screen.width);
 
-        m_originalScreenY = Screen.width / GCD;
-        m_originalScreenX = Screen.height / GCD;
-        // The width term goes in as targetY and the height term as targetX, so the ratio matches
-        // the screen and the first letterbox fills the whole view.
-        setLetterBox(m_originalScreenX, m_originalScreenY);
+        m_originalScreenX = Screen.width / GCD;
+        m_originalScreenY = Screen.height / GCD;
+        // The height term goes in as targetHeight and the width term as targetWidth, so the ratio
+        // matches the screen and the first letterbox fills the whole view.
+        setLetterBox(m_originalScreenY, m_originalScreenX);
 
         SF_SetKey("YOUR-SCALEFORM-KEY");
         SF_SetTextureCount(50);
@@ -348,12 +348,12 @@ public class CameraManager : SFCamera
 
 
 
-    public void setLetterBox(float targetX, float targetY)
+    public void setLetterBox(float targetHeight, float targetWidth)
     {
 
         // Both ratios are width over height; for a 16:9 target on a 16:10 screen, correctHeight is
         // 1.6 / 1.778, about 0.9.
-        float fHorRatio = targetY / targetX;
+        float fHorRatio = targetWidth / targetHeight;
         float fVerRatio = (float)Screen.width / (float)Screen.height;
 
         Single correctHeight = fVerRatio / fHorRatio;
