@@ -51,23 +51,23 @@ public class MousePointerBehaviour : MonoBehaviour {
 	{
 		float currentFOV = Camera.main.fieldOfView;
 		// Exorcism effect
-		Transform child1 = transform.Find("fireMid");
-		ParticleSystem particle = child1.GetComponent<ParticleSystem>();
+		Transform exorcismEffect = transform.Find("fireMid");
+		ParticleSystem exorcismParticle = exorcismEffect.GetComponent<ParticleSystem>();
 		// When hovering an item the fire effect doubles in size; the size still follows the
 		// current field of view.
 		float size = toggle ? m_FireMidStandardSize*2f : m_FireMidStandardSize;
-		particle.startSize = (currentFOV * size) / m_standardFOV;
+		exorcismParticle.startSize = (currentFOV * size) / m_standardFOV;
 		
 		// Ghost around mouse
-		Transform child2 = transform.Find("GhostLoop");
-		ParticleSystem particle2 = child2.GetComponent<ParticleSystem>();
+		Transform ghostLoop = transform.Find("GhostLoop");
+		ParticleSystem ghostLoopParticle = ghostLoop.GetComponent<ParticleSystem>();
 		if(toggle)
 		{	
-			particle2.Play();
+			ghostLoopParticle.Play();
 		}
 		else
 		{
-			particle2.Stop();
+			ghostLoopParticle.Stop();
 		}
 	}
 	
@@ -75,8 +75,8 @@ public class MousePointerBehaviour : MonoBehaviour {
 	{
 		float currentFOV = Camera.main.fieldOfView;
 		// Exorcism effect
-		Transform child1 = transform.Find("fireMid");
-		ParticleSystem particle = child1.GetComponent<ParticleSystem>();
+		Transform exorcismEffect = transform.Find("fireMid");
+		ParticleSystem exorcismParticle = exorcismEffect.GetComponent<ParticleSystem>();
 		
 		// Trail
 		GetComponent<TrailRenderer>().enabled = !toggle;
@@ -86,6 +86,6 @@ public class MousePointerBehaviour : MonoBehaviour {
 		
 		// Smaller
 		float size = toggle ? m_FireMidStandardSize * 0.3f : m_FireMidStandardSize;
-		particle.startSize = (currentFOV * size) / m_standardFOV;
+		exorcismParticle.startSize = (currentFOV * size) / m_standardFOV;
 	}
 }
