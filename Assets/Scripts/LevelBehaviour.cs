@@ -557,10 +557,10 @@ public abstract class LevelBehaviour : MonoBehaviour {
 		
 		if (machinechanging.GetState() == "FinalScaredState" && levelcharacters.ContainsKey(machinechanging.name))
 		{
-			g_numberofCharactersInFinalScaredState++;
+			m_numberofCharactersInFinalScaredState++;
 			// Victory opens once the count reaches the number of registered characters. Each state
 			// change into FinalScaredState adds one.
-			if (g_numberofCharactersInFinalScaredState >= levelcharacters.Count)
+			if (m_numberofCharactersInFinalScaredState >= levelcharacters.Count)
 			{
 				GameManager.instance.OpenVictoryMenu();
 			}
@@ -568,7 +568,7 @@ public abstract class LevelBehaviour : MonoBehaviour {
 	}
 	
 	
-	int g_numberofCharactersInFinalScaredState = 0;
+	int m_numberofCharactersInFinalScaredState = 0;
 
 	
 	public virtual void CheckIfGhostHasLeveled()
