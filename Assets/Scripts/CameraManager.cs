@@ -62,8 +62,7 @@ public class CameraManager : SFCamera
     {
         blackTexture = Resources.Load("Textures/BlackSquare") as Texture2D;
 
-        GameObject obj = new GameObject("previousCamera", typeof(Camera));
-        previousCamera = obj.camera;
+        previousCamera = new GameObject("previousCamera", typeof(Camera)).camera;
         previousCamera.enabled = false;
 
         // Seeds the snapshot so the first move starts from the scene's own camera settings.
@@ -75,11 +74,11 @@ public class CameraManager : SFCamera
         // gives 16 and 9.
         int GCD = GameManager.GCD(Screen.height, Screen.width);
 
-        m_originalScreenY = Screen.width / GCD;
-        m_originalScreenX = Screen.height / GCD;
-        // The width term goes in as targetY and the height term as targetX, so the ratio matches
-        // the screen and the first letterbox fills the whole view.
-        setLetterBox(m_originalScreenX, m_originalScreenY);
+        m_originalScreenX = Screen.width / GCD;
+        m_originalScreenY = Screen.height / GCD;
+        // The height term goes in as targetHeight and the width term as targetWidth, so the ratio
+        // matches the screen and the first letterbox fills the whole view.
+        setLetterBox(m_originalScreenY, m_originalScreenX);
 
         SF_SetKey("YOUR-SCALEFORM-KEY");
         SF_SetTextureCount(50);
@@ -94,7 +93,7 @@ public class CameraManager : SFCamera
         GameEventManager.HUDScareAnimationFinishedEvent += HandleOnHUDAnimationDone;
 		// The handler is empty, but it stays subscribed here and unsubscribed in OnDisable so the
 		// static event holds no reference once this is disabled.
-		GameEventManager.CharStateChangeEvent += new GameEventManager.CharacterEvent(HandleCharStateChangeEvent);
+		GameEventManager.CharStateChangeEvent += HandleCharStateChangeEvent;
     }
 
     void OnDisable()
@@ -175,7 +174,7 @@ public class CameraManager : SFCamera
         }
     }
 
-    public void ShowTalkie(GameObject obj, string nameplate, Queue<string> talkieHtmlText, Talkie.Portrait portrait)
+    public void ShowTalkie(GameObject talkieGo, string nameplate, Queue<string> talkieHtmlText, Talkie.Portrait portrait)
     {
         if (talkie == null)
         {
@@ -183,11 +182,11 @@ public class CameraManager : SFCamera
             movieCP.IsInitFirstFrame = false;
             // Constructing the talkie shows it at once; later calls only refresh its text,
             // portrait and owner.
-            talkie = new Talkie(SFCamera.SFMgr, movieCP, nameplate, talkieHtmlText, portrait, obj);
+            talkie = new Talkie(SFCamera.SFMgr, movieCP, nameplate, talkieHtmlText, portrait, talkieGo);
         }
         else
         {
-            talkie.ShowTalkie(nameplate, talkieHtmlText, portrait, obj);
+            talkie.ShowTalkie(nameplate, talkieHtmlText, portrait, talkieGo);
         }
     }
 
@@ -349,12 +348,12 @@ public class CameraManager : SFCamera
 
 
 
-    public void setLetterBox(float targetX, float targetY)
+    public void setLetterBox(float targetHeight, float targetWidth)
     {
 
         // Both ratios are width over height; for a 16:9 target on a 16:10 screen, correctHeight is
         // 1.6 / 1.778, about 0.9.
-        float fHorRatio = targetY / targetX;
+        float fHorRatio = targetWidth / targetHeight;
         float fVerRatio = (float)Screen.width / (float)Screen.height;
 
         Single correctHeight = fVerRatio / fHorRatio;

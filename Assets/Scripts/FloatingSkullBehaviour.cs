@@ -38,25 +38,25 @@ public class FloatingSkullBehaviour : MonoBehaviour
 		
 		if(!fakeSkull)
 		{
-			int hlskulls = 1;
+			int note = 1;
 			
 			if(type == HUDBehaviour.HUDSkullType.evil)
 			{
 				// The note is one above the highlighted count, capped at 6. For example, 2
 				// highlighted plays NOTE3, and 7 plays NOTE6.
-				hlskulls = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedButlerSkulls + 1);
+				note = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedButlerSkulls + 1);
 			}
 			else
 			{
-				hlskulls = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedSkulls + 1);
+				note = Mathf.Min(6, GameManager.instance.GetComponent<HUDBehaviour>().HighlightedSkulls + 1);
 			}
 
-			GameManager.instance.PlayClip("Skulls/"+type.ToString().ToUpper()+"SKULL_NOTE"+hlskulls, false);
+			GameManager.instance.PlayClip("Skulls/"+type.ToString().ToUpper()+"SKULL_NOTE"+note, false);
 		}
 		else
 		{
 			// Integer Random.Range excludes its upper bound, so fake skulls play NOTE1 or NOTE2.
-			GameManager.instance.PlayClip("Skulls/NORMALSKULL_NOTE"+UnityEngine.Random.Range(1, 3).ToString(), false);
+			GameManager.instance.PlayClip("Skulls/NORMALSKULL_NOTE"+Random.Range(1, 3).ToString(), false);
 		}
 
         state = FloatingSkullState.laughing;
@@ -64,9 +64,9 @@ public class FloatingSkullBehaviour : MonoBehaviour
 	
 	private void SetTexture(HUDBehaviour.HUDSkullType type)
 	{
-		transform.Find("skull").transform.Find("R:jaw").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
-		transform.Find("skull").transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
-		transform.Find("skull").transform.Find("R:skull1").renderer.material = Resources.Load("Models/Interface/skull/Materials/" + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:jaw").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:jaw").Find("R:pSphere6").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
+		transform.Find("skull").transform.Find("R:skull1").renderer.material = Resources.Load(GLOBALS.SKULLMATERIALPATH + type.ToString()) as Material;
 	}	
 	
 	private void PlayAnimation(string animationname)
@@ -104,11 +104,11 @@ public class FloatingSkullBehaviour : MonoBehaviour
 		switch (state) {
 		case FloatingSkullState.laughing:
 		
-			if(watch.RetrieveTimeElapsed() < 2.0f)
+			if(watch.RetrieveTimeElapsed() < GLOBALS.FLOATINGSKULLDURATION)
 			{
 				// The skull reaches 1.5 after two thirds of a second, because Lerp clamps. It then
 				// holds there until 2 seconds. At 0.33 s it is at 0.75.
-				m_newY = Mathf.Lerp(0, 1.5f, watch.RetrieveTimeElapsed() / (2.0f / 3.0f));
+				m_newY = Mathf.Lerp(0, GLOBALS.FLOATINGSKULLMAXHEIGHT, watch.RetrieveTimeElapsed() / (2.0f / 3.0f));
 				transform.localPosition = new Vector3(0.0f, m_newY, 0.0f);
 			}
 			else

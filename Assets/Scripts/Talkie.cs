@@ -28,7 +28,7 @@ public class Talkie : Movie
 	private Portrait portrait;
 	private GameObject talkieGo;
 	
-  	public Talkie(SFManager sfmgr, SFMovieCreationParams cp, string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject obj) : base(sfmgr, cp)
+  	public Talkie(SFManager sfmgr, SFMovieCreationParams cp, string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject talkieGo) : base(sfmgr, cp)
   	{
     	this.SFMgr = sfmgr;
     	this.SetFocus(true);
@@ -38,7 +38,7 @@ public class Talkie : Movie
 		// Copied so the caller's queue is left untouched when lines are dequeued.
 		this.talkieHtmlText = new Queue<string>(talkieHtmlText);
 		this.portrait = portrait;
-		this.talkieGo = obj;
+		this.talkieGo = talkieGo;
 		
 		// pause game:
 		GameManager.instance.Pause();
@@ -77,20 +77,20 @@ public class Talkie : Movie
   	{
     	this.movieId = movieRef;
     	this.SetElements();
-		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(true, movieId.GetMovieId()));
 		
 		// tell the game logic that the talkie has started
 		GameEventManager.TriggerTalkieStart();
   	}
 	
 	// Reloads all the textboxcomponents with new/ pushed text
-	public void ShowTalkie(string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject obj)
+	public void ShowTalkie(string nameplate, Queue<string> talkieHtmlText, Portrait portrait, GameObject talkieGo)
 	{
 		// inits:
 		this.nameplate = nameplate;
 		this.talkieHtmlText = new Queue<string>(talkieHtmlText);
 		this.portrait = portrait;
-		this.talkieGo = obj;
+		this.talkieGo = talkieGo;
 		
 		// set elements to the new values
 		SetElements();
@@ -109,7 +109,7 @@ public class Talkie : Movie
 		GameEventManager.TriggerTalkieStart();
 		
 		// Show the movie
-		movieId.SetMember("visible", new Scaleform.GFx.Value(true, movieId.GetMovieId()));
+		movieId.SetMember("visible", new Value(true, movieId.GetMovieId()));
 	}
 	
 	// Sets all talkie elements
@@ -137,7 +137,7 @@ public class Talkie : Movie
 		// Closes only after the last line; until then each click shows the next one.
 		if(talkieHtmlText.Count == 0)
 		{
-			movieId.SetMember("visible", new Scaleform.GFx.Value(false, movieId.GetMovieId()));
+			movieId.SetMember("visible", new Value(false, movieId.GetMovieId()));
 			// Unfreeze the actors
 			GameManager.instance.level.UnFreezeActors();
 			// Tell the game logic that the talkie is off
