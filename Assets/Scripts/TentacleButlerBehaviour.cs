@@ -121,7 +121,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
 	public override void GetHitByBottle(Vector3 hitSpot)
 	{
         b_ableToLunge = false;
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
         PlaySoundClip("_KO");
         SetLoopAnimation("KO");
@@ -152,7 +152,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
     public void TakePunch()
     {
         b_ableToLunge = false;
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
         SetLoopAnimation("KO");
         PlaySoundClip("_KO");

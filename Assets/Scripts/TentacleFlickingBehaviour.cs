@@ -43,7 +43,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
     {
 		ItemBehaviour targetItem = g_ObjectToFlick.GetComponent<ItemBehaviour>();
 
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Flick",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEFLICKCLIP,false);
 		targetItem.GetThrown(FlickedObjectDestination);
         g_ObjectToFlick = null;
         state = FlickingTentacleState.idle;
@@ -74,7 +74,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
     }
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle" ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP ,false);
     }
     public override void StartFinalScareSwirl(float height)
     {

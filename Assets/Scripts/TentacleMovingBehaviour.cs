@@ -66,7 +66,7 @@ public class TentacleMovingBehaviour : ItemBehaviour
                     {
                         if (m_collisionPassCounter >= 1)
                         {                     
-                            GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Swat", false);
+                            GameManager.instance.PlayClip(GLOBALS.TENTACLESWATCLIP, false);
                             animator.SetTrigger("Slap");
                             GameEventManager.TriggerTentacleChimneyEvent(this);
                             m_collisionPassCounter = 0;
@@ -91,7 +91,7 @@ public class TentacleMovingBehaviour : ItemBehaviour
     }
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP, false);
     }
 	/// <summary>
 	/// Clears pending Hit and Slap triggers so they don't fire after descending; repeated calls do
@@ -142,7 +142,7 @@ public class TentacleMovingBehaviour : ItemBehaviour
     /// </summary>
     private void TakeDamage()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP, false);
         butler.GetHurt();
         GoDormant();
         animator.SetTrigger("Hit");

@@ -32,14 +32,14 @@ public class TentaclePunchingBehaviour : ItemBehaviour
             m_watch.Update();
             if (m_watch.RetrieveTimeElapsed() >= 1.0f)
             {
-                GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Recoil",false);
+                GameManager.instance.PlayClip(GLOBALS.TENTACLERECOILCLIP,false);
                 Destroy(this.gameObject);
             }
         }
     }
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle" ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP ,false);
     }
     
     /// <summary>

@@ -105,7 +105,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
         state = ShootingTentacleState.waitingcooldown;
         m_stopwatch.Start(false);
         // Random.Range(1, 2) with ints always returns 1.
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Shoot_"+UnityEngine.Random.Range(1, 2) ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLESHOOTCLIPPREFIX+UnityEngine.Random.Range(1, 2) ,false);
         GameEventManager.TriggerTentacleShootEvent(this);
     }
 
@@ -181,7 +181,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
 
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP, false);
     }
 
     public void GetHitByBottle()
@@ -197,7 +197,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
 
     private void TakeDamage()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP, false);
         butler.GetHurt();
         GoDormant();
         animator.SetTrigger("Hit");

@@ -166,7 +166,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
   
   private void Slam()
   {
-    GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Slam");
+    GameManager.instance.PlayClip(GLOBALS.TENTACLESLAMCLIP);
     state = SlammingTentacleState.slamming;
     animator.SetTrigger("Smashing");
     
@@ -218,7 +218,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
   {
     if(mousetrap == null)
       return;
-    GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit");
+    GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP);
     state = SlammingTentacleState.trapped;
     animator.SetTrigger("Trapped");
     butler.GetHurt();
@@ -270,7 +270,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
   
   public override void DoIdleShake()
   {
-    GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle");
+    GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP);
   }
   
   public void GetHitByBottle()
@@ -280,7 +280,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
   
   private void TakeDamage()
   {
-    GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit");
+    GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP);
     animator.SetTrigger("Hit");
     butler.GetHurt();
     GoDormant();

@@ -266,7 +266,7 @@ public class w5l7Behaviour : LevelBehaviour
 		if (spawnedItems[i] == null && itemSpawnTentacles[i] == spawningTentacle)
 		{
 			spawnedItems[i] = SpawnItem(itemSpawnNameList[i], itemSpawnLocationList[i].transform.position + new Vector3(0.0f, 4.0f, 0.0f), null);
-			GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Fall", false);
+			GameManager.instance.PlayClip(GLOBALS.BOTTLEFALLCLIP, false);
 			spawnedItems[i].transform.rotation = itemSpawnLocationList[i].transform.rotation;
 			spawnedItems[i].GetComponent<ItemBehaviour>().Level = 1;
 			// The index suffix keeps item names distinct. Name lookups such as reflectingobject2
