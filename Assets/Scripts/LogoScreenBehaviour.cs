@@ -41,9 +41,9 @@ public class LogoScreenBehaviour : MonoBehaviour {
 			ratio = "34";
 		
 		// Set the logosplashscreens this menu will have;
-		m_LogoScreens.Add("Textures/LogoScreens/SplashscreenMoon" + ratio);
-		m_LogoScreens.Add("Textures/LogoScreens/SplashscreenAuthor" + ratio);
-		m_LogoScreens.Add("Textures/LogoScreens/SplashscreenOdd" + ratio);
+		m_LogoScreens.Add(GLOBALS.LOGOSCREENPREFIX + "Moon" + ratio);
+		m_LogoScreens.Add(GLOBALS.LOGOSCREENPREFIX + "Author" + ratio);
+		m_LogoScreens.Add(GLOBALS.LOGOSCREENPREFIX + "Odd" + ratio);
 		
 		// Fade to the first screen
 		FadeToNextScreen();
@@ -105,7 +105,7 @@ public class LogoScreenBehaviour : MonoBehaviour {
 		
 		m_watch.Update();
 		// Each screen stays fully visible for two seconds unless tapped first.
-		if(m_watch.RetrieveTimeElapsed() >= 2f)
+		if(m_watch.RetrieveTimeElapsed() >= GLOBALS.LOGOWAITTIME)
 		{
 			m_blackscreenstate = BlackScreenState.blackfadein;
 		}

@@ -183,7 +183,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
 			this.m_timer.Update();
             // After one second of recovery the current tentacle flicks and the screen unfolds
             // again if it was folded.
-            if (this.m_timer.RetrieveTimeElapsed() >= 1.0f)
+            if (this.m_timer.RetrieveTimeElapsed() >= GLOBALS.BUTLERPUNCHRECOVERYTIME)
 			{
 			    if (m_attachedScreen.state == ScreenBehaviour.ChinaScreenState.folded)
 			    {

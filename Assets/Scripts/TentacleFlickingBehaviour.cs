@@ -63,7 +63,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
 			stopwatch.Update();
 			// The throw happens 1.8 seconds after the trigger; the state returns to idle so it
 			// fires once.
-			if(stopwatch.RetrieveTimeElapsed() >= 1.8f)
+			if(stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLEFLICKINGDURATION)
 	        {
 				GameManager.instance.level.unlockGestures(this.gameObject);
 				FlickTarget();

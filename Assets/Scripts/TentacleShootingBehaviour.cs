@@ -58,14 +58,14 @@ public class TentacleShootingBehaviour : ItemBehaviour
                 break;
             case ShootingTentacleState.waitingcooldown:
                 // Three seconds after the last shot or wake, it picks the next target.
-                if (m_stopwatch.RetrieveTimeElapsed() >= 3.0f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLESHOOTINGCOOLDOWN)
                 {
                     SetNextTarget();
                     state = ShootingTentacleState.rotating;
                 }
                 break;
             case ShootingTentacleState.preparingshot:
-                if (m_stopwatch.RetrieveTimeElapsed() >= 1.0f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLEPREPSHOTDURATION)
                 {
                     state = ShootingTentacleState.shooting;
                     m_stopwatch.Start(false);
@@ -77,7 +77,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
             case ShootingTentacleState.shooting:
                 // The shooting timer restarts at the end of preparingshot, so the spine leaves 0.3
                 // seconds after that.
-                if (m_stopwatch.RetrieveTimeElapsed() >= 0.3f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLESHOTDURATION)
                 {
                     Shoot(this.m_targetPosition);
                 }
@@ -130,7 +130,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
                 maxScareShootSkips = Mathf.Min(maxScareShootSkips + 1, 6);
             }
         }
-        Rotationrate = 1f;
+        Rotationrate = GLOBALS.TENTACLEROTATIONSPEED;
         m_targetPosition = m_Targets[m_currentTargetindex].transform.position;
         state = ShootingTentacleState.rotating;
     }
