@@ -83,7 +83,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
             if (pb != null)
             {
                 // Random delay of up to half a second per tentacle so they don't rise together.
-                pb.Invoke("Rise", UnityEngine.Random.Range(0f, 0.5f));
+                pb.Invoke("Rise", Random.Range(0f, 0.5f));
             }
         }
         GameEventManager.TriggerPunchingTentaclesRaised(this);

@@ -105,7 +105,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
         state = ShootingTentacleState.waitingcooldown;
         m_stopwatch.Start(false);
         // Random.Range(1, 2) with ints always returns 1.
-        GameManager.instance.PlayClip(GLOBALS.TENTACLESHOOTCLIPPREFIX+UnityEngine.Random.Range(1, 2) ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLESHOOTCLIPPREFIX+Random.Range(1, 2) ,false);
         GameEventManager.TriggerTentacleShootEvent(this);
     }
 

@@ -62,7 +62,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
     anchor.transform.forward = transform.forward;
 	
     butler = GameObject.Find("Butler").GetComponent<ButlerBehaviour>();
-	girl = (GameObject.Find ("Girl").GetComponent<GirlBehaviour>() as GirlBehaviour);
+	girl = GameObject.Find ("Girl").GetComponent<GirlBehaviour>();
     
     animator = GetComponent<Animator>();
   }

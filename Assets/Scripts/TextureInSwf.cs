@@ -14,7 +14,7 @@ public class TextureInSwf : MonoBehaviour
     {
         // Every frame, the camera's target texture replaces "texture1" in the first top movie. A
         // Camera with a RenderTexture target is required.
-        RenderTexture rt = (RenderTexture)(GetComponent("Camera") as Camera).targetTexture;
+        RenderTexture rt = (GetComponent("Camera") as Camera).targetTexture;
         SFCamera sfCam = (SFCamera)SFCamera.FindObjectOfType(typeof(SFCamera));
         if (sfCam)
         {

@@ -91,7 +91,7 @@ public class WaywardCutsceneManager : MonoBehaviour {
 
 	private void OnGUI() {
 		if(TextManager != null) {
-			Rect position = new Rect(12f, (float)(Screen.height - 48), 500f, 100f);
+			Rect position = new Rect(12f, Screen.height - 48, 500f, 100f);
 			string text = "Hold Mouse Button To Skip";
 			// Drawn first so the white style-0 label at the same spot lies on top of it.
 			GUI.Label(position, text, this.TextManager.Skin.customStyles[1]);
