@@ -25,11 +25,11 @@ public class MyRTT : SFRTT
                 // Type.GetType with an unqualified name searches only the calling assembly and
                 // mscorlib. If the type is not found or is not a Movie subclass, the plain Movie
                 // type is used.
-                Type ti = Type.GetType(MovieClassName);
+                Type movieType = Type.GetType(MovieClassName);
                 Type baseType = Type.GetType(typeof(Scaleform.GFx.Movie).AssemblyQualifiedName);
-                if (ti != null && ti.IsSubclassOf(baseType))
+                if (movieType != null && movieType.IsSubclassOf(baseType))
                 {
-                    if (CreateRenderMovie(sfCam, ti))
+                    if (CreateRenderMovie(sfCam, movieType))
                         bSucceeded = true;
                 }
                 else

@@ -77,13 +77,13 @@ public class TentacleButlerBehaviour : CharacterBehaviour
     public void RaisePunchingTentacles()
     {
         this.PlaySoundClip("_Tentacle");
-        foreach (GameObject x in tentacles)
+        foreach (GameObject tentacle in tentacles)
         {
-            TentaclePunchingBehaviour pb = x.GetComponent<TentaclePunchingBehaviour>();
-            if (pb != null)
+            TentaclePunchingBehaviour punchingTentacle = tentacle.GetComponent<TentaclePunchingBehaviour>();
+            if (punchingTentacle != null)
             {
                 // Random delay of up to half a second per tentacle so they don't rise together.
-                pb.Invoke("Rise", Random.Range(0f, 0.5f));
+                punchingTentacle.Invoke("Rise", Random.Range(0f, 0.5f));
             }
         }
         GameEventManager.TriggerPunchingTentaclesRaised(this);

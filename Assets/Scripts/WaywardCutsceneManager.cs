@@ -31,16 +31,16 @@ public class WaywardCutsceneManager : MonoBehaviour {
 
 		// Index 15 is the character just after "Cinematic_World", so "Cinematic_World3Open" gives
 		// 3. A scene name without a digit there throws here.
-		int num = int.Parse(Application.loadedLevelName[15].ToString());
+		int world = int.Parse(Application.loadedLevelName[15].ToString());
 
 		// The end scene of world 5 leads to the credits, other end scenes lead to the next world's
 		// opening cinematic, and opening scenes lead to level "N-1".
-		if(Application.loadedLevelName.ToLower().Contains("end") && num == 5) {
+		if(Application.loadedLevelName.ToLower().Contains("end") && world == 5) {
 			nextLevel = "CreditsScene";
 		} else if(Application.loadedLevelName.ToLower().Contains("end")) {
-			nextLevel = "Cinematic_World" + (num + 1) + "Open";
+			nextLevel = "Cinematic_World" + (world + 1) + "Open";
 		} else {
-			nextLevel = num + "-1";
+			nextLevel = world + "-1";
 		}
 
 		m_VODuration = GameManager.instance.PlayBGMusic() + 1.5f;

@@ -25,9 +25,9 @@ public class w1l4Behaviour : LevelBehaviour
 		// Starts true and is cleared by any character farther than 1.5 units from the blast. With
 		// no level characters at all, the achievement is reported anyway.
 		bool scareAllCharacters = true;
-		foreach (KeyValuePair<string, CharacterBehaviour> characters in levelcharacters)
+		foreach (KeyValuePair<string, CharacterBehaviour> character in levelcharacters)
 		{
-			if (characters.Value.distanceTo(item.transform.position) > 1.5f)
+			if (character.Value.distanceTo(item.transform.position) > 1.5f)
 				scareAllCharacters = false;
 		}
 		if(scareAllCharacters)

@@ -184,11 +184,11 @@ public class w5l7Behaviour : LevelBehaviour
 		
 		// The slot index is found before the object is destroyed. A destroyed object compares
 		// equal to null with Unity's == operator, so SpawnItems can refill this slot later.
-		int i = spawnedItems.IndexOf(item.gameObject);
+		int slot = spawnedItems.IndexOf(item.gameObject);
 		Destroy(item.gameObject);
-		if (i >= 0)
+		if (slot >= 0)
 		{
-			itemsHaveFallen[i] = false;
+			itemsHaveFallen[slot] = false;
 		}
 	}
 	
@@ -260,21 +260,21 @@ public class w5l7Behaviour : LevelBehaviour
 		{
 			return;
 		}
-		int i = m_currentSkulls;
+		int slot = m_currentSkulls;
 		// Spawns only if the slot is empty and the firing tentacle matches the one listed for the
 		// current skull count. Otherwise the event is ignored.
-		if (spawnedItems[i] == null && itemSpawnTentacles[i] == spawningTentacle)
+		if (spawnedItems[slot] == null && itemSpawnTentacles[slot] == spawningTentacle)
 		{
-			spawnedItems[i] = SpawnItem(itemSpawnNameList[i], itemSpawnLocationList[i].transform.position + new Vector3(0.0f, 4.0f, 0.0f), null);
+			spawnedItems[slot] = SpawnItem(itemSpawnNameList[slot], itemSpawnLocationList[slot].transform.position + new Vector3(0.0f, 4.0f, 0.0f), null);
 			GameManager.instance.PlayClip(GLOBALS.BOTTLEFALLCLIP, false);
-			spawnedItems[i].transform.rotation = itemSpawnLocationList[i].transform.rotation;
-			spawnedItems[i].GetComponent<ItemBehaviour>().Level = 1;
+			spawnedItems[slot].transform.rotation = itemSpawnLocationList[slot].transform.rotation;
+			spawnedItems[slot].GetComponent<ItemBehaviour>().Level = 1;
 			// The index suffix keeps item names distinct. Name lookups such as reflectingobject2
 			// rely on this suffix.
-			spawnedItems[i].name += i.ToString();
-			itemsHaveFallen[i] = false;
+			spawnedItems[slot].name += slot.ToString();
+			itemsHaveFallen[slot] = false;
 			
-			ConfigureSpawnedItem(spawnedItems[i], i);
+			ConfigureSpawnedItem(spawnedItems[slot], slot);
 		}
 	}
 	
@@ -282,17 +282,17 @@ public class w5l7Behaviour : LevelBehaviour
 	/// <summary>
 	/// Tweaks are keyed by slot index, so reordering the item lists moves them to other items.
 	/// </summary>
-	private void ConfigureSpawnedItem(GameObject obj, int index)
+	private void ConfigureSpawnedItem(GameObject item, int index)
 	{
 		switch(index)
 		{
 		case 2:
-			obj.GetComponent<ReflectingObjectBehaviour>().b_rotateClockwise = true;
+			item.GetComponent<ReflectingObjectBehaviour>().b_rotateClockwise = true;
 			break;
 		case 3:
-			obj.GetComponent<BoxCollider>().center = new Vector3(0.0f, 0.5f, 0.0f);
-			obj.transform.forward = itemSpawnLocationList[3].transform.forward;
-			obj.GetComponent<ItemBehaviour>().m_movingSpeed = 5.0f;
+			item.GetComponent<BoxCollider>().center = new Vector3(0.0f, 0.5f, 0.0f);
+			item.transform.forward = itemSpawnLocationList[3].transform.forward;
+			item.GetComponent<ItemBehaviour>().m_movingSpeed = 5.0f;
 			break;
 		}
 	}
