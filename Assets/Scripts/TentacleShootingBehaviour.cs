@@ -23,7 +23,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
     public List<GameObject> m_Targets;
     int m_currentTargetindex = 1;
     float Rotationrate = 0f;
-    float Rotationstr = 0;
+    float rotationProgress = 0;
     ButlerBehaviour butler;
 
     private readonly int scareShootIndex;
@@ -150,10 +150,9 @@ public class TentacleShootingBehaviour : ItemBehaviour
         }
         // Rotationrate is one, so about half a second of rotating passes before the shot is
         // prepared.
-        Rotationstr += (Rotationrate * Time.deltaTime);
+        rotationProgress += (Rotationrate * Time.deltaTime);
         this.transform.rotation = Quaternion.Slerp(this.transform.rotation, newRotation, 0.5f);
-        Vector3 rotation_additions = this.transform.localEulerAngles;
-        int rotamt = Mathf.RoundToInt(rotation_additions.y);
+        int rotamt = Mathf.RoundToInt(this.transform.localEulerAngles.y);
         Transform shootingTentacle = this.transform.Find(this.m_itemID);
         if (shootingTentacle == null)
         {
@@ -170,9 +169,9 @@ public class TentacleShootingBehaviour : ItemBehaviour
         shootingTentacle.localEulerAngles = new Vector3(0.0f, rotamt, 0.0f);
         this.transform.eulerAngles = new Vector3(0.0f, this.transform.eulerAngles.y, 0.0f);
         shootingTentacle.parent = this.transform;
-        if (Rotationstr >= 0.5f)
+        if (rotationProgress >= 0.5f)
         {
-            Rotationstr = 0f;
+            rotationProgress = 0f;
             state = ShootingTentacleState.preparingshot;
             m_stopwatch.Start(false);
             animator.SetTrigger("Shoot");

@@ -56,8 +56,7 @@ public class WaywardMainMenu : Movie
 				FadeInMenu = true;
 			}
 			// Clamped to 0..255, e.g. 250 + 750 * 0.02 = 265 is stored as 255.
-			double temp = Mathf.Clamp((float)value, 0f, 255f);
-			displayInfo.Alpha = temp;
+			displayInfo.Alpha = Mathf.Clamp((float)value, 0f, 255f);
 			movieId.SetDisplayInfo(displayInfo);
 		}
 	}
