@@ -77,13 +77,13 @@ public class TentacleButlerBehaviour : CharacterBehaviour
     public void RaisePunchingTentacles()
     {
         this.PlaySoundClip("_Tentacle");
-        foreach (GameObject x in tentacles)
+        foreach (GameObject tentacle in tentacles)
         {
-            TentaclePunchingBehaviour pb = x.GetComponent<TentaclePunchingBehaviour>();
-            if (pb != null)
+            TentaclePunchingBehaviour punchingTentacle = tentacle.GetComponent<TentaclePunchingBehaviour>();
+            if (punchingTentacle != null)
             {
                 // Random delay of up to half a second per tentacle so they don't rise together.
-                pb.Invoke("Rise", UnityEngine.Random.Range(0f, 0.5f));
+                punchingTentacle.Invoke("Rise", Random.Range(0f, 0.5f));
             }
         }
         GameEventManager.TriggerPunchingTentaclesRaised(this);
@@ -121,7 +121,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
 	public override void GetHitByBottle(Vector3 hitSpot)
 	{
         b_ableToLunge = false;
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
         PlaySoundClip("_KO");
         SetLoopAnimation("KO");
@@ -152,7 +152,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
     public void TakePunch()
     {
         b_ableToLunge = false;
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
         SetLoopAnimation("KO");
         PlaySoundClip("_KO");
@@ -183,7 +183,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
 			this.m_timer.Update();
             // After one second of recovery the current tentacle flicks and the screen unfolds
             // again if it was folded.
-            if (this.m_timer.RetrieveTimeElapsed() >= 1.0f)
+            if (this.m_timer.RetrieveTimeElapsed() >= GLOBALS.BUTLERPUNCHRECOVERYTIME)
 			{
 			    if (m_attachedScreen.state == ScreenBehaviour.ChinaScreenState.folded)
 			    {

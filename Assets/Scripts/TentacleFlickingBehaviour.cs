@@ -43,7 +43,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
     {
 		ItemBehaviour targetItem = g_ObjectToFlick.GetComponent<ItemBehaviour>();
 
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Flick",false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEFLICKCLIP,false);
 		targetItem.GetThrown(FlickedObjectDestination);
         g_ObjectToFlick = null;
         state = FlickingTentacleState.idle;
@@ -63,7 +63,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
 			stopwatch.Update();
 			// The throw happens 1.8 seconds after the trigger; the state returns to idle so it
 			// fires once.
-			if(stopwatch.RetrieveTimeElapsed() >= 1.8f)
+			if(stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLEFLICKINGDURATION)
 	        {
 				GameManager.instance.level.unlockGestures(this.gameObject);
 				FlickTarget();
@@ -74,7 +74,7 @@ public class TentacleFlickingBehaviour : ItemBehaviour {
     }
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle" ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP ,false);
     }
     public override void StartFinalScareSwirl(float height)
     {

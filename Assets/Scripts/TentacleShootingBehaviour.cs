@@ -23,7 +23,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
     public List<GameObject> m_Targets;
     int m_currentTargetindex = 1;
     float Rotationrate = 0f;
-    float Rotationstr = 0;
+    float rotationProgress = 0;
     ButlerBehaviour butler;
 
     private readonly int scareShootIndex;
@@ -58,14 +58,14 @@ public class TentacleShootingBehaviour : ItemBehaviour
                 break;
             case ShootingTentacleState.waitingcooldown:
                 // Three seconds after the last shot or wake, it picks the next target.
-                if (m_stopwatch.RetrieveTimeElapsed() >= 3.0f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLESHOOTINGCOOLDOWN)
                 {
                     SetNextTarget();
                     state = ShootingTentacleState.rotating;
                 }
                 break;
             case ShootingTentacleState.preparingshot:
-                if (m_stopwatch.RetrieveTimeElapsed() >= 1.0f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLEPREPSHOTDURATION)
                 {
                     state = ShootingTentacleState.shooting;
                     m_stopwatch.Start(false);
@@ -77,7 +77,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
             case ShootingTentacleState.shooting:
                 // The shooting timer restarts at the end of preparingshot, so the spine leaves 0.3
                 // seconds after that.
-                if (m_stopwatch.RetrieveTimeElapsed() >= 0.3f)
+                if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TENTACLESHOTDURATION)
                 {
                     Shoot(this.m_targetPosition);
                 }
@@ -105,7 +105,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
         state = ShootingTentacleState.waitingcooldown;
         m_stopwatch.Start(false);
         // Random.Range(1, 2) with ints always returns 1.
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Shoot_"+UnityEngine.Random.Range(1, 2) ,false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLESHOOTCLIPPREFIX+Random.Range(1, 2) ,false);
         GameEventManager.TriggerTentacleShootEvent(this);
     }
 
@@ -130,7 +130,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
                 maxScareShootSkips = Mathf.Min(maxScareShootSkips + 1, 6);
             }
         }
-        Rotationrate = 1f;
+        Rotationrate = GLOBALS.TENTACLEROTATIONSPEED;
         m_targetPosition = m_Targets[m_currentTargetindex].transform.position;
         state = ShootingTentacleState.rotating;
     }
@@ -150,10 +150,9 @@ public class TentacleShootingBehaviour : ItemBehaviour
         }
         // Rotationrate is one, so about half a second of rotating passes before the shot is
         // prepared.
-        Rotationstr += (Rotationrate * Time.deltaTime);
+        rotationProgress += (Rotationrate * Time.deltaTime);
         this.transform.rotation = Quaternion.Slerp(this.transform.rotation, newRotation, 0.5f);
-        Vector3 rotation_additions = this.transform.localEulerAngles;
-        int rotamt = Mathf.RoundToInt(rotation_additions.y);
+        int rotamt = Mathf.RoundToInt(this.transform.localEulerAngles.y);
         Transform shootingTentacle = this.transform.Find(this.m_itemID);
         if (shootingTentacle == null)
         {
@@ -170,9 +169,9 @@ public class TentacleShootingBehaviour : ItemBehaviour
         shootingTentacle.localEulerAngles = new Vector3(0.0f, rotamt, 0.0f);
         this.transform.eulerAngles = new Vector3(0.0f, this.transform.eulerAngles.y, 0.0f);
         shootingTentacle.parent = this.transform;
-        if (Rotationstr >= 0.5f)
+        if (rotationProgress >= 0.5f)
         {
-            Rotationstr = 0f;
+            rotationProgress = 0f;
             state = ShootingTentacleState.preparingshot;
             m_stopwatch.Start(false);
             animator.SetTrigger("Shoot");
@@ -181,7 +180,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
 
     public override void DoIdleShake()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Idle", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEIDLECLIP, false);
     }
 
     public void GetHitByBottle()
@@ -197,7 +196,7 @@ public class TentacleShootingBehaviour : ItemBehaviour
 
     private void TakeDamage()
     {
-        GameManager.instance.PlayClip("Items/Tentacle/TENTACLE_Hit", false);
+        GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP, false);
         butler.GetHurt();
         GoDormant();
         animator.SetTrigger("Hit");
