@@ -35,12 +35,12 @@ public class ArrowShootingState : SKState<CharacterBehaviour>
 
   public override void update(float deltaTime)
   {
-    if ((double) Time.time - (double) this.starttime < (double) this._machine.context.reactiontime)
+    if (Time.time - this.starttime < this._machine.context.reactiontime)
       return;
 
     GrandpaBehaviour grandpaBehaviour = this._machine.context.gameObject.GetComponent<GrandpaBehaviour>();
 
-    if ((Object) grandpaBehaviour == (Object) null)
+    if (grandpaBehaviour == null)
       this._machine.popState();
     else
       this._machine.popState();

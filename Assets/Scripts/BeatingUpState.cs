@@ -18,7 +18,7 @@ using UnityEngine;
     public override void begin()
     {
       this.m_watch.Start(false);
-      this.fightcloud = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Doodads/FightCloud")) as GameObject;
+      this.fightcloud = Object.Instantiate(Resources.Load("Prefabs/Doodads/FightCloud")) as GameObject;
       this.fightcloud.transform.position = this._machine.context.transform.position;
     }
 
@@ -26,7 +26,7 @@ using UnityEngine;
     {
       this.m_watch.Update();
 
-      if ((double)this.m_watch.RetrieveTimeElapsed() < 3.0)
+      if (this.m_watch.RetrieveTimeElapsed() < 3f)
         return;
 
       // The victim is hit only after the full 3 seconds. An earlier pop skips it.
@@ -37,7 +37,7 @@ using UnityEngine;
     public override void end()
     {
       // The cloud is removed however the state ends.
-      UnityEngine.Object.Destroy((UnityEngine.Object)this.fightcloud);
+      Object.Destroy(this.fightcloud);
       this._machine.context.PlaySoundClip("_Win", false);
     }
   }

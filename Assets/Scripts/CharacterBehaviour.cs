@@ -844,7 +844,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		float distance =1.0f;
 		// Moves exactly 1 unit backwards with no collision check. stepForward moves 0.3 units the
 		// same way.
-		Vector3 targetpos = currentposition + ((Vector3)backwards.normalized * distance);
+		Vector3 targetpos = currentposition + (backwards.normalized * distance);
 		transform.position = targetpos;
 	}
 	
@@ -856,7 +856,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		Vector3 currentposition = transform.position;
 		Vector3 backwards = transform.forward;
 		float distance =0.3f;
-		Vector3 targetpos = currentposition + ((Vector3)backwards.normalized * distance);
+		Vector3 targetpos = currentposition + (backwards.normalized * distance);
 		transform.position = targetpos;
 	}
 	

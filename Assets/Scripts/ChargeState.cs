@@ -39,7 +39,7 @@ using UnityEngine;
       Vector3 forward = this._machine.context.transform.forward;
       // The target is always 2 units ahead, so only speed limits the step. With speed 2 at 60 fps
       // that is 2 × 1.7 / 60, about 0.057 units per frame.
-      Vector3 target = this._machine.context.transform.position + forward.normalized * (float) stepDistance;
+      Vector3 target = this._machine.context.transform.position + forward.normalized * stepDistance;
       target.y = 0.0f;
       Vector3 position = Vector3.MoveTowards(this._machine.context.transform.position, target, this._machine.context.speed * this.speedmultiplier * deltaTime);
       // The move goes through the rigidbody rather than the transform.

@@ -27,7 +27,7 @@ using UnityEngine;
 
     public override void update(float deltaTime)
     {
-      if ((double) Time.time - (double) this.starttime < (double) this.cleanDuration)
+      if (Time.time - this.starttime < this.cleanDuration)
         return;
 
       this._machine.popState();

@@ -25,7 +25,7 @@ using UnityEngine;
     {
       GameManager.instance.level.lockGestures(this._machine.context.gameObject, true);
       // Distance here includes height, unlike the cracker's floor-only check.
-      if ((double) this.distanceTo(this.target) <= (double) this.cleanRadius)
+      if (this.distanceTo(this.target) <= this.cleanRadius)
       {
         this.m_watch.Start(false);
         this._machine.context.PlayBeatAnimation("Sweep");
@@ -39,7 +39,7 @@ using UnityEngine;
     {
       this.m_watch.Update();
 
-      if ((double) this.m_watch.RetrieveTimeElapsed() < 2.0)
+      if (this.m_watch.RetrieveTimeElapsed() < 2f)
         return;
 
       this._machine.popState();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vectrosity;
 
   /// <summary>
   /// Final scared state. It removes the character from the level roster, blocks state changes and
@@ -14,7 +13,7 @@ using Vectrosity;
     public FinalScaredState()
     {
       this.animation = "Scared";
-      this.exit = (CharacterExitBehaviour) null;
+      this.exit = null;
     }
 
     public FinalScaredState(CharacterExitBehaviour exit)
@@ -34,11 +33,11 @@ using Vectrosity;
     public override void update(float deltaTime)
     {
       // Without an exit the door timer never runs, and once done it stops updating.
-      if (this.b_doorsequencedone || !((UnityEngine.Object) this.exit != (UnityEngine.Object) null))
+      if (this.b_doorsequencedone || this.exit == null)
         return;
 
       this.m_stopwatch.Update();
-      if ((double)this.m_stopwatch.RetrieveTimeElapsed() < 1.0)
+      if (this.m_stopwatch.RetrieveTimeElapsed() < 1f)
         return;
 
       // Set one second after entering.

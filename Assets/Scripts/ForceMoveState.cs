@@ -29,7 +29,7 @@ using UnityEngine;
 
       // A zero or negative speed, including the default -1, means the character's own speed is
       // used.
-      if ((double) this.movingspeed <= 0.0)
+      if (this.movingspeed <= 0f)
         this.movingspeed = this._machine.context.speed;
 
       if ((this.animation.Length >= 1))
@@ -42,7 +42,7 @@ using UnityEngine;
       this._machine.context.transform.position = Vector3.MoveTowards(position, this.destination, this.movingspeed * deltaTime);
       // The distance is taken from the position before this frame's step. Within 0.2 units the
       // character is placed exactly on the destination.
-      if ((double) Vector3.Distance(position, this.destination) > 0.200000002980232)
+      if (Vector3.Distance(position, this.destination) >= 0.2f)
         return;
 
       Transform transform = this._machine.context.transform;

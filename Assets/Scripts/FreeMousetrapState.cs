@@ -30,12 +30,12 @@ public class FreeMousetrapState : SKState<CharacterBehaviour>
     GameObject gameObject = this.trap.victim;
     this._machine.context.StopLoopAnimation();
     
-    if ((UnityEngine.Object) gameObject == (UnityEngine.Object) null)
+    if (gameObject == null)
       return;
       
     CharacterBehaviour component = gameObject.GetComponent<CharacterBehaviour>();
     
-    if ((UnityEngine.Object) component == (UnityEngine.Object) null)
+    if (component == null)
       return;
 
     component.LeaveMouseTrap();

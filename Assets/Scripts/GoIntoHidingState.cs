@@ -15,14 +15,14 @@ public class GoIntoHidingState : SKState<CharacterBehaviour>
   {
     this.animation = "Hide";
     
-    if ((UnityEngine.Object)this._machine.context.GetComponent<BratBehaviour>() == (UnityEngine.Object)null)
+    if (this._machine.context.GetComponent<BratBehaviour>() == null)
       this._machine.popState();
 
     // inIdleLoop stays true while hidden, and end resets it.
     this._machine.context.inIdleLoop = true;
     this.m_hidingHole = this._machine.context.GetComponent<BratBehaviour>().m_AnchorObject.GetComponent<HidingHoleBehaviour>();
 
-    if ((UnityEngine.Object)this.m_hidingHole == (UnityEngine.Object)null)
+    if (this.m_hidingHole == null)
       this._machine.popState();
 
     this._machine.context.DisplayFloatingText("FT_HIDE");
@@ -40,7 +40,7 @@ public class GoIntoHidingState : SKState<CharacterBehaviour>
   public override void end()
   {
     // Only a brat leaves the hole.
-    if (!((UnityEngine.Object) this._machine.context.GetComponent<BratBehaviour>() != (UnityEngine.Object) null))
+    if (this._machine.context.GetComponent<BratBehaviour>() == null)
       return;
 
     this._machine.context.StopLoopAnimation();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using Vectrosity;
 
   /// <summary>
@@ -20,7 +19,7 @@ using Vectrosity;
 
     public LookingAtState(GameObject target)
     {
-      if ((UnityEngine.Object) target == (UnityEngine.Object) null)
+      if (target == null)
       {
         // No target, no line: the state only holds for its last second, then pops.
         this.lineDrawn = true;
@@ -53,13 +52,13 @@ using Vectrosity;
     {
       if (this.lineDrawn)
       {
-        if ((double) Time.time - (double) this.starttime < 1.0)
+        if (Time.time - this.starttime < 1f)
           return;
         this._machine.popState();
       }
       else
       {
-        if ((double) Time.time - (double) this.starttime < 0.100000001490116)
+        if (Time.time - this.starttime < 0.1f)
           return;
 
         this.plotPoint();
@@ -77,7 +76,7 @@ using Vectrosity;
       Vector3 point = new Vector3(x, this.origin.y, z);
       ++this.pointseparation;
       // Plotting stops once a point would pass the target or the 500-slot buffer is full.
-      if ((double) Vector3.Distance(this.origin, point) > (double) this.distance || this.index >= 500)
+      if (Vector3.Distance(this.origin, point) > this.distance || this.index >= 500)
       {
         this.starttime = Time.time;
         this.lineDrawn = true;

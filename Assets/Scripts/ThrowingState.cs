@@ -26,7 +26,7 @@ using UnityEngine;
     public override void update(float deltaTime)
     {
       this.stopWatch.Update();
-      if ((double) this.stopWatch.RetrieveTimeElapsed() < (double) this.time)
+      if (this.stopWatch.RetrieveTimeElapsed() < this.time)
         return;
 
       // The item is thrown only once the delay has passed. An earlier pop never releases it.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vectrosity;
 
   /// <summary>
   /// Holds the character in the trap loop. canChangeState is set false on entry.
@@ -29,11 +28,11 @@ using Vectrosity;
     {
       // A maxTime of 0 or less means no timeout, so the character stays trapped until popped from
       // outside.
-      if ((double) this.maxTime <= 0.0)
+      if (this.maxTime <= 0f)
         return;
 
       this.timer += deltaTime;
-      if ((double) this.timer <= (double) this.maxTime)
+      if (this.timer <= this.maxTime)
         return;
 
       this._machine.popState();
