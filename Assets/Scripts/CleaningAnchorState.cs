@@ -8,10 +8,6 @@ using UnityEngine;
     private float starttime;
     public float cleanDuration = 2f;
 
-    public CleaningAnchorState()
-    {
-    }
-
     public override void begin()
     {
       this.starttime = Time.time;

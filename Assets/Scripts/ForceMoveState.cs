@@ -45,9 +45,7 @@ using UnityEngine;
       if (Vector3.Distance(position, this.destination) >= 0.2f)
         return;
 
-      Transform transform = this._machine.context.transform;
-      Vector3 destination = this.destination;
-      transform.position = destination;
+      this._machine.context.transform.position = this.destination;
       // Pathfinding is rescanned once the character is in its final cell.
       BuildGraph.instance.DynamicScan();
       this._machine.popState();

@@ -7,10 +7,6 @@ public class GoIntoHidingState : SKState<CharacterBehaviour>
 {
   private HidingHoleBehaviour m_hidingHole;
 
-  public GoIntoHidingState()
-  {
-  }
-
   public override void begin()
   {
     this.animation = "Hide";

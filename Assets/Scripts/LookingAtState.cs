@@ -27,7 +27,6 @@ using Vectrosity;
       else
       {
         this.target = target.transform.position;
-        return;
       }
     }
 

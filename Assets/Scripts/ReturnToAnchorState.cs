@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class ReturnToAnchorState : SKState<CharacterBehaviour>
 {
-    public ReturnToAnchorState()
-	{
-	}
-	
 	public override void begin()
 	{        
 		_machine.context.ReturnToAnchor();
