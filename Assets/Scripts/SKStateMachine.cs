@@ -32,7 +32,7 @@ public class SKStateMachine<T>
     public SKStateMachine(T context, Type initialState)
     {
         this.context = context;
-        _currentState = getOrCreate(initialState);
+        _currentState = createState(initialState);
         queue.Add(_currentState);
         _currentState.begin();
     }
@@ -42,7 +42,7 @@ public class SKStateMachine<T>
         get { return _currentState; }
     }
 
-    public ST ConvertExamp1<ST>(object input)
+    public ST ConvertTo<ST>(object input)
     {
         return (ST)Convert.ChangeType(input, typeof(ST));
     }
@@ -51,7 +51,7 @@ public class SKStateMachine<T>
 	/// Always builds a fresh instance. The parameters must match a constructor of the state type,
 	/// or Activator throws.
 	/// </summary>
-	private SKState<T> getOrCreate( Type type, params object[] parameters)
+	private SKState<T> createState( Type type, params object[] parameters)
 	{		
 		SKState<T> state;
 
@@ -86,7 +86,7 @@ public class SKStateMachine<T>
         if (_currentState != null)
             _currentState.end();
 
-		_currentState = getOrCreate(typeof(R), parameters);
+		_currentState = createState(typeof(R), parameters);
 
         // The context must be a CharacterBehaviour here, or the cast gives null.
         if ((context as CharacterBehaviour).traceStateChanges)
@@ -114,7 +114,7 @@ public class SKStateMachine<T>
         if (_currentState != null)
             _currentState.end();
 
-        _currentState = getOrCreate(typeof(R), parameters);
+        _currentState = createState(typeof(R), parameters);
 
         if ((context as CharacterBehaviour).traceStateChanges)
             Debug.Log((context as MonoBehaviour).name + " interrupting state to: <b>" + _currentState + "</b>");
@@ -134,13 +134,13 @@ public class SKStateMachine<T>
     public void InsertState<R>(int index, params object[] parameters) where R : SKState<T>
     {
         var newType = typeof(R);
-        queue.Insert(index, getOrCreate(newType, parameters));
+        queue.Insert(index, createState(newType, parameters));
     }
 
     public void AddToQueue<R>( params object[] parameters ) where R : SKState<T>
     {
         var newType = typeof(R);
-        var newState = getOrCreate(newType, parameters);
+        var newState = createState(newType, parameters);
 
         if((context as CharacterBehaviour).traceStateChanges)
 		    Debug.Log((context as MonoBehaviour).name + " adding state: <b>" + newState + "</b>");
@@ -179,7 +179,7 @@ public class SKStateMachine<T>
         if (_currentState != null)
             _currentState.end();
 
-        _currentState = getOrCreate(newType, parameters);
+        _currentState = createState(newType, parameters);
         queue.Insert(0, _currentState);
         _currentState.begin();
     }
@@ -227,7 +227,7 @@ public class SKStateMachine<T>
         else
         {
             // create state that shouldn't do anything
-            _currentState = getOrCreate(typeof(IdleState));
+            _currentState = createState(typeof(IdleState));
             queue.Add(_currentState);
             _currentState.begin();
         }
