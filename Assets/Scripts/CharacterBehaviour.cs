@@ -673,9 +673,9 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 				}
 				
 				// 1 - Timebar Ref, 2 - Avoidance branch state to come back to
-				GameObject[] gameobjects = new GameObject[] {this.gameObject,collision.gameObject};
+				GameObject[] actors = new GameObject[] {this.gameObject,collision.gameObject};
 				// The sequence is given both characters involved in the dash.
-				GameManager.instance.level.sequencer.StartSequence(this.name,"idlestate",gameobjects);
+				GameManager.instance.level.sequencer.StartSequence(this.name,"idlestate",actors);
 									
 				// A frozen character is thawed so that the spin and scared reaction can run.
 				// Otherwise FixedUpdate would never update the machine.
@@ -854,9 +854,9 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 	public virtual void stepForward()
 	{
 		Vector3 currentposition = transform.position;
-		Vector3 backwards = transform.forward;
+		Vector3 forwards = transform.forward;
 		float distance =0.3f;
-		Vector3 targetpos = currentposition + (backwards.normalized * distance);
+		Vector3 targetpos = currentposition + (forwards.normalized * distance);
 		transform.position = targetpos;
 	}
 	
@@ -918,8 +918,8 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		// The resource path is built from the upper-cased object name plus the suffix. For
 		// example, name "Grandpa" with "_TrapSprung" gives
 		// Audio/Characters/GRANDPA/GRANDPA_TrapSprung.
-		string scaredPath = "Audio/Characters/" + name.ToUpper() + "/" + name.ToUpper() + clipname;
-		AudioClip clip =  Resources.Load(scaredPath) as AudioClip;
+		string clipPath = "Audio/Characters/" + name.ToUpper() + "/" + name.ToUpper() + clipname;
+		AudioClip clip =  Resources.Load(clipPath) as AudioClip;
 		
 		if(clip == null)
 		{

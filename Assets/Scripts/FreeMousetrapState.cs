@@ -27,17 +27,17 @@ public class FreeMousetrapState : SKState<CharacterBehaviour>
   {
     // The trap may have no victim, or a victim without a CharacterBehaviour. Either way nothing is
     // freed.
-    GameObject gameObject = this.trap.victim;
+    GameObject victim = this.trap.victim;
     this._machine.context.StopLoopAnimation();
     
-    if (gameObject == null)
+    if (victim == null)
       return;
       
-    CharacterBehaviour component = gameObject.GetComponent<CharacterBehaviour>();
+    CharacterBehaviour character = victim.GetComponent<CharacterBehaviour>();
     
-    if (component == null)
+    if (character == null)
       return;
 
-    component.LeaveMouseTrap();
+    character.LeaveMouseTrap();
   }
 }

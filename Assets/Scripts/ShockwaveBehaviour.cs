@@ -13,12 +13,12 @@ public class ShockwaveBehaviour : MonoBehaviour
 	
 	public void Init()
 	{
-		Vector3 pos = Camera.main.transform.position;
-		Vector3 camPos = center.transform.position;
-		Vector3 dir = Vector3.Normalize(camPos - pos);
+		Vector3 cameraPosition = Camera.main.transform.position;
+		Vector3 centerPosition = center.transform.position;
+		Vector3 dir = Vector3.Normalize(centerPosition - cameraPosition);
 		
-		transform.position = pos + (dir * 1.0f);
-		transform.LookAt(pos);
+		transform.position = cameraPosition + (dir * 1.0f);
+		transform.LookAt(cameraPosition);
 		
 		m_stopwatch = new StopWatch();
 		m_stopwatch.Start(false);

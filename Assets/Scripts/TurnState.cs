@@ -9,7 +9,7 @@ using UnityEngine;
     private Vector3 LookAtPoint;
     private float turnduration;
     private float rate;
-    private float str;
+    private float progress;
 
     public TurnState(Vector3 destination)
     {
@@ -34,7 +34,7 @@ using UnityEngine;
 
     public override void begin()
     {
-      // rate is progress per second. str reaches 0.5 after half of turnduration, so the default
+      // rate is progress per second. progress reaches 0.5 after half of turnduration, so the default
       // 1.5 s ends in 0.75 s. A duration of zero makes the rate infinite, which ends the turn on
       // the first update.
       this.rate = 1f / this.turnduration;
@@ -43,15 +43,15 @@ using UnityEngine;
 
     public override void update(float deltaTime)
     {
-      Quaternion quaternion;
+      Quaternion targetRotation;
       // LookRotation needs a non-zero direction, so standing on the point gives identity.
       if (this.LookAtPoint - this._machine.context.transform.position == Vector3.zero)
-        quaternion = Quaternion.identity;
+        targetRotation = Quaternion.identity;
       else
-        quaternion = Quaternion.LookRotation(this.LookAtPoint - this._machine.context.transform.position);
-      this.str = this.str + this.rate * deltaTime;
+        targetRotation = Quaternion.LookRotation(this.LookAtPoint - this._machine.context.transform.position);
+      this.progress = this.progress + this.rate * deltaTime;
       // Each frame closes half the remaining angle, whatever the frame rate.
-      this._machine.context.transform.rotation = Quaternion.Slerp(this._machine.context.transform.rotation, quaternion, 0.5f);
+      this._machine.context.transform.rotation = Quaternion.Slerp(this._machine.context.transform.rotation, targetRotation, 0.5f);
 
       Vector3 localEulerAngles = this._machine.context.transform.localEulerAngles;
       int angle;
@@ -60,7 +60,7 @@ using UnityEngine;
 
       // Only yaw is kept so the character never tilts.
       this._machine.context.transform.eulerAngles = new Vector3(0.0f, this._machine.context.transform.eulerAngles.y, 0.0f);
-      if (this.str < 0.5f)
+      if (this.progress < 0.5f)
         return;
 
       this._machine.popState();
