@@ -27,7 +27,7 @@ public class BackingState : SKState<CharacterBehaviour>
     {
         if (useForward)
             vDirection = _machine.context.transform.forward;
-        _machine.context.PlaySoundClip("_BackUp", false);
+        _machine.context.PlaySoundClip(GLOBALS.BACKUPCLIP, false);
         // Always SpinLoop, whatever animation the constructor was given.
         animation = "SpinLoop";
         _machine.context.SetLoopAnimation(animation);
@@ -45,7 +45,7 @@ public class BackingState : SKState<CharacterBehaviour>
         // character keeps backing at 0.6 × speed until the state ends.
         Vector3 targetPosition = _machine.context.transform.position + vDirection.normalized * distanceToBack;
         targetPosition.y = 0;
-        Vector3 newPosition = Vector3.MoveTowards(_machine.context.transform.position, targetPosition, _machine.context.speed * 0.6f * deltaTime);
+        Vector3 newPosition = Vector3.MoveTowards(_machine.context.transform.position, targetPosition, _machine.context.speed * GLOBALS.BACKINGSTATESPEEDMULTIPLIER * deltaTime);
 
         _machine.context.rigidbody.MovePosition(newPosition);
     }

@@ -26,7 +26,7 @@ using UnityEngine;
     {
       this.m_watch.Update();
 
-      if (this.m_watch.RetrieveTimeElapsed() < 3f)
+      if (this.m_watch.RetrieveTimeElapsed() < GLOBALS.CHARACTERFIGHTDURATION)
         return;
 
       // The victim is hit only after the full 3 seconds. An earlier pop skips it.

@@ -192,7 +192,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 				m_IdleTextStopwatch.Update();
 				// Idle text is shown every 30 seconds of idle loop, and the timer is reset each
 				// time.
-				if(m_IdleTextStopwatch.RetrieveTimeElapsed() >= 30.0f)
+				if(m_IdleTextStopwatch.RetrieveTimeElapsed() >= GLOBALS.IDLETEXTWAITTIME)
 				{
 					m_IdleTextStopwatch.Reset();
 					DisplayIdleText();
@@ -278,7 +278,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		
 		// The short delay keeps this character from becoming scared at the same moment as others.
 		_machine.changeState<ScaredState>(string.Empty,true,.1f); //Scared state with delay so not scared at same time
-		_machine.AddToQueue<TimedLoopState>("KO", "_KO", 2.0f); // KO after being scared
+		_machine.AddToQueue<TimedLoopState>("KO", GLOBALS.KOCLIP, 2.0f); // KO after being scared
 		
 		DoFearSound(); // Sound
 	}
@@ -319,7 +319,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		GameEventManager.TriggerCharPunchedByGlove(this);
 		inIdleLoop = false;
 		_machine.changeState<TimedLoopState>("Spin", "_Spin", 1.0f);
-		_machine.AddToQueue<TimedLoopState>("KO", "_KO", 1.0f);
+		_machine.AddToQueue<TimedLoopState>("KO", GLOBALS.KOCLIP, 1.0f);
 		_machine.AddToQueue<ScaredState>();
 	}
 	
@@ -329,7 +329,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		
 		inIdleLoop = false;
 		_machine.changeState<ScaredState>();
-		_machine.AddToQueue<TimedLoopState>("KO", "_KO", 1.0f);
+		_machine.AddToQueue<TimedLoopState>("KO", GLOBALS.KOCLIP, 1.0f);
 	}
 	
 	public virtual void DisplayIdleText()
@@ -388,7 +388,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		cloud.transform.position = transform.position;
 		cloud.AddComponent<TimedLifeHandler>();
 		cloud.GetComponent<TimedLifeHandler>().duration = 2.0f;
-		_machine.changeState<TimedLoopState>("KO", "_KO", 4.0f);
+		_machine.changeState<TimedLoopState>("KO", GLOBALS.KOCLIP, 4.0f);
 		_machine.AddToQueue<ScaredState>();
 		
 		GameEventManager.TriggerCharBeatenUp(this);
@@ -396,10 +396,10 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 	
 	public void SlipOnVomitPuddle(ItemBehaviour puddle)
 	{
-		GameManager.instance.PlayClip("Items/Puddle/PUDDLE_Slip", false);
+		GameManager.instance.PlayClip(GLOBALS.VOMITPUDDLESLIPCLIP, false);
 		
 		_machine.changeState<ForceMoveState>(puddle.transform.position);
-		_machine.AddToQueue<TimedAnimateState>("Marbles","_Marbles");
+		_machine.AddToQueue<TimedAnimateState>("Marbles",GLOBALS.MARBLESCLIP);
 		_machine.AddToQueue<ScaredState>("KO",true,2.0f);
 		Destroy(puddle.gameObject);
 		
@@ -883,7 +883,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 		int ghostLevel = GameManager.instance.level.ghostLevel;
 		// The suffix depends on the level's ghostLevel. For example, ghostLevel 2 gives
 		// "_L2_Scared".
-		string clipname = "_L" + ghostLevel.ToString() + "_Scared";
+		string clipname = "_L" + ghostLevel.ToString() + GLOBALS.SCAREDCLIP;
 		
 		return PlaySoundClip(clipname, false);
 	}
@@ -900,7 +900,7 @@ public abstract class  CharacterBehaviour: MonoBehaviour {
 			// because the int overload of Random.Range excludes its upper bound.
 			string[] texts_array = texts.Split('/');
 			string defaultText =  texts_array[Random.Range(0, texts_array.Length)];
-			GameManager.instance.GetComponent<FloatingTextManager>().CreateFloatingTextBox(this.gameObject, defaultText, 0.2f, floatingTextColor);
+			GameManager.instance.GetComponent<FloatingTextManager>().CreateFloatingTextBox(this.gameObject, defaultText, GLOBALS.CHARACTERFLOATINGTEXTTIMEPERCHAR, floatingTextColor);
 		}
 		else if(GameManager.instance.DEBUG_MODE)
 		{

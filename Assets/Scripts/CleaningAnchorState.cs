@@ -6,7 +6,7 @@ using UnityEngine;
   public class CleaningAnchorState : SKState<CharacterBehaviour>
   {
     private float starttime;
-    public float cleanDuration = 2f;
+    public float cleanDuration = GLOBALS.MAIDCLEANTIME;
 
     public override void begin()
     {

@@ -39,7 +39,7 @@ using UnityEngine;
     {
       this.m_watch.Update();
 
-      if (this.m_watch.RetrieveTimeElapsed() < 2f)
+      if (this.m_watch.RetrieveTimeElapsed() < GLOBALS.MAIDCLEANTIME)
         return;
 
       this._machine.popState();

@@ -71,7 +71,7 @@ public class FakeCharacterBehaviour : MonoBehaviour {
 	}
 	
 	public void DisplayFloatingText(string Message){
-        GameManager.instance.GetComponent<FloatingTextManager>().CreateFloatingTextBox(this.gameObject, Message, 0.2f, Color.white);
+        GameManager.instance.GetComponent<FloatingTextManager>().CreateFloatingTextBox(this.gameObject, Message, GLOBALS.CHARACTERFLOATINGTEXTTIMEPERCHAR, Color.white);
 	}
      
 	public virtual void SpawnFloatingSkull()

@@ -13,7 +13,7 @@ public class FireCrackerHandler : MonoBehaviour
 	
 	void SpawnFireCrackerExplosion()
 	{
-		GameObject particle = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/SingleFireCrackerExplosion"), transform.position, Quaternion.Euler(270,0,0)) as GameObject;
+		GameObject particle = Instantiate (Resources.Load (GLOBALS.FIRECRACKERSINGLEPARTICLE), transform.position, Quaternion.Euler(270,0,0)) as GameObject;
 		// Parented so every blast is destroyed along with this object.
 		particle.transform.parent = transform;
 		m_crackersexploded++;
@@ -24,16 +24,16 @@ public class FireCrackerHandler : MonoBehaviour
 	{
 		m_stopwatch.Update ();
 		// Start fires one blast, so this allows ten more: eleven in all, about 0.1 s apart.
-		if (m_crackersexploded <= 10)
+		if (m_crackersexploded <= GLOBALS.FIRECRACKEREXPLOSIONNUMBER)
 		{
-			if (m_stopwatch.RetrieveTimeElapsed() >= 0.1f)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.FIRECRACKERREPEATTIME)
 			{
 				SpawnFireCrackerExplosion();
 			}
 		}
 		else
 		{
-			if (m_stopwatch.RetrieveTimeElapsed() >= 5)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.FIRECRACKERTOTALTIME)
 			{
 				GameObject.Destroy(this.gameObject);
 			}

@@ -8,7 +8,7 @@ public class SurprisedState : SKState<CharacterBehaviour>
     public SurprisedState()
     {
         // Two seconds by default.
-        surprisedduration = 2.0f;
+        surprisedduration = GLOBALS.SURPRISEDURATION;
         animation = "Alert";
     }
 
@@ -23,7 +23,7 @@ public class SurprisedState : SKState<CharacterBehaviour>
         watch.Start(false);
         _machine.context.Surprise();
         _machine.context.PlayBeatAnimation(animation);
-        _machine.context.PlaySoundClip("_Alert", false);
+        _machine.context.PlaySoundClip(GLOBALS.ALERTCLIP, false);
     }
 
     public override void update(float deltaTime)

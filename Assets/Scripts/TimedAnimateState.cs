@@ -34,7 +34,7 @@ public class TimedAnimateState : SKState<CharacterBehaviour>
         watch.Update();
 
         // Pops after a fixed 4 seconds, whatever the animation length.
-        if (watch.RetrieveTimeElapsed() >= 4.0f)
+        if (watch.RetrieveTimeElapsed() >= GLOBALS.MAXTIMEFORBEATANIMATION)
         {            
             _machine.popState();
         }
