@@ -6,11 +6,7 @@ using UnityEngine;
   public class CleaningAnchorState : SKState<CharacterBehaviour>
   {
     private float starttime;
-    public float cleanDuration = 2f;
-
-    public CleaningAnchorState()
-    {
-    }
+    public float cleanDuration = GLOBALS.MAIDCLEANTIME;
 
     public override void begin()
     {
@@ -27,7 +23,7 @@ using UnityEngine;
 
     public override void update(float deltaTime)
     {
-      if ((double) Time.time - (double) this.starttime < (double) this.cleanDuration)
+      if (Time.time - this.starttime < this.cleanDuration)
         return;
 
       this._machine.popState();
