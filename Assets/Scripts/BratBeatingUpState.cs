@@ -24,7 +24,7 @@ public class BratBeatingUpState : SKState<CharacterBehaviour>
   {
     this.timer += deltaTime;
 
-    if ((double) this.timer < (double) this.maxTime)
+    if (this.timer < this.maxTime)
       return;
 
     this._machine.popState();

@@ -40,7 +40,7 @@ using UnityEngine;
     {
       // This is checked in end, so range is judged where the character stands when the state ends,
       // however it ends.
-      if ((double) this.distanceTo(this.target) < 1.5)
+      if (this.distanceTo(this.target) < 1.5f)
       {
         this._machine.context.PlaySoundClip("_Cracker", false);
         // Only the "vase" and "rat" tags react. Other targets in range get only the sound.

@@ -29,7 +29,7 @@ public class ButlerLightCandleState : SKState<CharacterBehaviour>
   {
     this.watch.Update();
 
-    if ((double) this.watch.RetrieveTimeElapsed() < 4.0)
+    if (this.watch.RetrieveTimeElapsed() < 4f)
       return;
 
     this._machine.popState();

@@ -24,7 +24,7 @@ using UnityEngine;
     public override void update(float deltaTime)
     {
       this.watch.Update();
-      if ((double) this.watch.RetrieveTimeElapsed() < 1.0)
+      if (this.watch.RetrieveTimeElapsed() < 1f)
         return;
 
       if (this.water.isWine)

@@ -22,7 +22,7 @@ using UnityEngine;
     public override void update(float deltaTime)
     {
       this.watch.Update();
-      if ((double) this.watch.RetrieveTimeElapsed() < 1.0)
+      if (this.watch.RetrieveTimeElapsed() < 1f)
         return;
 
       this._machine.context.DisplayFloatingText("FT_SEEBUTLER_DRUNK");

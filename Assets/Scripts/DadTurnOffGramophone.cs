@@ -25,7 +25,7 @@ using UnityEngine;
     public override void update(float deltaTime)
     {
       this.stopWatch.Update();
-      if ((double) this.stopWatch.RetrieveTimeElapsed() < (double) this.time)
+      if (this.stopWatch.RetrieveTimeElapsed() < this.time)
         return;
 
       this._machine.context.ReturnToAnchor();

@@ -22,7 +22,7 @@
     public override void update(float deltaTime)
     {
       this.stopwatch.Update();
-      if ((double) this.stopwatch.RetrieveTimeElapsed() < 0.400000005960464)
+      if (this.stopwatch.RetrieveTimeElapsed() < 0.4f)
         return;
 
       DadBehaviour dadBehaviour = GameManager.instance.level.levelcharacters["Dad"] as DadBehaviour;

@@ -24,7 +24,7 @@ using UnityEngine;
       float step = Time.deltaTime * this.girl.speed;
       float remaining = Vector3.Distance(this.girl.transform.position, this.girl.outerAnchor);
       // The walk finishes once the remaining distance is under speed × deltaTime.
-      if ((double) step > (double) remaining)
+      if (step > remaining)
       {
         this.girl.transform.position = this.girl.outerAnchor;
         this._machine.popState();

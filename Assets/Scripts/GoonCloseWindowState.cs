@@ -25,7 +25,7 @@ using UnityEngine;
     public override void update(float deltaTime)
     {
       this.stopwatch.Update();
-      if ((double) this.stopwatch.RetrieveTimeElapsed() < 0.5)
+      if (this.stopwatch.RetrieveTimeElapsed() < 0.5f)
         return;
 
       if (this.b_alreadyClosedWindow)

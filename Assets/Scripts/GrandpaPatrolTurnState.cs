@@ -44,7 +44,7 @@ using UnityEngine;
 
       // Only yaw is kept so the character never tilts.
       this._machine.context.transform.eulerAngles = new Vector3(0.0f, this._machine.context.transform.eulerAngles.y, 0.0f);
-      if ((double) this.str < 0.5)
+      if (this.str < 0.5f)
         return;
 
       this._machine.popState();
