@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BratSetNextHidingHoleState : SKState<CharacterBehaviour>
 {
-  public BratSetNextHidingHoleState()
-  {
-  }
-
   public override void begin()
   {
     BratBehaviour bratBehaviour = this._machine.context.GetComponent<BratBehaviour>();

@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class DadDancingState : SKState<CharacterBehaviour>
 {
-  public DadDancingState()
-  {
-  }
-
   public override void begin()
   {
     this.animation = "Dance";

@@ -5,10 +5,6 @@
   {
     public StopWatch stopwatch = new StopWatch();
 
-    public GirlCatchDadDancing()
-    {
-    }
-
     public override void begin()
     {
       this.stopwatch.Start(false);

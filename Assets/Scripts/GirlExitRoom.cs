@@ -8,10 +8,6 @@ using UnityEngine;
     private GirlBehaviour girl;
     private Vector3 exitDir;
 
-    public GirlExitRoom()
-    {
-    }
-
     public override void begin()
     {
       this.girl = this._machine.context as GirlBehaviour;

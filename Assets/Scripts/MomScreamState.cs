@@ -5,10 +5,6 @@ public class MomScreamState : SKState<CharacterBehaviour> {
 	float duration = 2.0f;
 	StopWatch watch = new StopWatch();
 
-	public MomScreamState()
-	{
-	}
-
 	/// <summary>
 	/// Gestures stay locked for the scream and are released in end, whichever way the state is
 	/// left.
