@@ -33,6 +33,6 @@ public class BratBeatingUpState : SKState<CharacterBehaviour>
   public override void end()
   {
     this.character.LeaveMouseTrap();
-    this.character._machine.changeState<TwinRunToTwinState>(new object[0]);
+    this.character._machine.changeState<TwinRunToTwinState>();
   }
 }

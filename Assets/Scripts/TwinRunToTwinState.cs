@@ -1,13 +1,10 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class TwinRunToTwinState : SKState<CharacterBehaviour>
 {
     private TwinBehaviour otherTwin;
     
     private Seeker seeker;
-    
-    private static Dictionary<string, int> fw;
     
 	public TwinRunToTwinState()
 	{
