@@ -91,10 +91,10 @@ public class TwinBehaviour : CharacterBehaviour
 			barrelList.Min ( barrel => (barrel.transform.position - transform.position).sqrMagnitude * (barrel.GetComponent<CandyBarrelBehaviour>().Level == 1 ? 1 : 500));
 
 		// The barrel whose weighted score is the minimum.
-		GameObject go 			= barrelList.First(barrel =>  
+		GameObject closestBarrel 			= barrelList.First(barrel =>  
 								  Mathf.Abs((barrel.transform.position - transform.position).sqrMagnitude * (barrel.GetComponent<CandyBarrelBehaviour>().Level == 1 ? 1 : 500) - closestBarrelSqrDist) < 0.01f);
 
-		targetCandyBarrel 		= go.GetComponent<CandyBarrelBehaviour>();
+		targetCandyBarrel 		= closestBarrel.GetComponent<CandyBarrelBehaviour>();
 
 		otherTwin.targetCandyBarrel = targetCandyBarrel;
 
@@ -626,8 +626,8 @@ public class TwinBehaviour : CharacterBehaviour
 	{
 		if (GetState() == "TwinPullingSwitchState")
 		{
-			GloveSwitchBehaviour gsb = (_machine.currentState as TwinPullingSwitchState).gloveSwitchBehaviour;
-			gsb.StartPulling(this);
+			GloveSwitchBehaviour gloveSwitch = (_machine.currentState as TwinPullingSwitchState).gloveSwitchBehaviour;
+			gloveSwitch.StartPulling(this);
 		}
 	}
 

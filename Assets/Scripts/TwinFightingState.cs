@@ -19,10 +19,10 @@ public class TwinFightingState : SKState<CharacterBehaviour>
 		_machine.context.PlayBeatAnimation( "Argue" );
 		_machine.context.PlaySoundClip( "_Fight", false );
 		
-		TwinBehaviour instance = ( _machine.context as TwinBehaviour );
+		TwinBehaviour twin = ( _machine.context as TwinBehaviour );
 		// Only the non-pink twin spawns the cloud, so a fighting pair shows one. For the pink twin
 		// the field stays null and end() skips it.
-		if(instance.isPink == false)
+		if(twin.isPink == false)
 		{
 			fightcloud = Object.Instantiate( Resources.Load( "Prefabs/Doodads/FightCloud" ) ) as GameObject;
 			fightcloud.transform.position = _machine.context.transform.position;

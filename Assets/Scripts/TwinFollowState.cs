@@ -32,10 +32,10 @@ public class TwinFollowState : SKState<CharacterBehaviour>
 	
 	public override void update( float deltaTime )
 	{
-		Vector3 sqrDistToOtherTwin = otherTwin.transform.position - twin.transform.position;
+		Vector3 toOtherTwin = otherTwin.transform.position - twin.transform.position;
 		// Squared distance avoids a square root. With a threshold of 1.0, the twin stops stepping
 		// once within one unit.
-		if ( sqrDistToOtherTwin.sqrMagnitude > followDistanceSq )
+		if ( toOtherTwin.sqrMagnitude > followDistanceSq )
 		{
 			// Walk straight to the twin
 			twin.transform.forward = otherTwin.transform.position - ( otherTwin.transform.forward * 0.75f ) - twin.transform.position;
