@@ -62,9 +62,9 @@ using UnityEngine;
 
     public float distanceTo(GameObject item)
     {
-      Vector3 position1 = this._machine.context.transform.position;
-      Vector3 position2 = item.transform.position;
+      Vector3 ownPosition = this._machine.context.transform.position;
+      Vector3 itemPosition = item.transform.position;
       // Heights are ignored. (0,0,0) to (1,5,1) gives about 1.41, which is in range.
-      return Vector3.Distance(new Vector3(position1.x, 0.0f, position1.z), new Vector3(position2.x, 0.0f, position2.z));
+      return Vector3.Distance(new Vector3(ownPosition.x, 0.0f, ownPosition.z), new Vector3(itemPosition.x, 0.0f, itemPosition.z));
     }
   }

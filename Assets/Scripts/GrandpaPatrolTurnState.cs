@@ -7,14 +7,14 @@ using UnityEngine;
   /// </summary>
   public class GrandpaPatrolTurnState : SKState<CharacterBehaviour>
   {
-    private Vector3 LookAtPoint;
+    private Vector3 lookAtPoint;
     private float turnduration;
     private float rate;
-    private float str;
+    private float progress;
 
     public GrandpaPatrolTurnState(Vector3 destination, float duration)
     {
-      this.LookAtPoint = destination;
+      this.lookAtPoint = destination;
       this.turnduration = duration;
     }
 
@@ -27,15 +27,15 @@ using UnityEngine;
 
     public override void update(float deltaTime)
     {
-      Quaternion quaternion;
+      Quaternion targetRotation;
       // LookRotation needs a non-zero direction, so standing on the point gives identity.
-      if (this.LookAtPoint - this._machine.context.transform.position == Vector3.zero)
-        quaternion = Quaternion.identity;
+      if (this.lookAtPoint - this._machine.context.transform.position == Vector3.zero)
+        targetRotation = Quaternion.identity;
       else
-        quaternion = Quaternion.LookRotation(this.LookAtPoint - this._machine.context.transform.position);
-      this.str = this.str + this.rate * deltaTime;
+        targetRotation = Quaternion.LookRotation(this.lookAtPoint - this._machine.context.transform.position);
+      this.progress = this.progress + this.rate * deltaTime;
       // Each frame closes half the remaining angle.
-      this._machine.context.transform.rotation = Quaternion.Slerp(this._machine.context.transform.rotation, quaternion, 0.5f);
+      this._machine.context.transform.rotation = Quaternion.Slerp(this._machine.context.transform.rotation, targetRotation, 0.5f);
 
       Vector3 localEulerAngles = this._machine.context.transform.localEulerAngles;
       int angle;
@@ -44,7 +44,7 @@ using UnityEngine;
 
       // Only yaw is kept so the character never tilts.
       this._machine.context.transform.eulerAngles = new Vector3(0.0f, this._machine.context.transform.eulerAngles.y, 0.0f);
-      if (this.str < 0.5f)
+      if (this.progress < 0.5f)
         return;
 
       this._machine.popState();
