@@ -10,7 +10,7 @@ public class MaidScoldingState : SKState<CharacterBehaviour> {
 		private float duration;
 		private StopWatch stopwatch;
 
-		public MaidScoldingState (GameObject victim, float duration = 2f) {
+		public MaidScoldingState (GameObject victim, float duration = GLOBALS.SCOLDDURATION) {
 				this.victim = victim;
 				this.duration = duration;
 

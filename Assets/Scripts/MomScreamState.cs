@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MomScreamState : SKState<CharacterBehaviour> {
 
-	float duration = 2.0f;
+	float duration = GLOBALS.MOMSCREAMDURATION;
 	StopWatch watch = new StopWatch();
 
 	/// <summary>

@@ -60,7 +60,7 @@ public class MomTryOnDress : SKState<CharacterBehaviour>
 			break;
 
 		case MomTryOnDressStateStage.momswitchingdress :
-			if (m_stopwatch.RetrieveTimeElapsed () >= 2.0f)
+			if (m_stopwatch.RetrieveTimeElapsed () >= GLOBALS.MOMTRYONDRESSDURATION)
 			{
 				stage = MomTryOnDressStateStage.momexitingdress;
 				_machine.context.transform.LookAt (m_dress.anchorPosition);

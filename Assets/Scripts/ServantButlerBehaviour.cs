@@ -234,7 +234,7 @@ public class ServantButlerBehaviour : CharacterBehaviour
                 m_butlerwatch.Update();
                 // The stopwatch values compare against 45 (idle) and 8 (peeking) in the
                 // stopwatch's own time units.
-                if(m_butlerwatch.RetrieveTimeElapsed() >= 45){
+                if(m_butlerwatch.RetrieveTimeElapsed() >= GLOBALS.BUTLERPEEKTIMER){
                     PeekIntoRoom();
                 }
             }break;

@@ -62,7 +62,7 @@ public class TwinBehaviour : CharacterBehaviour
 		if (GetState() == "TrappedState")
 		{
 			m_watch.Update();
-			if(m_watch.RetrieveTimeElapsed() >= 20.0f)
+			if(m_watch.RetrieveTimeElapsed() >= GLOBALS.TWINFREEFROMTRAPTIMER)
 			{
 				LeaveMouseTrap();
 			}

@@ -34,7 +34,7 @@ public class TwinFightingState : SKState<CharacterBehaviour>
 		stopWatch.Update();
 		
 		// The argument always lasts three seconds.
-		if ( stopWatch.RetrieveTimeElapsed() >= 3.0f )
+		if ( stopWatch.RetrieveTimeElapsed() >= GLOBALS.CHARACTERFIGHTDURATION )
 		{
 			_machine.popState();
 		}

@@ -37,7 +37,7 @@ public class TwinPukeState : SKState<CharacterBehaviour>
 		m_watch.Update();
 		
     	// Pops after a fixed 4.6 seconds on the StopWatch, whatever the animation length.
-    	if ( m_watch.RetrieveTimeElapsed() >= 4.6f )
+    	if ( m_watch.RetrieveTimeElapsed() >= GLOBALS.TWINPUKEDURATION )
     	{
     		_machine.popState();
     	}
