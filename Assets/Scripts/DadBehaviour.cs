@@ -125,7 +125,7 @@ public class DadBehaviour : CharacterBehaviour {
                 if(currentGramophone == null){
                     return;
                 }
-                ScreenBehaviour currentScreen = currentGramophone.GetComponent<GramophoneBehaviour>().m_attachedScreen;
+                ScreenBehaviour currentScreen = currentGramophone.m_attachedScreen;
                 if(currentScreen ==null ){
                     return;
                 }

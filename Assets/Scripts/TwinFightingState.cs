@@ -44,7 +44,7 @@ public class TwinFightingState : SKState<CharacterBehaviour>
 	{
     	if ( fightcloud != null )
         {
-    		Object.Destroy( fightcloud.gameObject );
+    		Object.Destroy( fightcloud );
 		}
 	}
 }
