@@ -24,7 +24,7 @@ public class BratBeatingUpState : SKState<CharacterBehaviour>
   {
     this.timer += deltaTime;
 
-    if ((double) this.timer < (double) this.maxTime)
+    if (this.timer < this.maxTime)
       return;
 
     this._machine.popState();
@@ -33,6 +33,6 @@ public class BratBeatingUpState : SKState<CharacterBehaviour>
   public override void end()
   {
     this.character.LeaveMouseTrap();
-    this.character._machine.changeState<TwinRunToTwinState>(new object[0]);
+    this.character._machine.changeState<TwinRunToTwinState>();
   }
 }

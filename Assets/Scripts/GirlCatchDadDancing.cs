@@ -5,10 +5,6 @@
   {
     public StopWatch stopwatch = new StopWatch();
 
-    public GirlCatchDadDancing()
-    {
-    }
-
     public override void begin()
     {
       this.stopwatch.Start(false);
@@ -22,7 +18,7 @@
     public override void update(float deltaTime)
     {
       this.stopwatch.Update();
-      if ((double) this.stopwatch.RetrieveTimeElapsed() < 0.400000005960464)
+      if (this.stopwatch.RetrieveTimeElapsed() < 0.4f)
         return;
 
       DadBehaviour dadBehaviour = GameManager.instance.level.levelcharacters["Dad"] as DadBehaviour;

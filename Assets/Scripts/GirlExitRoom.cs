@@ -8,10 +8,6 @@ using UnityEngine;
     private GirlBehaviour girl;
     private Vector3 exitDir;
 
-    public GirlExitRoom()
-    {
-    }
-
     public override void begin()
     {
       this.girl = this._machine.context as GirlBehaviour;
@@ -24,7 +20,7 @@ using UnityEngine;
       float step = Time.deltaTime * this.girl.speed;
       float remaining = Vector3.Distance(this.girl.transform.position, this.girl.outerAnchor);
       // The walk finishes once the remaining distance is under speed × deltaTime.
-      if ((double) step > (double) remaining)
+      if (step > remaining)
       {
         this.girl.transform.position = this.girl.outerAnchor;
         this._machine.popState();

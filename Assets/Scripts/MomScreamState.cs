@@ -2,12 +2,8 @@ using UnityEngine;
 
 public class MomScreamState : SKState<CharacterBehaviour> {
 
-	float duration = 2.0f;
+	float duration = GLOBALS.MOMSCREAMDURATION;
 	StopWatch watch = new StopWatch();
-
-	public MomScreamState()
-	{
-	}
 
 	/// <summary>
 	/// Gestures stay locked for the scream and are released in end, whichever way the state is
