@@ -132,22 +132,22 @@ public class BunnyBehaviour : ItemBehaviour
     {
         if (state == BunnyState.draggingbyarrow)
         {
-            // The name reads backwards: the flag is true when the arrow has stopped or is gone,
-            // and that is when the bunny is pinned.
-            bool objectIsStillMoving = false;
+            // The flag is true when the arrow has stopped or is gone, and that is when the bunny is
+            // pinned.
+            bool objectHasStopped = false;
             if (draggingObject != null)
             {
                 if (draggingObject.GetComponent<ArrowBehaviour>().state == ArrowBehaviour.ArrowState.stopped)
                 {
-                    objectIsStillMoving = true;
+                    objectHasStopped = true;
                 }
             }
             else
             {
-                objectIsStillMoving = true;
+                objectHasStopped = true;
             }
 
-            if (objectIsStillMoving)
+            if (objectHasStopped)
             {
                 draggingObject = null;
                 // Offsets the collider forward for the pinned pose; the punchbowl case uses the
@@ -275,8 +275,7 @@ public class BunnyBehaviour : ItemBehaviour
             return;
         }
         base.OnTriggerEnter(collision);
-        string tag = collision.gameObject.tag;
-        switch (tag)
+        switch (collision.gameObject.tag)
         {
             case "character":
                 if(collision.gameObject.name == "Girl" 
