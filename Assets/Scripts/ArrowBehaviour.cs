@@ -75,8 +75,7 @@ public class ArrowBehaviour : ItemBehaviour
             return;
         }
 
-        string itemtag = collision.gameObject.tag;
-        switch (itemtag)
+        switch (collision.gameObject.tag)
         {
             case "character":
                 //tentacle spine attacks scare the girl

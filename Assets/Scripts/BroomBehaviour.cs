@@ -56,8 +56,7 @@ public class BroomBehaviour : ItemBehaviour
 
     public override void OnTriggerEnter(Collider collider)
     {
-        string itemtag = collider.tag;
-        switch (itemtag)
+        switch (collider.tag)
         {
             case "filth":
                 collider.gameObject.GetComponent<FilthBehaviour>().Crumble();
