@@ -86,10 +86,10 @@ public class CandyBarrelBehaviour : ItemBehaviour
 		// This only instantiates when a child named "insects" already exists, so a barrel without
 		// one never gets insects here.
 		if (transform.Find ("insects") != null) {
-			GameObject tmp = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
-			tmp.transform.parent = transform;
-			tmp.transform.localPosition = new Vector3 (0, 0.5f, 0);
-			tmp.name = "insects";
+			GameObject insects = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+			insects.transform.parent = transform;
+			insects.transform.localPosition = new Vector3 (0, 0.5f, 0);
+			insects.name = "insects";
 		}
 	}
 
@@ -106,16 +106,16 @@ public class CandyBarrelBehaviour : ItemBehaviour
 	{
 		isVomit = true;
 		PlayAnimation ("filling");
-		GameObject tmp = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
-		tmp.transform.parent = transform;
-		tmp.transform.localPosition = new Vector3 (0, 0.5f, 0);
-		tmp.name = "insects";	
+		GameObject insects = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+		insects.transform.parent = transform;
+		insects.transform.localPosition = new Vector3 (0, 0.5f, 0);
+		insects.name = "insects";	
 		// The puddle is kept so that spillVomit can release it later. Without it, spillVomit skips
 		// the puddle and its event.
-		GameObject obj = Instantiate (Resources.Load ("Prefabs/Items/Puddle"), transform.position, transform.rotation) as GameObject;
-		puddle = obj.GetComponent<PuddleBehaviour>();
-		Color tmpcolor = new Color(1,0.6f,0,1);
-		changeCandyColor (tmpcolor);
+		GameObject puddleObject = Instantiate (Resources.Load ("Prefabs/Items/Puddle"), transform.position, transform.rotation) as GameObject;
+		puddle = puddleObject.GetComponent<PuddleBehaviour>();
+		Color vomitColor = new Color(1,0.6f,0,1);
+		changeCandyColor (vomitColor);
 	}
 
 	//called when load from vomit state
