@@ -56,7 +56,7 @@ public class CurtainedWindowBehaviour : ItemBehaviour
 	public void OpenWindow()
     {
 		// Opening locks gestures until m_windowtimer has passed, and FixedUpdate unlocks them.
-		if ((state != CurtainedWindowState.open))
+		if (state != CurtainedWindowState.open)
         {
 			state = CurtainedWindowState.open;
             GameManager.instance.level.lockGestures(gameObject, true);

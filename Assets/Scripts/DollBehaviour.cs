@@ -108,7 +108,7 @@ public class DollBehaviour : ItemBehaviour
         // only at the end.
         if(state == DollState.vomiting && m_stopwatch.RetrieveTimeElapsed() >= 2.0f)
         {
-			Debug.Log(("going to idle from " + state.ToString()));
+			Debug.Log("going to idle from " + state.ToString());
             state = DollState.idle;
 			m_stopwatch.Stop();
             GameEventManager.TriggerDollVomiting(this);

@@ -58,10 +58,8 @@ public class DressBehaviour : ItemBehaviour
     {
         BleedingWallBehaviour bw = item.GetComponent<BleedingWallBehaviour>();
 
-        Vector3 bw_hitzone = bw.hitzone;
-
         // The bleeding wall counts only if its hit zone is within 1.0 unit of the dress.
-        if(DistanceTo(bw_hitzone) <= 1.0f)
+        if(DistanceTo(bw.hitzone) <= 1.0f)
         {
             // Cause is recorded as doll vomit even though the source is a bleeding wall.
             messcause = DressMessCause.dollvomit;

@@ -89,8 +89,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 				return;
 			}
 			
-			Vector3 chargepoint;
-			chargepoint = GetGoonChargeStartPoint(goon);
+			Vector3 chargepoint = GetGoonChargeStartPoint(goon);
 			
 			GameObject[] characters = new GameObject[] { goon.gameObject };
 			GameManager.instance.level.sequencer.StartSequence("Goon", "ChargeState", characters);
@@ -116,8 +115,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 	private Vector3 GetGoonChargeStartPoint(CharacterBehaviour goon)
 	{
 		Vector3 direction = transform.forward;
-		Vector3 destination;
-		destination = new Vector3();
+		Vector3 destination = new Vector3();
 		
 		switch(type)
 		{
