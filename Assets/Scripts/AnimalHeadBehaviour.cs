@@ -76,7 +76,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
 		BuildGraph.instance.DynamicScan();
 
 		QueueAnimation("crumble", -1.0f, true);
-		GameManager.instance.PlayClip("Items/AnimalHead/ANIMALHEAD_Crumble");
+		GameManager.instance.PlayClip(GLOBALS.ANIMALHEADCRUMBLECLIP);
 
 		GameEventManager.TriggerItemDestroyed(this);
 	}
@@ -113,7 +113,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
     private void Roar()
     {
         PlayAnimation("growl");
-        GameManager.instance.PlayClip("Items/AnimalHead/ANIMALHEAD_Roar");
+        GameManager.instance.PlayClip(GLOBALS.ANIMALHEADROARCLIP);
         GameEventManager.TriggerAnimalHeadRoar(this);
     }
     

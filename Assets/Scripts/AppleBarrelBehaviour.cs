@@ -23,7 +23,7 @@ using UnityEngine;
 			{
 				return;
 			}
-			GameManager.instance.PlayClip("Items/AppleBarrel/BARRELAPPLE_DropApple");
+			GameManager.instance.PlayClip(GLOBALS.APPLEBARRELDROPAPPLECLIP);
 			PlayAnimation("spit", -1.0f);
 			if (hasCaramel)
 			{
@@ -39,7 +39,7 @@ using UnityEngine;
 				return;
 			}
 			hasCaramel = true;
-			GameManager.instance.PlayClip("Items/AppleBarrel/BARRELAPPLE_Caramel");
+			GameManager.instance.PlayClip(GLOBALS.APPLEBARRELCARAMELCLIP);
 			RewindAnimation("spit");
 			PlayAnimation("caramelize", -1.0f);
 			Material caramelMaterial = Resources.Load(@"Models/Items/Materials/barrelapplecaramel") as Material;

@@ -94,7 +94,7 @@ public class ArrowBehaviour : ItemBehaviour
                 else if (state != ArrowState.stopped)
                 {
                     collision.GetComponent<CharacterBehaviour>().GetHitByArrow();
-                    GameManager.instance.PlayClip("Items/Arrow/ARROW_Hit");
+                    GameManager.instance.PlayClip(GLOBALS.ARROWHITCLIP);
                     GameManager.instance.level.unlockGestures(gameObject);
                     Destroy(gameObject);
                 }
@@ -276,7 +276,7 @@ public class ArrowBehaviour : ItemBehaviour
             Destroy(gameObject);
             return;
         }
-        GameManager.instance.PlayClip("Items/Arrow/ARROW_Hit");
+        GameManager.instance.PlayClip(GLOBALS.ARROWHITCLIP);
         PlayAnimation("hit");
         state = ArrowState.stopped;
         m_stopwatch.Start(false);
@@ -295,7 +295,7 @@ public class ArrowBehaviour : ItemBehaviour
         b_redirected = true;
         // LookAt takes a world point, so the direction is added to the arrow's position.
         transform.LookAt(transform.position + newDirection);
-        GameManager.instance.PlayClip("Items/Arrow/ARROW_Reflect");
+        GameManager.instance.PlayClip(GLOBALS.ARROWREFLECTCLIP);
     }
 
     void SetOnFire()

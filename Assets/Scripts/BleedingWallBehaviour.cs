@@ -41,7 +41,7 @@ public class BleedingWallBehaviour : ItemBehaviour
         PlayAnimation("bleed");
         state = BleedingWallState.oozing;
 
-        GameManager.instance.PlayClip("Items/BleedingWall/BLEEDINGWALL_Gush");
+        GameManager.instance.PlayClip(GLOBALS.BLEEDINGWALLGUSHCLIP);
 
         foreach(Transform t in transform.Find("BloodParticleFX"))
         {
@@ -68,7 +68,7 @@ public class BleedingWallBehaviour : ItemBehaviour
 
     public void RunOutOfOoze()
     {
-        GameManager.instance.PlayClip("Items/BleedingWall/BLEEDINGWALL_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.BLEEDINGWALLCRUMBLECLIP);
         state = BleedingWallState.outofooze;
         b_clickable = false;
         QueueAnimation("crumble", -1f, true);

@@ -44,7 +44,7 @@ public class BroomBehaviour : ItemBehaviour
     {
         m_movementDirection = b_directionReversed ? -transform.forward : transform.forward;
         state = BroomState.sweeping;
-        GameManager.instance.PlayClip("Items/Broom/BROOM_Sweep");
+        GameManager.instance.PlayClip(GLOBALS.BROOMSWEEPCLIP);
         PlayAnimation("cleaning");
         b_isMoving = true;
     }

@@ -31,7 +31,7 @@ public class BumperBehaviour : ItemBehaviour
             case BumpwallState.idle:
             {
                 GameManager.instance.level.lockGestures(gameObject, true);
-                GameManager.instance.PlayClip("Items/Bumper/BUMPER_Hit");
+                GameManager.instance.PlayClip(GLOBALS.BUMPERHITCLIP);
                 state = BumpwallState.bumping;
                 m_stopwatch.Start(false);
                 DoTapGhostParticles();

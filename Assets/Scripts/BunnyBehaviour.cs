@@ -235,7 +235,7 @@ public class BunnyBehaviour : ItemBehaviour
             base.OnTap();
             GameEventManager.TriggerBunnyRoarEvent(this);
             PlayAnimation("monster", -1, true, 1f);
-            GameManager.instance.PlayClip("Items/Bunny/BUNNY_Roar");
+            GameManager.instance.PlayClip(GLOBALS.BUNNYROARCLIP);
         }
         else
         {
@@ -245,7 +245,7 @@ public class BunnyBehaviour : ItemBehaviour
             {
                 base.OnTap();
                 state = BunnyState.falling;
-                GameManager.instance.PlayClip("Items/Bunny/BUNNY_Drop");
+                GameManager.instance.PlayClip(GLOBALS.BUNNYDROPCLIP);
             }
             else
             {
@@ -346,7 +346,7 @@ public class BunnyBehaviour : ItemBehaviour
 
     public void PinnedByCart()
     {
-        GameManager.instance.PlayClip("Items/Bunny/BUNNY_Drop");
+        GameManager.instance.PlayClip(GLOBALS.BUNNYDROPCLIP);
         state = BunnyState.pinnedorinpunchbowl;
         GameEventManager.TriggerBunnyFellInPunchbowl(this);
         b_TriggeredPinorPunchEvent = false;

@@ -51,7 +51,7 @@ public class CandyBarrelBehaviour : ItemBehaviour
 	void spillCandy ()
 	{
         PlayAnimation("tipping");
-        GameManager.instance.PlayClip("Items/CandyBarrel/CANDYBARREL_DropCandy");
+        GameManager.instance.PlayClip(GLOBALS.CANDYBARRELDROPCANDYCLIP);
 		if (lb_blueTwin.attachedToTwin) {
 			//spill in the anchor of twin who is nearest to center anchor
 			if ((lb_blueTwin.transform.position - v3_centerAnchor).sqrMagnitude < ((lb_pinkTwin.transform.position - v3_centerAnchor).sqrMagnitude)) {
@@ -97,7 +97,7 @@ public class CandyBarrelBehaviour : ItemBehaviour
 	public void Poison()
 	{
 		isPoisoned = true;
-		GameManager.instance.PlayClip("Items/CandyBarrel/CANDYBARREL_Contaminate");
+		GameManager.instance.PlayClip(GLOBALS.CANDYBARRELCONTAMINATECLIP);
 		changeCandyColor (Color.green);
 	}
 
@@ -125,7 +125,7 @@ public class CandyBarrelBehaviour : ItemBehaviour
 		// Clearing the flag here means the next tap spills candy instead of vomit.
 		isVomit = false;
 		changeCandyColor (Color.green);
-		GameManager.instance.PlayClip("Items/CandyBarrel/CANDYBARREL_DropVomit");
+		GameManager.instance.PlayClip(GLOBALS.CANDYBARRELDROPVOMITCLIP);
 		if (puddle != null)
         {
 			puddle.SpillOutofBarrel ();

@@ -50,7 +50,7 @@ public class CatBehaviour : ItemBehaviour
 		GameObject anchorobj = targetWindow.anchor;
 		transform.LookAt (new Vector3(anchorobj.transform.position.x,transform.position.y, anchorobj.transform.position.z));
 		PlayAnimation ("jumpin");
-		GameManager.instance.PlayClip("Items/Cat/CAT_Jump");
+		GameManager.instance.PlayClip(GLOBALS.CATJUMPCLIP);
 		m_state = CatState.jumpingIn;
 		// The step is sized so the jump covers the whole distance in the length of the "jumpin"
 		// clip. For example, 3 units with a 1.5 s clip and a 0.02 s fixed step gives 0.04 units
@@ -68,7 +68,7 @@ public class CatBehaviour : ItemBehaviour
 			//set the cat to runningtobell
 			m_state = CatState.runningToBell;
 			PlayAnimation ("run");
-			GameManager.instance.PlayClip("Items/Cat/CAT_Run");
+			GameManager.instance.PlayClip(GLOBALS.CATRUNCLIP);
 		}
 		transform.position = Vector3.MoveTowards(transform.position, targetWindow.anchor.transform.position, m_stepLength);
 	}
@@ -84,7 +84,7 @@ public class CatBehaviour : ItemBehaviour
         {
 			m_state = CatState.jumpingOut;
 			PlayAnimation ("jumpout");
-			GameManager.instance.PlayClip("Items/Cat/CAT_Jump");
+			GameManager.instance.PlayClip(GLOBALS.CATJUMPCLIP);
 			// The jump out uses the distance to the window itself, not its anchor, spread over the
 			// "jumpout" clip. The step set here is also the threshold used to detect arrival.
 			m_stepLength = Vector3.Distance(transform.position,targetWindow.transform.position)/getAnimationTime("jumpout")*Time.fixedDeltaTime;
@@ -101,7 +101,7 @@ public class CatBehaviour : ItemBehaviour
 		transform.position = Vector3.MoveTowards (transform.position, targetWindow.transform.position + offset, m_stepLength);
 		if (Vector3.Distance (transform.position, targetWindow.transform.position+offset) < m_stepLength)
         {
-			GameManager.instance.CullSoundChannel("Items/Cat/CAT_Run");
+			GameManager.instance.CullSoundChannel(GLOBALS.CATRUNCLIP);
 			Destroy(gameObject);
 		}
     }
@@ -113,8 +113,8 @@ public class CatBehaviour : ItemBehaviour
 		// "eatrat".
 		if (animationStopWatch.RetrieveTimeElapsed() >= 2.5f) {
 			PlayAnimation("run");
-			GameManager.instance.CullSoundChannel("Items/Cat/CAT_EatRat");
-			GameManager.instance.PlayClip("Items/Cat/CAT_Run");
+			GameManager.instance.CullSoundChannel(GLOBALS.CATEATRATCLIP);
+			GameManager.instance.PlayClip(GLOBALS.CATRUNCLIP);
 			StartRunningToWindow();
 		}
 	}
@@ -159,8 +159,8 @@ public class CatBehaviour : ItemBehaviour
     {
         GameEventManager.TriggerRatKilled(collision.GetComponent<RatBehaviour>());
 		m_state = CatState.eatingRat;
-		GameManager.instance.CullSoundChannel("Items/Cat/CAT_Run");
-		GameManager.instance.PlayClip ("Items/Cat/CAT_EatRat");
+		GameManager.instance.CullSoundChannel(GLOBALS.CATRUNCLIP);
+		GameManager.instance.PlayClip (GLOBALS.CATEATRATCLIP);
 		PlayAnimation("eatrat");
 	}
 

@@ -15,7 +15,7 @@ public class CatBellBehaviour : ItemBehaviour
             return;
         }
         //play the ring animation
-        GameManager.instance.PlayClip("Items/Cat/CATBELL_Ring");
+        GameManager.instance.PlayClip(GLOBALS.CATBELLRINGCLIP);
         PlayAnimation("ring");
 		// The catWindow object must have a CatWindowBehaviour, or this line throws.
 		catWindow.GetComponent<CatWindowBehaviour> ().CallCat (this);

@@ -129,12 +129,12 @@ public class ChestBehaviour : ItemBehaviour
 
     public void Open()
     {
-        GameManager.instance.PlayClip("Items/Chest/CHEST_Open");
+        GameManager.instance.PlayClip(GLOBALS.CHESTOPENCLIP);
     }
 
     public void Swallow()
     {
-        GameManager.instance.PlayClip("Items/Chest/CHEST_Swallow");
+        GameManager.instance.PlayClip(GLOBALS.CHESTSWALLOWCLIP);
     }
 
     public override void StartFinalScareSwirl(float height)

@@ -25,7 +25,7 @@ public class ChinaCabinetBehaviour : ItemBehaviour
     {
         // merely playing sound instead of creating a jiggle component for each
         // piece of furniture that needs to jiggle when a charge crash occurs
-        GameManager.instance.PlayClip("Items/ChinaCabinet/CHINACABINET_Jiggle");
+        GameManager.instance.PlayClip(GLOBALS.CHINACABINETJIGGLECLIP);
     }
 
     public override void OnDestroy()
@@ -58,7 +58,7 @@ public class ChinaCabinetBehaviour : ItemBehaviour
         // The cabinet is destroyed only once, so the sound and event never repeat.
         if (state == ChinaCabinetState.destroyed)
             return;
-        GameManager.instance.PlayClip("Items/ChinaCabinet/CHINACABINET_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.CHINACABINETCRUMBLECLIP);
         // The spot becomes walkable and the path graph is rescanned before the destroyed event
         // fires.
         b_walkable = true;

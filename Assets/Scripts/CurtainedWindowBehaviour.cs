@@ -48,7 +48,7 @@ public class CurtainedWindowBehaviour : ItemBehaviour
             PlayAnimation("close");
 			if (tItemBehaviour != null)
 				tItemBehaviour.HandleCurtainedWindowClosed(this, tRaycastHit);   
-            GameManager.instance.PlayClip("Items/CurtainedWindow/CURTAINEDWINDOW_Close");
+            GameManager.instance.PlayClip(GLOBALS.CURTAINEDWINDOWCLOSECLIP);
             GameEventManager.TriggerCurtainedWindow(this);
 		}
 	}
@@ -63,7 +63,7 @@ public class CurtainedWindowBehaviour : ItemBehaviour
 			m_starttime = Time.time;
             m_elapsedtime = 0;
             m_timefrozen = 0;
-            GameManager.instance.PlayClip("Items/CurtainedWindow/CURTAINEDWINDOW_Open");
+            GameManager.instance.PlayClip(GLOBALS.CURTAINEDWINDOWOPENCLIP);
             PlayAnimation("open");
             Instantiate(Resources.Load("Prefabs/Particles/GlitterFX"), transform.position, Quaternion.Euler(270, 0, 0));
 			// push the item that intersects the windows forward direction if any(pushed when closed condition)

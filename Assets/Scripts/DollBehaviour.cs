@@ -37,7 +37,7 @@ public class DollBehaviour : ItemBehaviour
     public void Vomit()
     {
         state = DollState.vomiting;
-        GameManager.instance.PlayClip("Items/Doll/DOLL_Vomit");
+        GameManager.instance.PlayClip(GLOBALS.DOLLVOMITCLIP);
         
         PlayAnimation ("possessed");
 
@@ -93,7 +93,7 @@ public class DollBehaviour : ItemBehaviour
         state = DollState.outofvomit;
 
         PlayAnimation("crumble");
-        GameManager.instance.PlayClip("Items/Doll/DOLL_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.DOLLCRUMBLECLIP);
         b_clickable = false;
         b_walkable = true;
 		BuildGraph.instance.DynamicScan();

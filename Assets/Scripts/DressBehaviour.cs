@@ -116,7 +116,7 @@ public class DressBehaviour : ItemBehaviour
         flys.transform.localPosition = new Vector3(0,.5f,0);
         flys.name = "insects";
 
-        GameManager.instance.PlayClip("Items/Dress/DRESS_GetMessed");
+        GameManager.instance.PlayClip(GLOBALS.DRESSMESSEDCLIP);
         Material moldy = Resources.Load("Models/Items/Materials/dressmessy") as Material;
         // Walks at most three levels below the model root, skipping curtain children, swapping in
         // the messy material.
@@ -198,7 +198,7 @@ public class DressBehaviour : ItemBehaviour
 
         DoTapGhostParticles();
         
-        GameManager.instance.PlayClip("Items/Dress/DRESS_Flap");
+        GameManager.instance.PlayClip(GLOBALS.DRESSFLAPCLIP);
         PlayAnimation("flap");
 
         GameEventManager.TriggerDressFlap(this);

@@ -71,7 +71,7 @@ public class DrinkTableBehaviour : ItemBehaviour
         // Spill plays only once; later calls are ignored.
         if (!drinkSpilled) 
         {
-			GameManager.instance.PlayClip ("Items/DrinkTable/DRINKTABLE_Spill");
+			GameManager.instance.PlayClip (GLOBALS.DRINKTABLESPILLCLIP);
 
             drinkSpilled = true;
             PlayAnimation ("tapped");

@@ -116,7 +116,7 @@ public class FallingBottleBehaviour : ItemBehaviour
         // Only an idle bottle falls, so repeated crashes or taps do not restart a fall.
         if(state == FallingBottleState.idle)
         {
-            GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Fall");
+            GameManager.instance.PlayClip(GLOBALS.BOTTLEFALLCLIP);
 
             state = FallingBottleState.falling;
             rigidbody.isKinematic = false;
@@ -136,7 +136,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "character":
                 collision.gameObject.GetComponent<CharacterBehaviour>().GetHitByBottle(transform.position);
             
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 // A twin attached to the other twin makes the bottle respawn instead of breaking.
                 if(collision.gameObject.name.ToLower().Contains("twin") && 
@@ -160,7 +160,7 @@ public class FallingBottleBehaviour : ItemBehaviour
                 {
                     candybarrel.Poison();
 
-                    GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                    GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                     Destroy (gameObject);
                 }
@@ -172,7 +172,7 @@ public class FallingBottleBehaviour : ItemBehaviour
                     GameEventManager.TriggerBottlePoisonedDrinkTable(this);
                     collision.gameObject.GetComponent<PunchbowlBehaviour>().Poison();
                     
-                    GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                    GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
                     
                     Destroy(gameObject);
                 }
@@ -186,7 +186,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "drinktable":
                 collision.gameObject.GetComponent<DrinkTableBehaviour>().Poison();
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 Destroy(gameObject);
                 break;
@@ -194,7 +194,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "cat":
                 collision.GetComponent<CatBehaviour>().GetHitByBottle();
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), transform.position, Quaternion.Euler(270,0,0));
                 
@@ -207,7 +207,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "dress":
                 collision.gameObject.GetComponent<DressBehaviour>().MessDress();
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 Destroy(gameObject);
                 break;
@@ -215,7 +215,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "gramophone":
                 collision.gameObject.GetComponent<GramophoneBehaviour>().GetHitByBottle();
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 GameEventManager.TriggerBottleBreak(this);
                 
@@ -247,7 +247,7 @@ public class FallingBottleBehaviour : ItemBehaviour
                 m_watch.Start();
                 ActivateRagDoll(true);
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_HitCarpet");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECARPETHITCLIP);
                     
                 break;
             
@@ -260,7 +260,7 @@ public class FallingBottleBehaviour : ItemBehaviour
                 {   
                     GameEventManager.TriggerBottleKilledRatEvent(this);
 
-                    GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                    GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
                     
                     Destroy(gameObject);
                 }
@@ -272,7 +272,7 @@ public class FallingBottleBehaviour : ItemBehaviour
 
                 collision.GetComponent<AppleBarrelBehaviour>().Caramelize();
 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 Destroy(gameObject);
                 break;
@@ -280,7 +280,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case "waterbarrel":
                 collision.GetComponent<WaterBarrelBehaviour>().MakeWine();
                 
-                GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+                GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
                 Destroy(gameObject);
                 break;
@@ -313,7 +313,7 @@ public class FallingBottleBehaviour : ItemBehaviour
     {
         state = FallingBottleState.breaking;
 
-        GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
         Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), 
             transform.position, Quaternion.Euler(270,0,0));
@@ -370,7 +370,7 @@ public class FallingBottleBehaviour : ItemBehaviour
         // timer applies.
         state = FallingBottleState.breaking;
 
-        GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
         Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), 
             transform.position, Quaternion.Euler(270,0,0));

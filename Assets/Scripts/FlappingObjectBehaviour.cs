@@ -61,7 +61,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 			timefrozen = 0;
 			elapsedtime = 0;
 			
-			GameManager.instance.PlayClip("Items/FlappingObject/FLAPPINGOBJECT_Flap");
+			GameManager.instance.PlayClip(GLOBALS.FLAPPINGOBJECTFLAPCLIP);
 			
 			// StopMoving runs before the state becomes flapping, because it returns early once
 			// flapping is set.

@@ -15,7 +15,7 @@ public class FlimsyWallBehaviour : ItemBehaviour
         }
         
         // The clip length replaces the default of 15 seconds.
-        crumblingSoundDuration = GameManager.instance.PlayClip("Items/FlimsyWall/FLIMSYWALL_Crumble");
+        crumblingSoundDuration = GameManager.instance.PlayClip(GLOBALS.FLIMSYWALLCRUMBLECLIP);
         playingCrumblingSound = true;
     }
     
