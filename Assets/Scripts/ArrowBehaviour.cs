@@ -180,7 +180,7 @@ public class ArrowBehaviour : ItemBehaviour
                 break;
             case "powderkeg":
                 PowderkegBehaviour powder = collision.GetComponent<PowderkegBehaviour>();
-                powder.Explode("Prefabs/Particles/ExplosionFX");
+                powder.Explode(GLOBALS.POWDERKEGPARTICLE);
                 Stop();
                 break;
 

@@ -86,7 +86,7 @@ public class CandyBarrelBehaviour : ItemBehaviour
 		// This only instantiates when a child named "insects" already exists, so a barrel without
 		// one never gets insects here.
 		if (transform.Find ("insects") != null) {
-			GameObject insects = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+			GameObject insects = Instantiate (Resources.Load (GLOBALS.INSECTPARTICLE)) as GameObject;
 			insects.transform.parent = transform;
 			insects.transform.localPosition = new Vector3 (0, 0.5f, 0);
 			insects.name = "insects";
@@ -106,7 +106,7 @@ public class CandyBarrelBehaviour : ItemBehaviour
 	{
 		isVomit = true;
 		PlayAnimation ("filling");
-		GameObject insects = Instantiate (Resources.Load ("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+		GameObject insects = Instantiate (Resources.Load (GLOBALS.INSECTPARTICLE)) as GameObject;
 		insects.transform.parent = transform;
 		insects.transform.localPosition = new Vector3 (0, 0.5f, 0);
 		insects.name = "insects";	

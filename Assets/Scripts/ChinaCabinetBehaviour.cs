@@ -35,7 +35,7 @@ public class ChinaCabinetBehaviour : ItemBehaviour
         if (b_isShuttingDown || GameManager.instance.isResetting || GameManager.instance.b_isLoadingAScene)
             return;
 
-        Instantiate(Resources.Load("Prefabs/Particles/ChinaShatterFX"), transform.position, Quaternion.identity);
+        Instantiate(Resources.Load(GLOBALS.CHINASHATTERPARTICLE), transform.position, Quaternion.identity);
 
         if (GameManager.instance.level != null)
             GameManager.instance.level.unlockGestures(gameObject);
@@ -48,7 +48,7 @@ public class ChinaCabinetBehaviour : ItemBehaviour
         // Only explosions on a neighbouring graph node break the cabinet.
         if (BuildGraph.instance.AreNeighbors(item.gameObject, this.gameObject))
         {
-            Explode("Prefabs/Particles/ChinaShatterFX");
+            Explode(GLOBALS.CHINASHATTERPARTICLE);
             DestroyChinaCabinet();
         }
     }

@@ -111,7 +111,7 @@ public class DressBehaviour : ItemBehaviour
 
         // A messy dress keeps its one insects child, which CleanDress removes by name.
         Transform insects = transform.Find("insects");
-        GameObject flys = insects != null ? insects.gameObject : Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+        GameObject flys = insects != null ? insects.gameObject : Instantiate(Resources.Load(GLOBALS.INSECTPARTICLE)) as GameObject;
         flys.transform.parent = transform;
         flys.transform.localPosition = new Vector3(0,.5f,0);
         flys.name = "insects";

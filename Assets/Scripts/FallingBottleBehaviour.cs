@@ -196,7 +196,7 @@ public class FallingBottleBehaviour : ItemBehaviour
 
                 GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
-                Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), transform.position, Quaternion.Euler(270,0,0));
+                Instantiate(Resources.Load(GLOBALS.FALLINGBOTTLEBROKEN), transform.position, Quaternion.Euler(270,0,0));
                 
                 GameManager.instance.level.unlockGestures (gameObject);
             
@@ -315,7 +315,7 @@ public class FallingBottleBehaviour : ItemBehaviour
 
         GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
-        Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), 
+        Instantiate(Resources.Load(GLOBALS.FALLINGBOTTLEBROKEN), 
             transform.position, Quaternion.Euler(270,0,0));
 
         // The breaking state respawns 0.3 seconds after this start.
@@ -351,7 +351,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             }
             else
             {
-                Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), 
+                Instantiate(Resources.Load(GLOBALS.FALLINGBOTTLEBROKEN), 
                 transform.position, Quaternion.Euler(270,0,0));
             }
         }
@@ -372,7 +372,7 @@ public class FallingBottleBehaviour : ItemBehaviour
 
         GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP);
 
-        Instantiate(Resources.Load("Prefabs/Items/FallingbottleBroken"), 
+        Instantiate(Resources.Load(GLOBALS.FALLINGBOTTLEBROKEN), 
             transform.position, Quaternion.Euler(270,0,0));
 
         m_watch.Start();

@@ -39,7 +39,7 @@ public class FlimsyWallBehaviour : ItemBehaviour
 		// Only walls next to the keg on the build graph, within one cell, crumble.
 		if (BuildGraph.instance.AreNeighbors(powderkeg.gameObject, gameObject, 1))
 		{
-			Explode ("Prefabs/Particles/FireCrackerFX");
+			Explode (GLOBALS.FLIMSYWALLPARTICLE);
 			Crumble();
 		}
 	}
