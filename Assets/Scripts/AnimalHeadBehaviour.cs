@@ -93,7 +93,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
 		{
 			m_stopwatch.Update();
 			
-			if (m_stopwatch.RetrieveTimeElapsed() >= 1.0f)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.ANIMALHEADROARDURATION)
 			{
 				headactive = false;
 				GameManager.instance.level.unlockGestures(gameObject);

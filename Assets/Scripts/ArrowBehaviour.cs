@@ -42,7 +42,7 @@ public class ArrowBehaviour : ItemBehaviour
         nextPos.y = 0.5f;
         // The target lies 2 units ahead, but MoveTowards caps each step at 5 units per second
         // times the frame delta, so the 2 only sets the direction.
-        Vector3 pos = Vector3.MoveTowards(transform.position, nextPos, 5f * Time.deltaTime);
+        Vector3 pos = Vector3.MoveTowards(transform.position, nextPos, GLOBALS.ARROWSPEED * Time.deltaTime);
         // Moving through the rigidbody rather than the transform keeps trigger contacts firing
         // along the path.
         transform.rigidbody.MovePosition(pos);
@@ -55,7 +55,7 @@ public class ArrowBehaviour : ItemBehaviour
         m_stopwatch.Update();
         if (state == ArrowState.stopped)
         {
-            if (m_stopwatch.RetrieveTimeElapsed() >= 10f)
+            if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.ARROWLIFETIME)
             {
                 Destroy(gameObject);
             }

@@ -105,7 +105,7 @@ public class BunnyBehaviour : ItemBehaviour
                 if (!b_TriggeredHoldingEvent)
                 {
                     m_watch.Update();
-                    if (m_watch.RetrieveTimeElapsed() >= 3f)
+                    if (m_watch.RetrieveTimeElapsed() >= GLOBALS.BUNNYHOLDALERTTIME)
                     {
                         b_TriggeredHoldingEvent = true;
                         GameEventManager.TriggerBunnyHoldingEvent(this);
@@ -116,7 +116,7 @@ public class BunnyBehaviour : ItemBehaviour
                 if (!b_TriggeredPinorPunchEvent)
                 {
                     m_watch.Update();
-                    if (m_watch.RetrieveTimeElapsed() >= 1f)
+                    if (m_watch.RetrieveTimeElapsed() >= GLOBALS.BUNNYINDANGERALERTTIME)
                     {
                         b_TriggeredPinorPunchEvent = true;
                         GameEventManager.TriggerBunnyPinnedOrInPunch(this);
@@ -180,7 +180,7 @@ public class BunnyBehaviour : ItemBehaviour
         stopwatch.Update();
         // A throw always takes one second; afterwards the bunny snaps to the destination and the
         // anchor index moves on.
-        if (stopwatch.RetrieveTimeElapsed() > 1f)
+        if (stopwatch.RetrieveTimeElapsed() > GLOBALS.ITEMTHROWNDURATION)
         {
             transform.position = m_currentThrowDestination;
             state = BunnyState.idle;
@@ -204,7 +204,7 @@ public class BunnyBehaviour : ItemBehaviour
         }
         else
         {
-            float t = stopwatch.RetrieveTimeElapsed() / 1f;
+            float t = stopwatch.RetrieveTimeElapsed() / GLOBALS.ITEMTHROWNDURATION;
             // Quadratic Bezier from start through arcPoint to the destination; at t = 0.5 the
             // weights are 0.25, 0.5 and 0.25, so the bunny passes halfway up toward the control
             // point.
@@ -371,7 +371,7 @@ public class BunnyBehaviour : ItemBehaviour
         }
         // The control point sits 4 units above the midpoint, which puts the arc's peak 2 units
         // above the straight path.
-        arcPoint = Vector3.Lerp(startThrowPosition, m_currentThrowDestination, 0.5f) + (new Vector3(0, 4f, 0));
+        arcPoint = Vector3.Lerp(startThrowPosition, m_currentThrowDestination, 0.5f) + (new Vector3(0, GLOBALS.ITEMTHROWNARCHEIGHT, 0));
         stopwatch.Reset();
         stopwatch.Start(false);
     }

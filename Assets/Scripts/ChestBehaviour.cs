@@ -24,7 +24,7 @@ public class ChestBehaviour : ItemBehaviour
         // to the same aisle.
         if (DistanceTo(tBumperBehaviour.hitzone) <= 0.5f)
         {
-            StartSliding(tBumperBehaviour.transform.forward.normalized * 1.2f);
+            StartSliding(tBumperBehaviour.transform.forward.normalized * GLOBALS.STANDARDITEMSLIDESPEED);
         }
     }
 
@@ -34,7 +34,7 @@ public class ChestBehaviour : ItemBehaviour
 		// The window pushes the chest when either axis lines up within half a unit.
 		if (Mathf.Abs(transform.position.z-item.transform.position.z)<=0.5f || Mathf.Abs(transform.position.x-item.transform.position.x)<=0.5f)
         {
-            StartSliding(item.transform.forward.normalized * 1.2f);
+            StartSliding(item.transform.forward.normalized * GLOBALS.STANDARDITEMSLIDESPEED);
         }
     }
 

@@ -21,7 +21,7 @@ public class ChimneyBehaviour : ItemBehaviour
         {
             m_watch.Update();
             // The Goon peeks out for 1.5 s, then goes back in and is hidden.
-            if (m_watch.RetrieveTimeElapsed() >= 1.5f)
+            if (m_watch.RetrieveTimeElapsed() >= GLOBALS.CHIMNEYGOONPEEKDURATION)
             {
                 state = ChimneyState.idle;
                 PlayAnimation("In");

@@ -390,7 +390,7 @@ public class FallingBottleBehaviour : ItemBehaviour
             case FallingBottleState.breaking:
                 m_watch.Update();
                 // Both timers send the bottle back to its start pose and idle.
-                if(m_watch.RetrieveTimeElapsed() >= 0.3f)
+                if(m_watch.RetrieveTimeElapsed() >= GLOBALS.ITEMRESPAWNTIMER)
                 {
                     GameEventManager.TriggerBottleBreak(this);
                     RespawnFallingBottle();

@@ -202,7 +202,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 		// of this object.
 		if (Vector3.Distance(transform.position, bumperFront) <= 0.5f)
 		{
-			StartMoving(item.transform.forward.normalized*1.2f);
+			StartMoving(item.transform.forward.normalized*GLOBALS.STANDARDITEMSLIDESPEED);
 		}
 	}
 	
@@ -211,7 +211,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 		if (Mathf.Abs(transform.position.z - item.transform.position.z) <= 0.5f ||
 		    Mathf.Abs(transform.position.x - item.transform.position.x) <= 0.5f)
 		{
-			StartMoving(item.transform.forward.normalized*1.2f);
+			StartMoving(item.transform.forward.normalized*GLOBALS.STANDARDITEMSLIDESPEED);
 		}
 	}
 	
