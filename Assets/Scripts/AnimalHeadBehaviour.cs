@@ -76,7 +76,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
 		BuildGraph.instance.DynamicScan();
 
 		QueueAnimation("crumble", -1.0f, true);
-		GameManager.instance.PlayClip("Items/AnimalHead/ANIMALHEAD_Crumble");
+		GameManager.instance.PlayClip(GLOBALS.ANIMALHEADCRUMBLECLIP);
 
 		GameEventManager.TriggerItemDestroyed(this);
 	}
@@ -93,7 +93,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
 		{
 			m_stopwatch.Update();
 			
-			if (m_stopwatch.RetrieveTimeElapsed() >= 1.0f)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.ANIMALHEADROARDURATION)
 			{
 				headactive = false;
 				GameManager.instance.level.unlockGestures(gameObject);
@@ -113,7 +113,7 @@ public class AnimalHeadBehaviour : ItemBehaviour
     private void Roar()
     {
         PlayAnimation("growl");
-        GameManager.instance.PlayClip("Items/AnimalHead/ANIMALHEAD_Roar");
+        GameManager.instance.PlayClip(GLOBALS.ANIMALHEADROARCLIP);
         GameEventManager.TriggerAnimalHeadRoar(this);
     }
     

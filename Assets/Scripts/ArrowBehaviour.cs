@@ -42,7 +42,7 @@ public class ArrowBehaviour : ItemBehaviour
         nextPos.y = 0.5f;
         // The target lies 2 units ahead, but MoveTowards caps each step at 5 units per second
         // times the frame delta, so the 2 only sets the direction.
-        Vector3 pos = Vector3.MoveTowards(transform.position, nextPos, 5f * Time.deltaTime);
+        Vector3 pos = Vector3.MoveTowards(transform.position, nextPos, GLOBALS.ARROWSPEED * Time.deltaTime);
         // Moving through the rigidbody rather than the transform keeps trigger contacts firing
         // along the path.
         transform.rigidbody.MovePosition(pos);
@@ -55,7 +55,7 @@ public class ArrowBehaviour : ItemBehaviour
         m_stopwatch.Update();
         if (state == ArrowState.stopped)
         {
-            if (m_stopwatch.RetrieveTimeElapsed() >= 10f)
+            if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.ARROWLIFETIME)
             {
                 Destroy(gameObject);
             }
@@ -75,8 +75,7 @@ public class ArrowBehaviour : ItemBehaviour
             return;
         }
 
-        string itemtag = collision.gameObject.tag;
-        switch (itemtag)
+        switch (collision.gameObject.tag)
         {
             case "character":
                 //tentacle spine attacks scare the girl
@@ -95,7 +94,7 @@ public class ArrowBehaviour : ItemBehaviour
                 else if (state != ArrowState.stopped)
                 {
                     collision.GetComponent<CharacterBehaviour>().GetHitByArrow();
-                    GameManager.instance.PlayClip("Items/Arrow/ARROW_Hit");
+                    GameManager.instance.PlayClip(GLOBALS.ARROWHITCLIP);
                     GameManager.instance.level.unlockGestures(gameObject);
                     Destroy(gameObject);
                 }
@@ -181,7 +180,7 @@ public class ArrowBehaviour : ItemBehaviour
                 break;
             case "powderkeg":
                 PowderkegBehaviour powder = collision.GetComponent<PowderkegBehaviour>();
-                powder.Explode("Prefabs/Particles/ExplosionFX");
+                powder.Explode(GLOBALS.POWDERKEGPARTICLE);
                 Stop();
                 break;
 
@@ -277,7 +276,7 @@ public class ArrowBehaviour : ItemBehaviour
             Destroy(gameObject);
             return;
         }
-        GameManager.instance.PlayClip("Items/Arrow/ARROW_Hit");
+        GameManager.instance.PlayClip(GLOBALS.ARROWHITCLIP);
         PlayAnimation("hit");
         state = ArrowState.stopped;
         m_stopwatch.Start(false);
@@ -296,7 +295,7 @@ public class ArrowBehaviour : ItemBehaviour
         b_redirected = true;
         // LookAt takes a world point, so the direction is added to the arrow's position.
         transform.LookAt(transform.position + newDirection);
-        GameManager.instance.PlayClip("Items/Arrow/ARROW_Reflect");
+        GameManager.instance.PlayClip(GLOBALS.ARROWREFLECTCLIP);
     }
 
     void SetOnFire()

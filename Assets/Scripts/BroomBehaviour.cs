@@ -44,7 +44,7 @@ public class BroomBehaviour : ItemBehaviour
     {
         m_movementDirection = b_directionReversed ? -transform.forward : transform.forward;
         state = BroomState.sweeping;
-        GameManager.instance.PlayClip("Items/Broom/BROOM_Sweep");
+        GameManager.instance.PlayClip(GLOBALS.BROOMSWEEPCLIP);
         PlayAnimation("cleaning");
         b_isMoving = true;
     }
@@ -56,8 +56,7 @@ public class BroomBehaviour : ItemBehaviour
 
     public override void OnTriggerEnter(Collider collider)
     {
-        string itemtag = collider.tag;
-        switch (itemtag)
+        switch (collider.tag)
         {
             case "filth":
                 collider.gameObject.GetComponent<FilthBehaviour>().Crumble();

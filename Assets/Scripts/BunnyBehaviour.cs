@@ -105,7 +105,7 @@ public class BunnyBehaviour : ItemBehaviour
                 if (!b_TriggeredHoldingEvent)
                 {
                     m_watch.Update();
-                    if (m_watch.RetrieveTimeElapsed() >= 3f)
+                    if (m_watch.RetrieveTimeElapsed() >= GLOBALS.BUNNYHOLDALERTTIME)
                     {
                         b_TriggeredHoldingEvent = true;
                         GameEventManager.TriggerBunnyHoldingEvent(this);
@@ -116,7 +116,7 @@ public class BunnyBehaviour : ItemBehaviour
                 if (!b_TriggeredPinorPunchEvent)
                 {
                     m_watch.Update();
-                    if (m_watch.RetrieveTimeElapsed() >= 1f)
+                    if (m_watch.RetrieveTimeElapsed() >= GLOBALS.BUNNYINDANGERALERTTIME)
                     {
                         b_TriggeredPinorPunchEvent = true;
                         GameEventManager.TriggerBunnyPinnedOrInPunch(this);
@@ -132,22 +132,22 @@ public class BunnyBehaviour : ItemBehaviour
     {
         if (state == BunnyState.draggingbyarrow)
         {
-            // The name reads backwards: the flag is true when the arrow has stopped or is gone,
-            // and that is when the bunny is pinned.
-            bool objectIsStillMoving = false;
+            // The flag is true when the arrow has stopped or is gone, and that is when the bunny is
+            // pinned.
+            bool objectHasStopped = false;
             if (draggingObject != null)
             {
                 if (draggingObject.GetComponent<ArrowBehaviour>().state == ArrowBehaviour.ArrowState.stopped)
                 {
-                    objectIsStillMoving = true;
+                    objectHasStopped = true;
                 }
             }
             else
             {
-                objectIsStillMoving = true;
+                objectHasStopped = true;
             }
 
-            if (objectIsStillMoving)
+            if (objectHasStopped)
             {
                 draggingObject = null;
                 // Offsets the collider forward for the pinned pose; the punchbowl case uses the
@@ -180,7 +180,7 @@ public class BunnyBehaviour : ItemBehaviour
         stopwatch.Update();
         // A throw always takes one second; afterwards the bunny snaps to the destination and the
         // anchor index moves on.
-        if (stopwatch.RetrieveTimeElapsed() > 1f)
+        if (stopwatch.RetrieveTimeElapsed() > GLOBALS.ITEMTHROWNDURATION)
         {
             transform.position = m_currentThrowDestination;
             state = BunnyState.idle;
@@ -204,7 +204,7 @@ public class BunnyBehaviour : ItemBehaviour
         }
         else
         {
-            float t = stopwatch.RetrieveTimeElapsed() / 1f;
+            float t = stopwatch.RetrieveTimeElapsed() / GLOBALS.ITEMTHROWNDURATION;
             // Quadratic Bezier from start through arcPoint to the destination; at t = 0.5 the
             // weights are 0.25, 0.5 and 0.25, so the bunny passes halfway up toward the control
             // point.
@@ -235,7 +235,7 @@ public class BunnyBehaviour : ItemBehaviour
             base.OnTap();
             GameEventManager.TriggerBunnyRoarEvent(this);
             PlayAnimation("monster", -1, true, 1f);
-            GameManager.instance.PlayClip("Items/Bunny/BUNNY_Roar");
+            GameManager.instance.PlayClip(GLOBALS.BUNNYROARCLIP);
         }
         else
         {
@@ -245,7 +245,7 @@ public class BunnyBehaviour : ItemBehaviour
             {
                 base.OnTap();
                 state = BunnyState.falling;
-                GameManager.instance.PlayClip("Items/Bunny/BUNNY_Drop");
+                GameManager.instance.PlayClip(GLOBALS.BUNNYDROPCLIP);
             }
             else
             {
@@ -275,8 +275,7 @@ public class BunnyBehaviour : ItemBehaviour
             return;
         }
         base.OnTriggerEnter(collision);
-        string tag = collision.gameObject.tag;
-        switch (tag)
+        switch (collision.gameObject.tag)
         {
             case "character":
                 if(collision.gameObject.name == "Girl" 
@@ -347,7 +346,7 @@ public class BunnyBehaviour : ItemBehaviour
 
     public void PinnedByCart()
     {
-        GameManager.instance.PlayClip("Items/Bunny/BUNNY_Drop");
+        GameManager.instance.PlayClip(GLOBALS.BUNNYDROPCLIP);
         state = BunnyState.pinnedorinpunchbowl;
         GameEventManager.TriggerBunnyFellInPunchbowl(this);
         b_TriggeredPinorPunchEvent = false;
@@ -372,7 +371,7 @@ public class BunnyBehaviour : ItemBehaviour
         }
         // The control point sits 4 units above the midpoint, which puts the arc's peak 2 units
         // above the straight path.
-        arcPoint = Vector3.Lerp(startThrowPosition, m_currentThrowDestination, 0.5f) + (new Vector3(0, 4f, 0));
+        arcPoint = Vector3.Lerp(startThrowPosition, m_currentThrowDestination, 0.5f) + (new Vector3(0, GLOBALS.ITEMTHROWNARCHEIGHT, 0));
         stopwatch.Reset();
         stopwatch.Start(false);
     }

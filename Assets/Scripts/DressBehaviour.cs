@@ -58,10 +58,8 @@ public class DressBehaviour : ItemBehaviour
     {
         BleedingWallBehaviour bw = item.GetComponent<BleedingWallBehaviour>();
 
-        Vector3 bw_hitzone = bw.hitzone;
-
         // The bleeding wall counts only if its hit zone is within 1.0 unit of the dress.
-        if(DistanceTo(bw_hitzone) <= 1.0f)
+        if(DistanceTo(bw.hitzone) <= 1.0f)
         {
             // Cause is recorded as doll vomit even though the source is a bleeding wall.
             messcause = DressMessCause.dollvomit;
@@ -113,12 +111,12 @@ public class DressBehaviour : ItemBehaviour
 
         // A messy dress keeps its one insects child, which CleanDress removes by name.
         Transform insects = transform.Find("insects");
-        GameObject flys = insects != null ? insects.gameObject : Instantiate(Resources.Load("Prefabs/Particles/DoodadParticles/insectsFX")) as GameObject;
+        GameObject flys = insects != null ? insects.gameObject : Instantiate(Resources.Load(GLOBALS.INSECTPARTICLE)) as GameObject;
         flys.transform.parent = transform;
         flys.transform.localPosition = new Vector3(0,.5f,0);
         flys.name = "insects";
 
-        GameManager.instance.PlayClip("Items/Dress/DRESS_GetMessed");
+        GameManager.instance.PlayClip(GLOBALS.DRESSMESSEDCLIP);
         Material moldy = Resources.Load("Models/Items/Materials/dressmessy") as Material;
         // Walks at most three levels below the model root, skipping curtain children, swapping in
         // the messy material.
@@ -200,7 +198,7 @@ public class DressBehaviour : ItemBehaviour
 
         DoTapGhostParticles();
         
-        GameManager.instance.PlayClip("Items/Dress/DRESS_Flap");
+        GameManager.instance.PlayClip(GLOBALS.DRESSFLAPCLIP);
         PlayAnimation("flap");
 
         GameEventManager.TriggerDressFlap(this);

@@ -61,7 +61,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 			timefrozen = 0;
 			elapsedtime = 0;
 			
-			GameManager.instance.PlayClip("Items/FlappingObject/FLAPPINGOBJECT_Flap");
+			GameManager.instance.PlayClip(GLOBALS.FLAPPINGOBJECTFLAPCLIP);
 			
 			// StopMoving runs before the state becomes flapping, because it returns early once
 			// flapping is set.
@@ -89,8 +89,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 				return;
 			}
 			
-			Vector3 chargepoint;
-			chargepoint = GetGoonChargeStartPoint(goon);
+			Vector3 chargepoint = GetGoonChargeStartPoint(goon);
 			
 			GameObject[] characters = new GameObject[] { goon.gameObject };
 			GameManager.instance.level.sequencer.StartSequence("Goon", "ChargeState", characters);
@@ -116,8 +115,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 	private Vector3 GetGoonChargeStartPoint(CharacterBehaviour goon)
 	{
 		Vector3 direction = transform.forward;
-		Vector3 destination;
-		destination = new Vector3();
+		Vector3 destination = new Vector3();
 		
 		switch(type)
 		{
@@ -204,7 +202,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 		// of this object.
 		if (Vector3.Distance(transform.position, bumperFront) <= 0.5f)
 		{
-			StartMoving(item.transform.forward.normalized*1.2f);
+			StartMoving(item.transform.forward.normalized*GLOBALS.STANDARDITEMSLIDESPEED);
 		}
 	}
 	
@@ -213,7 +211,7 @@ public class FlappingObjectBehaviour : ItemBehaviour
 		if (Mathf.Abs(transform.position.z - item.transform.position.z) <= 0.5f ||
 		    Mathf.Abs(transform.position.x - item.transform.position.x) <= 0.5f)
 		{
-			StartMoving(item.transform.forward.normalized*1.2f);
+			StartMoving(item.transform.forward.normalized*GLOBALS.STANDARDITEMSLIDESPEED);
 		}
 	}
 	

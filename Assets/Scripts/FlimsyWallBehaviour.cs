@@ -15,7 +15,7 @@ public class FlimsyWallBehaviour : ItemBehaviour
         }
         
         // The clip length replaces the default of 15 seconds.
-        crumblingSoundDuration = GameManager.instance.PlayClip("Items/FlimsyWall/FLIMSYWALL_Crumble");
+        crumblingSoundDuration = GameManager.instance.PlayClip(GLOBALS.FLIMSYWALLCRUMBLECLIP);
         playingCrumblingSound = true;
     }
     
@@ -39,7 +39,7 @@ public class FlimsyWallBehaviour : ItemBehaviour
 		// Only walls next to the keg on the build graph, within one cell, crumble.
 		if (BuildGraph.instance.AreNeighbors(powderkeg.gameObject, gameObject, 1))
 		{
-			Explode ("Prefabs/Particles/FireCrackerFX");
+			Explode (GLOBALS.FLIMSYWALLPARTICLE);
 			Crumble();
 		}
 	}
