@@ -95,7 +95,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 
 			// The effect path is fixed here, so the particleEffect argument is ignored.
 			base.Explode("Prefabs/Particles/ExplosionFX");
-			GameEventManager.TriggerExplosion(this as ItemBehaviour);
+			GameEventManager.TriggerExplosion(this);
 			StopMoving();
 			Destroy(GetComponent<BoxCollider>());
 			PlayAnimation("explode", -1, true);

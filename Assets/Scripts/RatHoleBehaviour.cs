@@ -168,7 +168,7 @@ public class RatHoleBehaviour : ItemBehaviour
         if (ratsorigin == null)
             ratsorigin = new GameObject("Rats");
 
-        GameObject ratClone = GameManager.instance.level.SpawnItem("Rat", originHole.transform.position, "Rat") as GameObject;
+        GameObject ratClone = GameManager.instance.level.SpawnItem("Rat", originHole.transform.position, "Rat");
         ratClone.transform.parent = ratsorigin.transform;
         ratClone.GetComponent<RatBehaviour>().type = RatBehaviour.RatType.world5;
         ratClone.GetComponent<RatBehaviour>().originHole = originHole;

@@ -54,7 +54,7 @@ public class TikiBehaviour : ItemBehaviour {
   public override void OnTap() 
   {
     // Tapping needs the level's ghost level to reach this item's Level and the tiki to be idle.
-    if((GameManager.instance.level).ghostLevel < (int)Level || state != TikiState.idle )
+    if(GameManager.instance.level.ghostLevel < Level || state != TikiState.idle )
       return;
     
     DoTapGhostParticles();
@@ -74,12 +74,12 @@ public class TikiBehaviour : ItemBehaviour {
     spawnposition = spawnposition + raydirection.normalized * range;
     GameObject spitball = GameManager.instance.level.SpawnItem("Spitball", spawnposition, "Spitball");
     spitball.transform.rotation = transform.rotation;
-    (spitball.GetComponent<TikiSpitballBehaviour>() as TikiSpitballBehaviour).spawningTiki = gameObject;
+    spitball.GetComponent<TikiSpitballBehaviour>().spawningTiki = gameObject;
     
     // A fully lit tiki (four fires) or one flagged shootsFire spits fire instead of spirit.
     if(m_timesSetOnFire > 3 || shootsFire) {
       GameManager.instance.PlayClip("Items/Tiki/TIKI_FireSpit");
-      (spitball.GetComponent<TikiSpitballBehaviour>() as TikiSpitballBehaviour).SetOnFire(true);
+      spitball.GetComponent<TikiSpitballBehaviour>().SetOnFire(true);
     }
     else {
       GameManager.instance.PlayClip("Items/Tiki/TIKI_Spit");
@@ -94,8 +94,8 @@ public class TikiBehaviour : ItemBehaviour {
     spawnposition = spawnposition + raydirection.normalized * range;
     GameObject spitball = GameManager.instance.level.SpawnItem("Spitball", spawnposition, "Spitball");
     spitball.transform.localEulerAngles = new Vector3(0, Random.Range(0f, 359f), 0);
-    (spitball.GetComponent<TikiSpitballBehaviour>() as TikiSpitballBehaviour).spawningTiki = gameObject;
-    (spitball.GetComponent<TikiSpitballBehaviour>() as TikiSpitballBehaviour).SetCosmeticFireball();
+    spitball.GetComponent<TikiSpitballBehaviour>().spawningTiki = gameObject;
+    spitball.GetComponent<TikiSpitballBehaviour>().SetCosmeticFireball();
   }
   
   public void GetHitByFlamingArrow() 
@@ -123,10 +123,10 @@ public class TikiBehaviour : ItemBehaviour {
     foreach(string s in tokens) {
       count++;
       if(count >= tokens.Length) {
-        (trans.Find(s) as Transform).gameObject.SetActive(toggle);
+        trans.Find(s).gameObject.SetActive(toggle);
       }
       else {
-        trans = trans.Find(s) as Transform;
+        trans = trans.Find(s);
       }
     }
   }

@@ -96,7 +96,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
 	    break;
 	    
     case "light":
-      LightBehaviour lightextinguished = collision.GetComponent<LightBehaviour>() as LightBehaviour;
+      LightBehaviour lightextinguished = collision.GetComponent<LightBehaviour>();
       if(type == TikiSpitballType.fire && !lightextinguished.isLit()) {
         collision.GetComponent<LightBehaviour>().ToggleLight(true);
         m_numberofFiresLit++;
@@ -202,7 +202,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
   
   public void SetCosmeticFireball() {
     type = TikiSpitballType.fire;
-    (transform.Find("SpiritSpitBall") as Transform).gameObject.SetActive(false);
+    transform.Find("SpiritSpitBall").gameObject.SetActive(false);
     // Calls the base directly to skip this class's override, which does the same type and
     // child-hiding work.
     base.SetOnFire(true);
@@ -214,7 +214,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
   
   public override void SetOnFire(bool isOn) {
     type = TikiSpitballType.fire;
-    (transform.Find("SpiritSpitBall") as Transform).gameObject.SetActive(false);
+    transform.Find("SpiritSpitBall").gameObject.SetActive(false);
     base.SetOnFire(isOn);
   }
 }

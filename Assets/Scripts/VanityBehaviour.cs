@@ -19,7 +19,7 @@ public class VanityBehaviour : ItemBehaviour {
     if(!b_isMovable)
       return;
       
-    BumperBehaviour bumper = ((ItemBehaviour)item).gameObject.GetComponent<BumperBehaviour>() as BumperBehaviour;
+    BumperBehaviour bumper = item.gameObject.GetComponent<BumperBehaviour>();
     
     // Only a bumper within 0.5 units of its hit zone starts the slide.
     if(DistanceTo(bumper.hitzone) <= 0.5f) {
