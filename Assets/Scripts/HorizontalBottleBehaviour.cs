@@ -80,14 +80,14 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				}
 				break;
 			case "candybarrel":
-				CandyBarrelBehaviour CBB = collision.gameObject.GetComponent<CandyBarrelBehaviour>();
+				CandyBarrelBehaviour candyBarrel = collision.gameObject.GetComponent<CandyBarrelBehaviour>();
 				// An already poisoned barrel just breaks the bottle and sends it back, so one
 				// barrel never uses up a second bottle.
-				if (CBB.isPoisoned) {
+				if (candyBarrel.isPoisoned) {
 					CrashAndRespawn();
 				}
 				else {
-					CBB.Poison();
+					candyBarrel.Poison();
 					GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
 					Destroy(gameObject);
 				}

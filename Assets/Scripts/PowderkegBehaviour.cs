@@ -31,11 +31,11 @@ public class PowderkegBehaviour : ItemBehaviour {
 		if (b_isExploded)
 			return;
 
-		BumperBehaviour bb = item.gameObject.GetComponent<BumperBehaviour>();
+		BumperBehaviour bumper = item.gameObject.GetComponent<BumperBehaviour>();
 
 		// The keg must be within 0.5 of the bumper's hit zone to be launched.
-		if (DistanceTo(bb.hitzone) <= 0.5f) {
-			m_movementDirection = bb.transform.forward;
+		if (DistanceTo(bumper.hitzone) <= 0.5f) {
+			m_movementDirection = bumper.transform.forward;
 			b_isMoving = true;
 			PlayAnimation("moving", -1, true);
 			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Roll", false);
