@@ -30,22 +30,20 @@ public class TransformRotatorBehaviour : MonoBehaviour {
     /// </summary>
     void Update()
     {
-        // The local names are swapped: y holds the X rate and x the Y rate. They are passed in (y,
-        // x, z) order, so each flag still drives its own axis.
-        float y = RotateX == true ? Time.deltaTime * RotationSPeed : 0;
-        float x = RotateY == true ? Time.deltaTime * RotationSPeed : 0;
+        float x = RotateX == true ? Time.deltaTime * RotationSPeed : 0;
+        float y = RotateY == true ? Time.deltaTime * RotationSPeed : 0;
         // Speed is in degrees per second, e.g. 10 with a 0.02 s frame turns 0.2 degrees.
         float z = RotateZ == true ? Time.deltaTime * RotationSPeed : 0;
 
         // This reverses every enabled axis together. A single axis cannot be flipped alone.
         if (InvertAxis == true)
         {
-            y = -y;
             x = -x;
+            y = -y;
             z = -z;
         }
 
-        transform.Rotate(new Vector3(y, x, z));
+        transform.Rotate(new Vector3(x, y, z));
     }
 
 }
