@@ -13,7 +13,7 @@ public class PressurePlateBehaviour : ItemBehaviour
 		unpressed
 	}
 	
-    public PressurePlateBehaviour.PressurePlateState state = PressurePlateBehaviour.PressurePlateState.unpressed;
+    public PressurePlateState state = PressurePlateState.unpressed;
 	public GloveBehaviour gloveBehaviour;
 	/// <summary>
 	/// The character that pressed the plate; only that same character stepping off releases it.

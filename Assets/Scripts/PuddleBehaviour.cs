@@ -8,7 +8,7 @@ public class PuddleBehaviour : ItemBehaviour
 	/// </summary>
 	StopWatch m_watch = new StopWatch();
 	
-    public PuddleBehaviour.puddleState state;
+    public puddleState state;
 
     public enum puddleState
     {
