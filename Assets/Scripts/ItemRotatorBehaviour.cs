@@ -38,10 +38,8 @@ public class ItemRotatorBehaviour : MonoBehaviour
         {
             transform.Translate(new Vector3(0, Time.deltaTime * 1.3f, 0));
 
-            Vector3 posit = transform.position;
-
             // The lift always stops at the fixed 1.5, not at MaxHeight.
-            if (posit.y >= 1.5f)
+            if (transform.position.y >= 1.5f)
             {
                 state = poltergeistState.rotating;
             }
@@ -66,8 +64,7 @@ public class ItemRotatorBehaviour : MonoBehaviour
             if(MaxHeight > 1.5f)
             {
                 transform.Translate(new Vector3(0, Time.deltaTime * 2.3f, 0));
-                Vector3 posit = transform.position;
-                if(posit.y >= MaxHeight)
+                if(transform.position.y >= MaxHeight)
                 {
                     foreach(Transform t in transform)
                     {
