@@ -17,7 +17,7 @@ using UnityEngine;
     {
       Seeker seeker = this._machine.context.GetComponent<Seeker>();
       seeker.startMovingToTarget(this.target, false, true, null);
-      this._machine.context.PlaySoundClip("_L1_Walk", false);
+      this._machine.context.PlaySoundClip(GLOBALS.L1WALKCLIP, false);
       this._machine.context.SetLoopAnimation(this.animation);
     }
 

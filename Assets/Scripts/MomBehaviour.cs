@@ -281,7 +281,7 @@ public class MomBehaviour : CharacterBehaviour
 			return;
 		}
 
-		transform.Find ("R:mother").GetComponent<Renderer> ().material.mainTexture =  Resources.Load("Models/Mom/momdirty") as Texture;
+		transform.Find ("R:mother").GetComponent<Renderer> ().material.mainTexture =  Resources.Load(GLOBALS.MOMMESSSKIN) as Texture;
 		ItemBehaviour anchor = m_AnchorObject.GetComponent<ItemBehaviour> ();
 
 		PlayBeatAnimation("Alert");//begin scolding
@@ -317,7 +317,7 @@ public class MomBehaviour : CharacterBehaviour
 				// The clean texture and state come back only after the final scream, so
 				// interrupting this queue leaves her messy.
 				state=MomState.clean;
-				transform.Find("R:mother").GetComponent<Renderer>().material.mainTexture=Resources.Load("Models/Mom/momclean") as Texture;
+				transform.Find("R:mother").GetComponent<Renderer>().material.mainTexture=Resources.Load(GLOBALS.MOMCLEANSKIN) as Texture;
 			}
 		);
 	}

@@ -299,7 +299,7 @@ public class ServantButlerBehaviour : CharacterBehaviour
     public override void GetHitByArrow ()
     {
         DisplayFloatingText("FT_ARROW_HIT");
-        _machine.changeState< TimedLoopState>("KO","_KO",2.0f);
+        _machine.changeState< TimedLoopState>("KO",GLOBALS.KOCLIP,2.0f);
 
         GameEventManager.TriggerCharShot (this);
     }

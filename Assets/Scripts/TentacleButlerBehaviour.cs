@@ -123,7 +123,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
         b_ableToLunge = false;
         GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
-        PlaySoundClip("_KO");
+        PlaySoundClip(GLOBALS.KOCLIP);
         SetLoopAnimation("KO");
         GameEventManager.TriggerCharPunched(this);
 		// Knockout effects and the event still fire after the last tentacle is gone; only removal
@@ -155,7 +155,7 @@ public class TentacleButlerBehaviour : CharacterBehaviour
         GameManager.instance.PlayClip(GLOBALS.TENTACLEHITCLIP,false);
         DisplayFloatingText("FT_PUNCHED");
         SetLoopAnimation("KO");
-        PlaySoundClip("_KO");
+        PlaySoundClip(GLOBALS.KOCLIP);
         // A punch also makes the water barrel produce water.
         m_waterbarrel.MakeWater();
         GameEventManager.TriggerCharPunched(this);

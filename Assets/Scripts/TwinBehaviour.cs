@@ -508,7 +508,7 @@ public class TwinBehaviour : CharacterBehaviour
 			inIdleLoop = false;
 			GetComponent<Animator>().SetBool("EatCandy", false);
 
-			_machine.changeState<TimedLoopState>("Spin", "_Alert", 1.0f);
+			_machine.changeState<TimedLoopState>("Spin", GLOBALS.ALERTCLIP, 1.0f);
 			_machine.AddToQueue<ScaredState>();
 			_machine.AddToQueue<TwinRunToTwinState>();
 
@@ -600,7 +600,7 @@ public class TwinBehaviour : CharacterBehaviour
 		AudioSource clipsource 			= GetComponent<AudioSource>();
 		// Alert and walk sounds have a "Together" variant that is used while the twins are
 		// attached.
-		bool playingTogetherSound 		= clipname == "_Alert" || clipname == "_Walk";
+		bool playingTogetherSound 		= clipname == GLOBALS.ALERTCLIP || clipname == "_Walk";
 		if (playingTogetherSound && attachedToTwin) 
 		{
 			clipname += "Together";

@@ -407,12 +407,12 @@ public class w5l7Behaviour : LevelBehaviour
 		goon.transform.position = chimney.anchorPosition;
 		
 		butler.SetLoopAnimation("KO");
-		butler.PlaySoundClip("_KO", false);
+		butler.PlaySoundClip(GLOBALS.KOCLIP, false);
 		
 		butler.DisplayFloatingText("FT_END_GAME");
 		goon.DisplayFloatingText("FT_END_GAME");
 		
-		goon._machine.changeState<TimedAnimateState>(new object[]{"ChimneyOut", "_Alert"});
+		goon._machine.changeState<TimedAnimateState>(new object[]{"ChimneyOut", GLOBALS.ALERTCLIP});
 		
 		chest.PlayAnimation("chimneyout");
 		
@@ -431,7 +431,7 @@ public class w5l7Behaviour : LevelBehaviour
 			butler.GetComponent<Animator>().SetTrigger("GameEnd");
 		})});
 		
-		goon._machine.AddToQueue<TimedLoopState>(new object[]{"KO", "_KO"});
+		goon._machine.AddToQueue<TimedLoopState>(new object[]{"KO", GLOBALS.KOCLIP});
 		
 		yield return new WaitForSeconds(3.0f);
 		
