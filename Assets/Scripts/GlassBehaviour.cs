@@ -72,7 +72,7 @@ public class GlassBehaviour : ItemBehaviour
 		m_resilience = Mathf.Max(1, m_resilience - 1);
 		
 		stage = GlassStage.cracked;
-		GameManager.instance.PlayClip("Items/Glass/GLASS_Crack");
+		GameManager.instance.PlayClip(GLOBALS.GLASSCRACKCLIP);
 		SwapCrackedMaterial();
 	}
 	
@@ -94,7 +94,7 @@ public class GlassBehaviour : ItemBehaviour
 	public void Crumble()
 	{
 		PlayAnimation("crumble");
-		GameManager.instance.PlayClip("Items/Glass/GLASS_Crumble");
+		GameManager.instance.PlayClip(GLOBALS.GLASSCRUMBLECLIP);
 		b_walkable = true;
 		stage = GlassStage.broken;
 		BuildGraph.instance.DynamicScan();

@@ -41,7 +41,7 @@ public class GloveBehaviour : ItemBehaviour {
 	{
 		isPunching = true;
 		PlayAnimation("punching", -1f, true, 1f);
-		GameManager.instance.PlayClip("Items/BoxingGlove/GLOVE_Punch", true);
+		GameManager.instance.PlayClip(GLOBALS.BOXINGGLOVEPUNCHCLIP, true);
 		collider.enabled = true;
 		RaycastHit hit;
 		// Items within one unit ahead are hit as soon as the punch starts, as well as through
@@ -65,7 +65,7 @@ public class GloveBehaviour : ItemBehaviour {
 	{
 		RewindAnimation("punching");
 		stopAnimation("punching");
-		GameManager.instance.CullSoundChannel("Items/BoxingGlove/GLOVE_Punch");
+		GameManager.instance.CullSoundChannel(GLOBALS.BOXINGGLOVEPUNCHCLIP);
 		isPunching = false;
 		collider.enabled = false;
 	
@@ -110,7 +110,7 @@ public class GloveBehaviour : ItemBehaviour {
 
 	public void Break()
 	{
-		GameManager.instance.PlayClip("Items/BoxingGlove/GLOVE_Crumble", false);
+		GameManager.instance.PlayClip(GLOBALS.BOXINGGLOVECRUMBLECLIP, false);
 		StopPunching();
 		isBroken = true;
 		gloveSwitchBehaviour.Break();

@@ -57,12 +57,12 @@ public class GloveSwitchBehaviour : ItemBehaviour
 		PlayAnimation("pulled");
 		gloveBehaviour.StartPunching();
 		twinPulling = twin;
-		GameManager.instance.PlayClip("Items/Switch/SWITCH_Pull", false);
+		GameManager.instance.PlayClip(GLOBALS.SWITCHPULLCLIP, false);
 	}
 	
 	public void StopPulling()
 	{
-		GameManager.instance.PlayClip("Items/Switch/SWITCH_Pull", false);
+		GameManager.instance.PlayClip(GLOBALS.SWITCHPULLCLIP, false);
 		isBeingPulled = false;
 		gloveBehaviour.StopPunching();
 		twinPulling = null;

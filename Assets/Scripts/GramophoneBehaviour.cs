@@ -54,7 +54,7 @@ public class GramophoneBehaviour : ItemBehaviour
 		
 		// The music loop starts only after the turn-on clip has finished; FixedUpdate waits for
 		// that clip's length.
-		m_turnOnClipduration = GameManager.instance.PlayClip("Items/Gramophone/GRAMOPHONE_TurnOn");
+		m_turnOnClipduration = GameManager.instance.PlayClip(GLOBALS.GRAMOPHONETURNONCLIP);
         
 		m_watch.Start(false);
 		b_waitingToTurnOnMusic = true;
@@ -64,7 +64,7 @@ public class GramophoneBehaviour : ItemBehaviour
     {
         RewindAnimation("playing");
         PlayAnimation("idle");
-        GameManager.instance.CullSoundChannel("Items/Gramophone/GRAMOPHONE_Music");
+        GameManager.instance.CullSoundChannel(GLOBALS.GRAMOPHONEMUSICCLIP);
         state = GramophoneState.idle;
 		
 		// Turning off before the clip ends cancels the pending music start.
@@ -80,7 +80,7 @@ public class GramophoneBehaviour : ItemBehaviour
             m_watch.Update();
             if(m_watch.RetrieveTimeElapsed() >= m_turnOnClipduration)
             {
-                GameManager.instance.PlayClip("Items/Gramophone/GRAMOPHONE_Music", true);
+                GameManager.instance.PlayClip(GLOBALS.GRAMOPHONEMUSICCLIP, true);
                 b_waitingToTurnOnMusic = false;
             }
 		}
@@ -99,9 +99,9 @@ public class GramophoneBehaviour : ItemBehaviour
     public void Break()
     {
         GameEventManager.TriggerItemDestroyed(this);
-        GameManager.instance.PlayClip("Items/Gramophone/GRAMOPHONE_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.GRAMOPHONECRUMBLECLIP);
         // The music channel is cut whatever the current state.
-        GameManager.instance.CullSoundChannel("Items/Gramophone/GRAMOPHONE_Music");
+        GameManager.instance.CullSoundChannel(GLOBALS.GRAMOPHONEMUSICCLIP);
 		b_walkable = true;
 		clickable = false;
 		BuildGraph.instance.DynamicScan();

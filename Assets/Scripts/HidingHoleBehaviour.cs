@@ -139,7 +139,7 @@ public class HidingHoleBehaviour : ItemBehaviour
         state = HidingHoleState.crumbled;
         GameEventManager.TriggerItemDestroyed(this);
         GameEventManager.TriggerHidingHoleDestroyed(this);
-        GameManager.instance.PlayClip("Items/HidingHole/HIDINGHOLE_Crumble", false);
+        GameManager.instance.PlayClip(GLOBALS.HIDINGHOLECRUMBLECLIP, false);
         stopAnimation();
         PlayAnimation("crumble");
     }

@@ -68,7 +68,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 		switch (collision.gameObject.tag) {
 			case "character":
 				collision.gameObject.GetComponent<CharacterBehaviour>().GetHitByBottle(transform.position);
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				// A twin still joined to the other twin takes the hit but the bottle is reset
 				// instead of consumed.
 				if (collision.gameObject.name.ToLower().Contains("twin") && collision.gameObject.GetComponent<TwinBehaviour>().attachedToTwin) {
@@ -88,14 +88,14 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				}
 				else {
 					candyBarrel.Poison();
-					GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+					GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 					Destroy(gameObject);
 				}
 				break;
 			case "punchbowl":
 				if (!collision.gameObject.GetComponent<PunchbowlBehaviour>().IsPoisoned()) {
 					collision.gameObject.GetComponent<PunchbowlBehaviour>().Poison();
-					GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+					GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 					Destroy(gameObject);
 				}
 				else {
@@ -106,12 +106,12 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 			case "drinktable":
 				GameEventManager.TriggerBottlePoisonedDrinkTable(this);
 				collision.gameObject.GetComponent<DrinkTableBehaviour>().Poison();
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				Destroy(gameObject);
 				break;
 			case "dress":
 				collision.gameObject.GetComponent<DressBehaviour>().MessDress();
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				Destroy(gameObject);
 				break;
 			case "cat":
@@ -131,7 +131,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				break;
 			case "gramophone":
 				collision.gameObject.GetComponent<GramophoneBehaviour>().GetHitByBottle();
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				GameEventManager.TriggerBottleBreak(this);
 				Destroy(gameObject);
 				break;
@@ -141,7 +141,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				//Ghost level 5-2 requires that bottles kill rats that are knocked over
 				if(GameManager.instance.currentLevel[0] == 5 && GameManager.instance.currentLevel[1] == 2) {
 					GameEventManager.TriggerBottleKilledRatEvent(this);
-					GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+					GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 					Destroy(gameObject);
 				}
 				break;
@@ -149,12 +149,12 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				// Must be set before Destroy so OnDestroy spawns the red broken variant.
 				b_CaramelBottle = true;
 				collision.GetComponent<AppleBarrelBehaviour>().Caramelize();
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				Destroy(gameObject);
 				break;
 			case "waterbarrel":
 				collision.GetComponent<WaterBarrelBehaviour>().MakeWine();
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				Destroy(gameObject);
 				break;
 			case "tentacle":
@@ -166,7 +166,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 						GameManager.instance.level.levelcharacters["Butler"].GetHitByBottle(transform.position);
 					}
 				}
-				GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+				GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 				Destroy(gameObject);
 				break;
 			case "mousetrap":
@@ -181,7 +181,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 	/// </summary>
 	private void CrashAndRespawn() {
 		state = HorizontalBottleState.breaking;
-		GameManager.instance.PlayClip("Items/Bottle/BOTTLE_Crumble", false);
+		GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 		if(GameManager.instance.currentLevel[0] != 5 || GameManager.instance.currentLevel[1] != 7)
 			Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBroken"), transform.position, Quaternion.Euler(270,0,0));
 		rigidbody.velocity = Vector3.zero;

@@ -56,13 +56,13 @@ public class LightBehaviour : ItemBehaviour {
 				b_snuffedbyExplosion = false;
 				b_isLit = turnOn;
 				ToggleLightChildren(turnOn);
-				GameManager.instance.PlayClip("Items/Light/LIGHT_LightOn", false);
+				GameManager.instance.PlayClip(GLOBALS.LIGHTONCLIP, false);
 				GameEventManager.TriggerLightOn(this);
 			}
 			else if (!turnOn && b_isLit) {
 				b_isLit = turnOn;
 				ToggleLightChildren(turnOn);
-				GameManager.instance.PlayClip("Items/Light/LIGHT_LightOff", false);
+				GameManager.instance.PlayClip(GLOBALS.LIGHTOFFCLIP, false);
 				GameEventManager.TriggerLightOff(this);
 				// Removal happens only when the light actually goes out this call.
 				if(destructionqueued) {

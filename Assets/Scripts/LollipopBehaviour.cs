@@ -28,7 +28,7 @@ public class LollipopBehaviour : ItemBehaviour {
 	}
 
 	private void FallOffTable() {
-		GameManager.instance.PlayClip("Items/Lollipop/LOLLIPOP_Fall", false);
+		GameManager.instance.PlayClip(GLOBALS.LOLLIPOPFALLCLIP, false);
 		isFalling = true;
 		// Walkable is set and the graph rescanned at the start of the fall, not when it ends.
 		b_walkable = true;

@@ -62,7 +62,7 @@ public class MouseTrapBehaviour : ItemBehaviour {
 			case MouseTrapState.idle:
 				DoTapGhostParticles();
 				PlayAnimation("arm", -1, true);
-				GameManager.instance.PlayClip("Items/MouseTrap/MOUSETRAP_Arm", false);
+				GameManager.instance.PlayClip(GLOBALS.MOUSETRAPARMCLIP, false);
 				state = MouseTrapState.active;
 				break;
 			case MouseTrapState.active:
@@ -81,7 +81,7 @@ public class MouseTrapBehaviour : ItemBehaviour {
 		// The collider is turned off so the victim, and the maid walking in, do not retrigger the
 		// trap.
 		collider.enabled = false;
-		GameManager.instance.PlayClip("Items/MouseTrap/MOUSETRAP_Spring", false);
+		GameManager.instance.PlayClip(GLOBALS.MOUSETRAPSPRINGCLIP, false);
 		if(maid != null && victim.GetComponent<CharacterBehaviour>() != null)
 		{
 			maid.FreeFromTrap(this);	

@@ -122,7 +122,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 	}
 	
 	public void PushCart(Vector3 velocityVector) {
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Move", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTROLLCLIP, false);
 		state = MovingCartState.moving;
 		rigidbody.isKinematic = false;
 		rigidbody.velocity = velocityVector;
@@ -134,7 +134,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		if (state != MovingCartState.moving)
 			return;
 		
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Stop", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTSTOPCLIP, false);
 		state = MovingCartState.idle;
 		rigidbody.velocity = Vector3.zero;
 		
@@ -151,7 +151,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		if (state == MovingCartState.moving)
 			StopCart();
 
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Crash", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTCRASHCLIP, false);
 		GameManager.instance.level.unlockGestures(gameObject);
 		// A crumbled cart becomes walkable, and the crumbled state disables all further collision
 		// handling.

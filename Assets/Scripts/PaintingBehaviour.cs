@@ -17,7 +17,7 @@ public class PaintingBehaviour : ItemBehaviour {
 
 		DoTapGhostParticles();
 		PlayAnimation("tapped", -1, true);
-		GameManager.instance.PlayClip("Items/Painting/PAINTING_Scare", false);
+		GameManager.instance.PlayClip(GLOBALS.PAINTINGSCARECLIP, false);
 		CheckTwinHit(pinkTwin);
 		CheckTwinHit(blueTwin);	
 	}
@@ -31,7 +31,7 @@ public class PaintingBehaviour : ItemBehaviour {
 			twin.GetHitByWallHangingObject(this);
 			b_clickable = false;
 			Destroy(GetComponent<BoxCollider>());
-			GameManager.instance.PlayClip("Items/Painting/PAINTING_Crumble", false);
+			GameManager.instance.PlayClip(GLOBALS.PAINTINGCRUMBLECLIP, false);
 			QueueAnimation("crumble", -1, true);
 		}
 		else {

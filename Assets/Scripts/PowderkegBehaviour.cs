@@ -22,9 +22,9 @@ public class PowderkegBehaviour : ItemBehaviour {
 		b_isMoving = true;
 		m_movementDirection = item.transform.forward;
 		PlayAnimation("moving", -1, true);
-		GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Roll", false);
+		GameManager.instance.PlayClip(GLOBALS.POWDERKEGROLLCLIP, false);
 		if (type == PowderKegType.dynamite)
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Fuse", true);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGFUSECLIP, true);
 	}
 
 	public override void HandleBumper(ItemBehaviour item) {
@@ -38,9 +38,9 @@ public class PowderkegBehaviour : ItemBehaviour {
 			m_movementDirection = bumper.transform.forward;
 			b_isMoving = true;
 			PlayAnimation("moving", -1, true);
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Roll", false);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGROLLCLIP, false);
 			if (type == PowderKegType.dynamite)
-				GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Fuse", true);
+				GameManager.instance.PlayClip(GLOBALS.POWDERKEGFUSECLIP, true);
 		}
 	}
 
@@ -100,8 +100,8 @@ public class PowderkegBehaviour : ItemBehaviour {
 			Destroy(GetComponent<BoxCollider>());
 			PlayAnimation("explode", -1, true);
 			// Stops the looping fuse sound started when dynamite began rolling.
-			GameManager.instance.CullSoundChannel("Items/PowderKeg/POWDERKEG_Fuse");
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Explode", false);
+			GameManager.instance.CullSoundChannel(GLOBALS.POWDERKEGFUSECLIP);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGEXPLODECLIP, false);
 			b_isExploded = true;
 		}
 	}

@@ -74,7 +74,7 @@ public class PressurePlateBehaviour : ItemBehaviour
 		
 		if (gloveBehaviour != null)
 			gloveBehaviour.StartPunching();
-		GameManager.instance.PlayClip("Items/Switch/SWITCH_Pull");
+		GameManager.instance.PlayClip(GLOBALS.SWITCHPULLCLIP);
 	}
 	
 	public void Release()
@@ -85,7 +85,7 @@ public class PressurePlateBehaviour : ItemBehaviour
 		
 		if (gloveBehaviour != null)
 			gloveBehaviour.StopPunching();
-		GameManager.instance.PlayClip("Items/Switch/SWITCH_Pull");
+		GameManager.instance.PlayClip(GLOBALS.SWITCHPULLCLIP);
 	}
 
 }

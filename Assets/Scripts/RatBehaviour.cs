@@ -37,7 +37,7 @@ public class RatBehaviour : ItemBehaviour
 		base.Start();
 
         if (type == RatType.normal)
-            GameManager.instance.PlayClip("Items/Rat/RAT_Run");
+            GameManager.instance.PlayClip(GLOBALS.RATRUNCLIP);
 
     }
 
@@ -176,7 +176,7 @@ public class RatBehaviour : ItemBehaviour
         stopAnimation();
         PlayAnimation("gettrapped", -1, true, 1);
         QueueAnimation("trapped", -1, true);
-        GameManager.instance.PlayClip("Items/Rat/RAT_GetTrapped");
+        GameManager.instance.PlayClip(GLOBALS.RATTRAPPEDCLIP);
 
         // Both events fire: being trapped also counts as a kill.
         GameEventManager.TriggerRatKilled(this);
@@ -224,7 +224,7 @@ public class RatBehaviour : ItemBehaviour
             m_mouseTrap.ReleaseVictim();
 
         GameEventManager.TriggerItemDestroyed(this);
-        GameManager.instance.PlayClip("Items/Rat/RAT_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.RATCRUMBLECLIP);
 
         Destroy(gameObject);
 

@@ -181,7 +181,7 @@ public class RatHoleBehaviour : ItemBehaviour
 		hasRat = false;
 		m_holeWithRat = null;
         if (GameManager.instance.currentLevel[0] != 5)
-            GameManager.instance.PlayClip("Items/RatHole/RATHOLE_Openclose");
+            GameManager.instance.PlayClip(GLOBALS.RATHOLEOPENCLIP);
 
         state = RatHoleState.empty;
         clickable = true;
@@ -195,7 +195,7 @@ public class RatHoleBehaviour : ItemBehaviour
 		if (state != RatHoleState.crumbled)
 			state = RatHoleState.full;
         if(GameManager.instance.currentLevel[0] != 5)
-		    GameManager.instance.PlayClip("Items/RatHole/RATHOLE_Openclose");
+		    GameManager.instance.PlayClip(GLOBALS.RATHOLEOPENCLIP);
 
 		PlayAnimation("enterhole",-1,true,1);
 		QueueAnimation("idle", -1, false);
@@ -206,7 +206,7 @@ public class RatHoleBehaviour : ItemBehaviour
 	
 	public void Crumble()
 	{
-        GameManager.instance.PlayClip("Items/RatTail/RATTAIL_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.RATTAILCRUMBLECLIP);
 
 		state = RatHoleState.crumbled;
 		clickable = false;

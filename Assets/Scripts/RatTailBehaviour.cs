@@ -39,7 +39,7 @@ public class RatTailBehaviour : ItemBehaviour
 
 		m_stopwatch.Start();
 		state = RatTailState.peekingout;
-        GameManager.instance.PlayClip("Items/RatTail/RATTAIL_Popout");
+        GameManager.instance.PlayClip(GLOBALS.RATTAILPEEKCLIP);
         m_peekingoutduration = 2.25f;
         PlayAnimation("popout", -1, true, 1);
 		
@@ -70,7 +70,7 @@ public class RatTailBehaviour : ItemBehaviour
 	
 	public void Crumble()
 	{
-        GameManager.instance.PlayClip("Items/RatTail/RATTAIL_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.RATTAILCRUMBLECLIP);
         PlayAnimation("crumble", -1, true, 1);
 		state = RatTailState.crumbled;
 		clickable = false;

@@ -40,7 +40,7 @@ public class ReflectingObjectBehaviour : ItemBehaviour
 		DoTapGhostParticles();
 
         // Random.Range with ints gives 1 or 2, choosing between two rotate clips.
-        GameManager.instance.PlayClip("Items/ReflectingObject/REFLECTINGOBJECT_Rotate"+UnityEngine.Random.Range(1,3));
+        GameManager.instance.PlayClip(GLOBALS.REFLECTINGOBJECTROTATECLIP+UnityEngine.Random.Range(1,3));
         
         isTurning = true;
 	}

@@ -72,7 +72,7 @@ public class ScreenBehaviour : ItemBehaviour
 		state = ChinaScreenState.unfolded;
 
         if (doSoundClip)
-            GameManager.instance.PlayClip("Items/Screen/SCREEN_Unfold");
+            GameManager.instance.PlayClip(GLOBALS.CHINASCREENUNFOLDCLIP);
 
         GameEventManager.TriggerScreenToggled(this);
 	}	
@@ -88,7 +88,7 @@ public class ScreenBehaviour : ItemBehaviour
 		state = ChinaScreenState.folded;
 
         if (doSoundClip)
-            GameManager.instance.PlayClip("Items/Screen/SCREEN_Fold");
+            GameManager.instance.PlayClip(GLOBALS.CHINASCREENFOLDCLIP);
 
         GameEventManager.TriggerScreenToggled(this);
 	}

@@ -78,11 +78,11 @@ public class TikiBehaviour : ItemBehaviour {
     
     // A fully lit tiki (four fires) or one flagged shootsFire spits fire instead of spirit.
     if(m_timesSetOnFire > 3 || shootsFire) {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_FireSpit");
+      GameManager.instance.PlayClip(GLOBALS.TIKIFIRESPITCLIP);
       spitball.GetComponent<TikiSpitballBehaviour>().SetOnFire(true);
     }
     else {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_Spit");
+      GameManager.instance.PlayClip(GLOBALS.TIKISPIRITSPITCLIP);
     }
   }
   
@@ -106,7 +106,7 @@ public class TikiBehaviour : ItemBehaviour {
     
     GameManager.instance.level.lockGestures(gameObject);
     PlayAnimation("lighting", 0.5f);
-    GameManager.instance.PlayClip("Items/Tiki/TIKI_Rotate");
+    GameManager.instance.PlayClip(GLOBALS.TIKIROTATECLIP);
     state = TikiState.hitwithfire;
     m_stopwatch.Start();
     ToggleNewFlame();
@@ -134,10 +134,10 @@ public class TikiBehaviour : ItemBehaviour {
   private void ToggleNewFlame() {
     m_timesSetOnFire++;
     if(m_timesSetOnFire >= m_maxFires) {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_FinalLightOn");
+      GameManager.instance.PlayClip(GLOBALS.TIKIFINALLIGHTONCLIP);
     }
     else {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_LightOn");
+      GameManager.instance.PlayClip(GLOBALS.TIKILIGHTONCLIP);
     }
     switch(m_timesSetOnFire) {
       case 1:
@@ -188,7 +188,7 @@ public class TikiBehaviour : ItemBehaviour {
     
     state = TikiState.exploding;
     PlayAnimation("angry");
-    GameManager.instance.PlayClip("Items/Tiki/TIKI_FinalFire_L", true);
+    GameManager.instance.PlayClip(GLOBALS.TIKIFINALFIRELOOP, true);
     m_stopwatch.Start();
   }
   
@@ -237,7 +237,7 @@ public class TikiBehaviour : ItemBehaviour {
         // random direction every second.
         if(m_stopwatch.RetrieveTimeElapsed() >= 1f)
         {
-          GameManager.instance.CullSoundChannel("Items/Tiki/TIKI_FinalFire_L");
+          GameManager.instance.CullSoundChannel(GLOBALS.TIKIFINALFIRELOOP);
           SpitRandomFireball();
           m_stopwatch.Start();
         }

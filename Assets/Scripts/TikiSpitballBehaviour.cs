@@ -115,10 +115,10 @@ public class TikiSpitballBehaviour : ItemBehaviour {
         collision.GetComponent<ReflectingObjectBehaviour>().PlayAnimation("reflect");
         
         if(type == TikiSpitballType.fire) {
-          GameManager.instance.PlayClip("Items/SpitBall/SPITBALLFIRE_Crash");
+          GameManager.instance.PlayClip(GLOBALS.SPITBALLFIRECRUMBLECLIP);
         }
         else {
-          GameManager.instance.PlayClip("Items/SpitBall/SPITBALLSPIRIT_Crash");
+          GameManager.instance.PlayClip(GLOBALS.SPITBALLSPIRITCRUMBLECLIP);
         }
       }
       break;
@@ -179,10 +179,10 @@ public class TikiSpitballBehaviour : ItemBehaviour {
   
   public void Stop() {
     if(type == TikiSpitballType.fire) {
-      GameManager.instance.PlayClip("Items/SpitBall/SPITBALLFIRE_Crash");
+      GameManager.instance.PlayClip(GLOBALS.SPITBALLFIRECRUMBLECLIP);
     }
     else {
-      GameManager.instance.PlayClip("Items/SpitBall/SPITBALLSPIRIT_Crash");
+      GameManager.instance.PlayClip(GLOBALS.SPITBALLSPIRITCRUMBLECLIP);
     }
     state = SpitballState.stopped;
     starttime = Time.time;

@@ -52,9 +52,9 @@ public class VaseBehaviour : ItemBehaviour
             case VaseState.idle:
                 DoTapGhostParticles();
                 if (type == VaseType.jug) {
-                    GameManager.instance.PlayClip("Items/Vase/VASEJUG_Jiggle");
+                    GameManager.instance.PlayClip(GLOBALS.VASEJUGJIGGLECLIP);
                 } else {
-                    GameManager.instance.PlayClip("Items/Vase/VASESTATUE_Jiggle");
+                    GameManager.instance.PlayClip(GLOBALS.VASESTATUEJIGGLECLIP);
                 }
                 PlayAnimation("idle", -1, true);
                 GameEventManager.TriggerVaseJiggle(this);
@@ -85,12 +85,12 @@ public class VaseBehaviour : ItemBehaviour
         state = VaseState.fuselit;
         m_stopwatch.Start();
         PlayAnimation("crumble", -1, true);
-        GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Fuse");
+        GameManager.instance.PlayClip(GLOBALS.POWDERKEGFUSECLIP);
     }
         
     public override void Explode(string particleEffect)
     {
-        GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Explode");
+        GameManager.instance.PlayClip(GLOBALS.POWDERKEGEXPLODECLIP);
         breakVase();
         GameEventManager.TriggerExplosion(this);
     }
@@ -117,9 +117,9 @@ public class VaseBehaviour : ItemBehaviour
                 BuildGraph.instance.DynamicScan();
                 state = VaseState.broken;
                 if (type == VaseType.jug) {
-                    GameManager.instance.PlayClip("Items/Vase/VASEJUG_Crumble");
+                    GameManager.instance.PlayClip(GLOBALS.VASEJUGCRUMBLECLIP);
                 } else {
-                    GameManager.instance.PlayClip("Items/Vase/VASESTATUE_Crumble");
+                    GameManager.instance.PlayClip(GLOBALS.VASESTATUECRUMBLECLIP);
                 }
 				
                 GameEventManager.TriggerVaseDestroyed(this);

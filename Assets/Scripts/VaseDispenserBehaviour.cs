@@ -81,7 +81,7 @@ public class VaseDispenserBehaviour : ItemBehaviour
             // one.
             if (cart.transform.FindChild("jug") == null) {
                 targetCart = cart;   
-                GameManager.instance.PlayClip("Items/Vase/VASEDISPENSER");
+                GameManager.instance.PlayClip(GLOBALS.VASEDISPENSERCLIP);
                 jug.PlayAnimation("falling",-1,true);
                 animTime = jug.getAnimationTime("falling");
                 // Example: a cart 3 units away with a 1.5 second falling animation gives a fall

@@ -74,7 +74,7 @@ public class WallHangingObstacleBehaviour : ItemBehaviour
         if (state == HangingObjectState.crumbled){
             return;
         }
-        GameManager.instance.PlayClip("Items/WallHangingObject/WALLHANGINGOBJECT_Jiggle");
+        GameManager.instance.PlayClip(GLOBALS.WALLHANGINGOBJECTJIGGLECLIP);
         state = HangingObjectState.jiggling;
         // Gestures stay locked for the 1 second jiggle and are unlocked in FixedUpdate when it
         // ends, or by a charge crash that cuts it short.
@@ -148,7 +148,7 @@ public class WallHangingObstacleBehaviour : ItemBehaviour
 
     public void Crumble()
     {
-        GameManager.instance.PlayClip("Items/WallHangingObject/WALLHANGINGOBJECT_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.WALLHANGINGOBJECTCRUMBLECLIP);
         state = HangingObjectState.crumbled;
         clickable = false;
         PlayAnimation("crash", -1, true);

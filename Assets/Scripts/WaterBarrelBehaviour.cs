@@ -18,13 +18,13 @@ public class WaterBarrelBehaviour : ItemBehaviour
     {
         base.OnTap();
         dad.GoToWaterBarrel();
-        GameManager.instance.PlayClip("Items/WaterBarrel/BARRELWATER_Jiggle");
+        GameManager.instance.PlayClip(GLOBALS.WATERBARRELSWIRLCLIP);
         PlayAnimation("tapped",-1,true);
     }
 
     public void MakeWine()
     {
-        GameManager.instance.PlayClip("Items/WaterBarrel/BARRELWATER_Contaminate");
+        GameManager.instance.PlayClip(GLOBALS.WATERBARRELSPIKECLIP);
         PlayAnimation("spike", -1, true);
         isWine = true;
         ChangeWaterMaterial(Resources.Load("Models/Items/Materials/barrelwine") as Material);
