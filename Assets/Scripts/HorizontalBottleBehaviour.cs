@@ -183,7 +183,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 		state = HorizontalBottleState.breaking;
 		GameManager.instance.PlayClip(GLOBALS.BOTTLECRASHCLIP, false);
 		if(GameManager.instance.currentLevel[0] != 5 || GameManager.instance.currentLevel[1] != 7)
-			Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBroken"), transform.position, Quaternion.Euler(270,0,0));
+			Instantiate(Resources.Load (GLOBALS.HORIZONTALBOTTLEBROKEN), transform.position, Quaternion.Euler(270,0,0));
 		rigidbody.velocity = Vector3.zero;
 		m_watch.Start(false);
 		// In that level a crash consumes the bottle rather than sending it back, and OnDestroy
@@ -246,7 +246,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 			Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBrokenRed"), transform.position, Quaternion.Euler(270,0,0));
 		}
 		else {
-			Instantiate(Resources.Load ("Prefabs/Items/HorizontalBottleBroken"), transform.position, Quaternion.Euler(270,0,0));
+			Instantiate(Resources.Load (GLOBALS.HORIZONTALBOTTLEBROKEN), transform.position, Quaternion.Euler(270,0,0));
 		}	
 		Destroy(gameObject);
 

@@ -159,7 +159,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		BuildGraph.instance.DynamicScan();
 
 		if (type == MovingCartType.china)
-			Instantiate(Resources.Load ("Prefabs/Particles/ChinaShatterFX"), transform.position, Quaternion.Euler(270,0,0));
+			Instantiate(Resources.Load (GLOBALS.CHINASHATTERPARTICLE), transform.position, Quaternion.Euler(270,0,0));
 
 		stopAnimation();
 		PlayAnimation("crumble", -1, true);

@@ -52,7 +52,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 				// it rolls into a character.
 				if(collision.gameObject.GetComponent<CharacterBehaviour>().GetState() == "ChargeState" || (b_isMoving && type == PowderKegType.dynamite)){
 					StopMoving();
-					Explode("Prefabs/Particles/ExplosionFX");
+					Explode(GLOBALS.POWDERKEGPARTICLE);
 				}
 				break;
 			case "floor":
@@ -63,15 +63,15 @@ public class PowderkegBehaviour : ItemBehaviour {
 			case "filth":
 				break;
 			case "tentacle":
-				collision.GetComponent<ItemBehaviour>().Explode("Prefabs/Particles/ExplosionFX");
-				Explode("Prefabs/Particles/ExplosionFX");
+				collision.GetComponent<ItemBehaviour>().Explode(GLOBALS.POWDERKEGPARTICLE);
+				Explode(GLOBALS.POWDERKEGPARTICLE);
 				break;
 			default:
 				if (b_isMoving){
 					StopMoving();
 					// Powder kegs only stop against obstacles; dynamite explodes on them.
 					if (type == PowderKegType.dynamite)
-						Explode("Prefabs/Particles/ExplosionFX");
+						Explode(GLOBALS.POWDERKEGPARTICLE);
 				}
 				break;
 		}
@@ -94,7 +94,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 		if (!b_isExploded) {
 
 			// The effect path is fixed here, so the particleEffect argument is ignored.
-			base.Explode("Prefabs/Particles/ExplosionFX");
+			base.Explode(GLOBALS.POWDERKEGPARTICLE);
 			GameEventManager.TriggerExplosion(this);
 			StopMoving();
 			Destroy(GetComponent<BoxCollider>());

@@ -200,7 +200,7 @@ public class RatBehaviour : ItemBehaviour
 	
 	public override void Explode (string particleEffect)
 	{
-		base.Explode ("Prefabs/Particles/FireCrackerFX");
+		base.Explode (GLOBALS.FIRECRACKERPARTICLE);
 		
 		GameEventManager.TriggerExplosion(this);
 		GameEventManager.TriggerRatKilledByFirecracker(this);

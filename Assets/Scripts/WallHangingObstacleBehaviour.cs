@@ -81,7 +81,7 @@ public class WallHangingObstacleBehaviour : ItemBehaviour
         GameManager.instance.level.lockGestures(gameObject,true);
         m_stopwatch.Start();
         PlayAnimation("jiggle", -1, true);
-        Instantiate(Resources.Load("Prefabs/Particles/ChinaShatterFX"),transform.position,transform.rotation);
+        Instantiate(Resources.Load(GLOBALS.CHINASHATTERPARTICLE),transform.position,transform.rotation);
     }
 
     private void FallDown()
