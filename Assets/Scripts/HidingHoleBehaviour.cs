@@ -71,7 +71,7 @@ public class HidingHoleBehaviour : ItemBehaviour
 	{
 		m_stopwatch.Update();	
 
-		if (m_stopwatch.RetrieveTimeElapsed() > 1f)
+		if (m_stopwatch.RetrieveTimeElapsed() > GLOBALS.ITEMTHROWNDURATION)
 		{
 			transform.position = m_throwDestinationPoint;
 			transform.Find (m_itemID).transform.localRotation = Quaternion.identity;
@@ -87,7 +87,7 @@ public class HidingHoleBehaviour : ItemBehaviour
 			// The throw takes one second. Position follows a quadratic Bezier through the arc
 			// point, so at t = 0.5 it is a quarter origin, a half arc point and a quarter
 			// destination.
-			float timeElapsedDuringThrow = m_stopwatch.RetrieveTimeElapsed()/1f;
+			float timeElapsedDuringThrow = m_stopwatch.RetrieveTimeElapsed()/GLOBALS.ITEMTHROWNDURATION;
             transform.position = 
                 Mathf.Pow((1 - timeElapsedDuringThrow), 2) * m_throwOriginPoint +
                     (2 * timeElapsedDuringThrow * (1 - timeElapsedDuringThrow)) * m_arcPoint +
@@ -95,7 +95,7 @@ public class HidingHoleBehaviour : ItemBehaviour
 			
 			// The spin speeds up with time; the child is reset to identity rotation when the hole
 			// lands.
-			float rotationSpeed = m_stopwatch.RetrieveTimeElapsed() * 20;
+			float rotationSpeed = m_stopwatch.RetrieveTimeElapsed() * GLOBALS.ITEMTHROWNROTATIONSPEED;
 			transform.Find (m_itemID).transform.Rotate(Vector3.forward * rotationSpeed);
 			transform.Find (m_itemID).transform.Rotate(Vector3.up * rotationSpeed);
 			transform.Find (m_itemID).transform.Rotate(Vector3.right * rotationSpeed);
@@ -115,7 +115,7 @@ public class HidingHoleBehaviour : ItemBehaviour
 		this.m_throwDestinationPoint = destination;
 
 		// The arc control point sits 4 units above the midpoint, which puts the peak 2 units high.
-		this.m_arcPoint = Vector3.Lerp(m_throwOriginPoint, destination, 0.5f) + new Vector3(0, 4, 0);
+		this.m_arcPoint = Vector3.Lerp(m_throwOriginPoint, destination, 0.5f) + new Vector3(0, GLOBALS.ITEMTHROWNARCHEIGHT, 0);
 		
 		m_stopwatch.Reset();
 		m_stopwatch.Start(false);

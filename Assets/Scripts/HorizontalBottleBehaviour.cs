@@ -225,7 +225,7 @@ public class HorizontalBottleBehaviour : ItemBehaviour {
 				break;
 			case HorizontalBottleState.breaking:
 				m_watch.Update();
-				if (m_watch.RetrieveTimeElapsed() >= 0.3f) {
+				if (m_watch.RetrieveTimeElapsed() >= GLOBALS.ITEMRESPAWNTIMER) {
 					GameEventManager.TriggerBottleBreak(this);
 					RespawnHorizontalBottle();
 				}

@@ -25,7 +25,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		Vector3 bumperPosition = item.transform.position + item.transform.forward.normalized;
 		
 		if(Vector3.Distance(transform.position, bumperPosition) <= 0.5f) {
-			float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+			float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 			PushCart(item.transform.forward*pushspeed);
 		}
 	}
@@ -34,7 +34,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		// Pushed when aligned with the window on either axis within 0.5, whatever the distance.
 		if (Mathf.Abs(transform.position.z - item.transform.position.z) <= 0.5f ||
 			Mathf.Abs(transform.position.x - item.transform.position.x) <= 0.5f) {
-			float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+			float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 			PushCart(item.transform.forward*pushspeed);
 		}
 	}
@@ -117,7 +117,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 	}
 
 	public override void HandleGlove(ItemBehaviour item) {
-		float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+		float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 		PushCart(item.transform.forward*pushspeed);
 	}
 	

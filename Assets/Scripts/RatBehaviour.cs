@@ -102,7 +102,7 @@ public class RatBehaviour : ItemBehaviour
 			{
 				m_stopwatch.Start();
 				state = RatState.enteringHole;
-				PlayAnimation("enterhole", 0.3f, true, 1);
+				PlayAnimation("enterhole", GLOBALS.RATHOLEENTRYDURATION, true, 1);
 			}
 			break;
 		}
@@ -146,7 +146,7 @@ public class RatBehaviour : ItemBehaviour
 
 		// At 5 units a second and a 0.02 second physics step the rat covers 0.1 units per step;
 		// the target two units ahead is never reached, so it keeps moving.
-		Vector3 newPos = Vector3.MoveTowards(transform.position, pointAheadOfMe, 5 * Time.deltaTime);
+		Vector3 newPos = Vector3.MoveTowards(transform.position, pointAheadOfMe, GLOBALS.RATSPEED * Time.deltaTime);
 		rigidbody.MovePosition(newPos);
 	}
 
@@ -264,7 +264,7 @@ public class RatBehaviour : ItemBehaviour
 		case RatState.enteringHole:
 			m_stopwatch.Update();
 			
-			if (m_stopwatch.RetrieveTimeElapsed() >= 0.3f)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.RATHOLEENTRYDURATION)
 				EnterDestinationHole();
 			break;
    

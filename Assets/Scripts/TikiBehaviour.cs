@@ -64,7 +64,7 @@ public class TikiBehaviour : ItemBehaviour {
   private void Spit() 
   {
     state = TikiState.spitting;
-    PlayAnimation("spitting", 1f);
+    PlayAnimation("spitting", GLOBALS.TIKISPITDURATION);
     m_stopwatch.Start();
     
     // Spawned at height 0.5, half a unit in front of the tiki.
@@ -105,7 +105,7 @@ public class TikiBehaviour : ItemBehaviour {
       return;
     
     GameManager.instance.level.lockGestures(gameObject);
-    PlayAnimation("lighting", 0.5f);
+    PlayAnimation("lighting", GLOBALS.TIKIGETTINGHITDURATION);
     GameManager.instance.PlayClip(GLOBALS.TIKIROTATECLIP);
     state = TikiState.hitwithfire;
     m_stopwatch.Start();
@@ -160,7 +160,7 @@ public class TikiBehaviour : ItemBehaviour {
     if(state == TikiState.turning) {
       // One degree per fixed step; finishes when yaw is within a degree of the goal, then snaps to
       // a multiple of 90.
-      transform.Rotate(new Vector3(0, 1, 0));
+      transform.Rotate(new Vector3(0, GLOBALS.TIKITURNSPEED, 0));
       
       float currentyaw = transform.eulerAngles.y;
       if(Mathf.Abs(currentyaw - m_goalRotation) < 1) {
@@ -208,14 +208,14 @@ public class TikiBehaviour : ItemBehaviour {
     
     switch(state) {
       case TikiState.spitting:
-        if(m_stopwatch.RetrieveTimeElapsed() >= 1) {
+        if(m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TIKISPITDURATION) {
           state = TikiState.idle;
           GameManager.instance.level.unlockGestures(gameObject);
         }
         break;
       
       case TikiState.hitwithfire:
-        if(m_stopwatch.RetrieveTimeElapsed() >= 0.5f) {
+        if(m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TIKIGETTINGHITDURATION) {
           PlayAnimation("rotating");
           // Example: an initial 270 gives 450, wrapped to 90.
           m_goalRotation = m_initialRotation + 180;

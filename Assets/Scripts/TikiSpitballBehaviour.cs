@@ -57,7 +57,7 @@ public class TikiSpitballBehaviour : ItemBehaviour {
     
     if(state == SpitballState.stopped) {
       elapsedtime = Time.time - starttime - timefrozen;
-      if(elapsedtime >= 0.3f) {
+      if(elapsedtime >= GLOBALS.SPITBALLLIFETIME) {
         Destroy(gameObject);
       }
     }
