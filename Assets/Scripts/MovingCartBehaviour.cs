@@ -25,7 +25,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		Vector3 bumperPosition = item.transform.position + item.transform.forward.normalized;
 		
 		if(Vector3.Distance(transform.position, bumperPosition) <= 0.5f) {
-			float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+			float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 			PushCart(item.transform.forward*pushspeed);
 		}
 	}
@@ -34,7 +34,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		// Pushed when aligned with the window on either axis within 0.5, whatever the distance.
 		if (Mathf.Abs(transform.position.z - item.transform.position.z) <= 0.5f ||
 			Mathf.Abs(transform.position.x - item.transform.position.x) <= 0.5f) {
-			float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+			float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 			PushCart(item.transform.forward*pushspeed);
 		}
 	}
@@ -117,12 +117,12 @@ public class MovingCartBehaviour : ItemBehaviour {
 	}
 
 	public override void HandleGlove(ItemBehaviour item) {
-		float pushspeed = b_customSpeed ? m_movingSpeed: 1;
+		float pushspeed = b_customSpeed ? m_movingSpeed: GLOBALS.MOVINGCARTSPEED;
 		PushCart(item.transform.forward*pushspeed);
 	}
 	
 	public void PushCart(Vector3 velocityVector) {
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Move", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTROLLCLIP, false);
 		state = MovingCartState.moving;
 		rigidbody.isKinematic = false;
 		rigidbody.velocity = velocityVector;
@@ -134,7 +134,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		if (state != MovingCartState.moving)
 			return;
 		
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Stop", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTSTOPCLIP, false);
 		state = MovingCartState.idle;
 		rigidbody.velocity = Vector3.zero;
 		
@@ -151,7 +151,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		if (state == MovingCartState.moving)
 			StopCart();
 
-		GameManager.instance.PlayClip("Items/MovingCart/MOVINGCART_Crash", false);
+		GameManager.instance.PlayClip(GLOBALS.MOVINGCARTCRASHCLIP, false);
 		GameManager.instance.level.unlockGestures(gameObject);
 		// A crumbled cart becomes walkable, and the crumbled state disables all further collision
 		// handling.
@@ -159,7 +159,7 @@ public class MovingCartBehaviour : ItemBehaviour {
 		BuildGraph.instance.DynamicScan();
 
 		if (type == MovingCartType.china)
-			Instantiate(Resources.Load ("Prefabs/Particles/ChinaShatterFX"), transform.position, Quaternion.Euler(270,0,0));
+			Instantiate(Resources.Load (GLOBALS.CHINASHATTERPARTICLE), transform.position, Quaternion.Euler(270,0,0));
 
 		stopAnimation();
 		PlayAnimation("crumble", -1, true);

@@ -22,9 +22,9 @@ public class PowderkegBehaviour : ItemBehaviour {
 		b_isMoving = true;
 		m_movementDirection = item.transform.forward;
 		PlayAnimation("moving", -1, true);
-		GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Roll", false);
+		GameManager.instance.PlayClip(GLOBALS.POWDERKEGROLLCLIP, false);
 		if (type == PowderKegType.dynamite)
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Fuse", true);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGFUSECLIP, true);
 	}
 
 	public override void HandleBumper(ItemBehaviour item) {
@@ -38,9 +38,9 @@ public class PowderkegBehaviour : ItemBehaviour {
 			m_movementDirection = bumper.transform.forward;
 			b_isMoving = true;
 			PlayAnimation("moving", -1, true);
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Roll", false);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGROLLCLIP, false);
 			if (type == PowderKegType.dynamite)
-				GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Fuse", true);
+				GameManager.instance.PlayClip(GLOBALS.POWDERKEGFUSECLIP, true);
 		}
 	}
 
@@ -52,7 +52,7 @@ public class PowderkegBehaviour : ItemBehaviour {
 				// it rolls into a character.
 				if(collision.gameObject.GetComponent<CharacterBehaviour>().GetState() == "ChargeState" || (b_isMoving && type == PowderKegType.dynamite)){
 					StopMoving();
-					Explode("Prefabs/Particles/ExplosionFX");
+					Explode(GLOBALS.POWDERKEGPARTICLE);
 				}
 				break;
 			case "floor":
@@ -63,15 +63,15 @@ public class PowderkegBehaviour : ItemBehaviour {
 			case "filth":
 				break;
 			case "tentacle":
-				collision.GetComponent<ItemBehaviour>().Explode("Prefabs/Particles/ExplosionFX");
-				Explode("Prefabs/Particles/ExplosionFX");
+				collision.GetComponent<ItemBehaviour>().Explode(GLOBALS.POWDERKEGPARTICLE);
+				Explode(GLOBALS.POWDERKEGPARTICLE);
 				break;
 			default:
 				if (b_isMoving){
 					StopMoving();
 					// Powder kegs only stop against obstacles; dynamite explodes on them.
 					if (type == PowderKegType.dynamite)
-						Explode("Prefabs/Particles/ExplosionFX");
+						Explode(GLOBALS.POWDERKEGPARTICLE);
 				}
 				break;
 		}
@@ -94,14 +94,14 @@ public class PowderkegBehaviour : ItemBehaviour {
 		if (!b_isExploded) {
 
 			// The effect path is fixed here, so the particleEffect argument is ignored.
-			base.Explode("Prefabs/Particles/ExplosionFX");
+			base.Explode(GLOBALS.POWDERKEGPARTICLE);
 			GameEventManager.TriggerExplosion(this);
 			StopMoving();
 			Destroy(GetComponent<BoxCollider>());
 			PlayAnimation("explode", -1, true);
 			// Stops the looping fuse sound started when dynamite began rolling.
-			GameManager.instance.CullSoundChannel("Items/PowderKeg/POWDERKEG_Fuse");
-			GameManager.instance.PlayClip("Items/PowderKeg/POWDERKEG_Explode", false);
+			GameManager.instance.CullSoundChannel(GLOBALS.POWDERKEGFUSECLIP);
+			GameManager.instance.PlayClip(GLOBALS.POWDERKEGEXPLODECLIP, false);
 			b_isExploded = true;
 		}
 	}

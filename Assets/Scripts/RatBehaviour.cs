@@ -37,7 +37,7 @@ public class RatBehaviour : ItemBehaviour
 		base.Start();
 
         if (type == RatType.normal)
-            GameManager.instance.PlayClip("Items/Rat/RAT_Run");
+            GameManager.instance.PlayClip(GLOBALS.RATRUNCLIP);
 
     }
 
@@ -102,7 +102,7 @@ public class RatBehaviour : ItemBehaviour
 			{
 				m_stopwatch.Start();
 				state = RatState.enteringHole;
-				PlayAnimation("enterhole", 0.3f, true, 1);
+				PlayAnimation("enterhole", GLOBALS.RATHOLEENTRYDURATION, true, 1);
 			}
 			break;
 		}
@@ -146,7 +146,7 @@ public class RatBehaviour : ItemBehaviour
 
 		// At 5 units a second and a 0.02 second physics step the rat covers 0.1 units per step;
 		// the target two units ahead is never reached, so it keeps moving.
-		Vector3 newPos = Vector3.MoveTowards(transform.position, pointAheadOfMe, 5 * Time.deltaTime);
+		Vector3 newPos = Vector3.MoveTowards(transform.position, pointAheadOfMe, GLOBALS.RATSPEED * Time.deltaTime);
 		rigidbody.MovePosition(newPos);
 	}
 
@@ -176,7 +176,7 @@ public class RatBehaviour : ItemBehaviour
         stopAnimation();
         PlayAnimation("gettrapped", -1, true, 1);
         QueueAnimation("trapped", -1, true);
-        GameManager.instance.PlayClip("Items/Rat/RAT_GetTrapped");
+        GameManager.instance.PlayClip(GLOBALS.RATTRAPPEDCLIP);
 
         // Both events fire: being trapped also counts as a kill.
         GameEventManager.TriggerRatKilled(this);
@@ -200,7 +200,7 @@ public class RatBehaviour : ItemBehaviour
 	
 	public override void Explode (string particleEffect)
 	{
-		base.Explode ("Prefabs/Particles/FireCrackerFX");
+		base.Explode (GLOBALS.FIRECRACKERPARTICLE);
 		
 		GameEventManager.TriggerExplosion(this);
 		GameEventManager.TriggerRatKilledByFirecracker(this);
@@ -224,7 +224,7 @@ public class RatBehaviour : ItemBehaviour
             m_mouseTrap.ReleaseVictim();
 
         GameEventManager.TriggerItemDestroyed(this);
-        GameManager.instance.PlayClip("Items/Rat/RAT_Crumble");
+        GameManager.instance.PlayClip(GLOBALS.RATCRUMBLECLIP);
 
         Destroy(gameObject);
 
@@ -264,7 +264,7 @@ public class RatBehaviour : ItemBehaviour
 		case RatState.enteringHole:
 			m_stopwatch.Update();
 			
-			if (m_stopwatch.RetrieveTimeElapsed() >= 0.3f)
+			if (m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.RATHOLEENTRYDURATION)
 				EnterDestinationHole();
 			break;
    

@@ -64,7 +64,7 @@ public class TikiBehaviour : ItemBehaviour {
   private void Spit() 
   {
     state = TikiState.spitting;
-    PlayAnimation("spitting", 1f);
+    PlayAnimation("spitting", GLOBALS.TIKISPITDURATION);
     m_stopwatch.Start();
     
     // Spawned at height 0.5, half a unit in front of the tiki.
@@ -78,11 +78,11 @@ public class TikiBehaviour : ItemBehaviour {
     
     // A fully lit tiki (four fires) or one flagged shootsFire spits fire instead of spirit.
     if(m_timesSetOnFire > 3 || shootsFire) {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_FireSpit");
+      GameManager.instance.PlayClip(GLOBALS.TIKIFIRESPITCLIP);
       spitball.GetComponent<TikiSpitballBehaviour>().SetOnFire(true);
     }
     else {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_Spit");
+      GameManager.instance.PlayClip(GLOBALS.TIKISPIRITSPITCLIP);
     }
   }
   
@@ -105,8 +105,8 @@ public class TikiBehaviour : ItemBehaviour {
       return;
     
     GameManager.instance.level.lockGestures(gameObject);
-    PlayAnimation("lighting", 0.5f);
-    GameManager.instance.PlayClip("Items/Tiki/TIKI_Rotate");
+    PlayAnimation("lighting", GLOBALS.TIKIGETTINGHITDURATION);
+    GameManager.instance.PlayClip(GLOBALS.TIKIROTATECLIP);
     state = TikiState.hitwithfire;
     m_stopwatch.Start();
     ToggleNewFlame();
@@ -134,10 +134,10 @@ public class TikiBehaviour : ItemBehaviour {
   private void ToggleNewFlame() {
     m_timesSetOnFire++;
     if(m_timesSetOnFire >= m_maxFires) {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_FinalLightOn");
+      GameManager.instance.PlayClip(GLOBALS.TIKIFINALLIGHTONCLIP);
     }
     else {
-      GameManager.instance.PlayClip("Items/Tiki/TIKI_LightOn");
+      GameManager.instance.PlayClip(GLOBALS.TIKILIGHTONCLIP);
     }
     switch(m_timesSetOnFire) {
       case 1:
@@ -160,7 +160,7 @@ public class TikiBehaviour : ItemBehaviour {
     if(state == TikiState.turning) {
       // One degree per fixed step; finishes when yaw is within a degree of the goal, then snaps to
       // a multiple of 90.
-      transform.Rotate(new Vector3(0, 1, 0));
+      transform.Rotate(new Vector3(0, GLOBALS.TIKITURNSPEED, 0));
       
       float currentyaw = transform.eulerAngles.y;
       if(Mathf.Abs(currentyaw - m_goalRotation) < 1) {
@@ -188,7 +188,7 @@ public class TikiBehaviour : ItemBehaviour {
     
     state = TikiState.exploding;
     PlayAnimation("angry");
-    GameManager.instance.PlayClip("Items/Tiki/TIKI_FinalFire_L", true);
+    GameManager.instance.PlayClip(GLOBALS.TIKIFINALFIRELOOP, true);
     m_stopwatch.Start();
   }
   
@@ -208,14 +208,14 @@ public class TikiBehaviour : ItemBehaviour {
     
     switch(state) {
       case TikiState.spitting:
-        if(m_stopwatch.RetrieveTimeElapsed() >= 1) {
+        if(m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TIKISPITDURATION) {
           state = TikiState.idle;
           GameManager.instance.level.unlockGestures(gameObject);
         }
         break;
       
       case TikiState.hitwithfire:
-        if(m_stopwatch.RetrieveTimeElapsed() >= 0.5f) {
+        if(m_stopwatch.RetrieveTimeElapsed() >= GLOBALS.TIKIGETTINGHITDURATION) {
           PlayAnimation("rotating");
           // Example: an initial 270 gives 450, wrapped to 90.
           m_goalRotation = m_initialRotation + 180;
@@ -237,7 +237,7 @@ public class TikiBehaviour : ItemBehaviour {
         // random direction every second.
         if(m_stopwatch.RetrieveTimeElapsed() >= 1f)
         {
-          GameManager.instance.CullSoundChannel("Items/Tiki/TIKI_FinalFire_L");
+          GameManager.instance.CullSoundChannel(GLOBALS.TIKIFINALFIRELOOP);
           SpitRandomFireball();
           m_stopwatch.Start();
         }
