@@ -30,7 +30,7 @@ using UnityEngine;
 
     public override void update(float deltaTime)
     {
-      if ((double) Time.time - (double) this.starttime < (double) this.duration)
+      if (Time.time - this.starttime < this.duration)
         return;
 
       this._machine.popState();

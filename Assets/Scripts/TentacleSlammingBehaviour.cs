@@ -208,7 +208,7 @@ public class TentacleSlammingBehaviour : ItemBehaviour
 		girl.inIdleLoop = false;
 
 		girl.SpawnFloatingSkull(HUDBehaviour.HUDSkullType.evil);
-		girl._machine.changeState<SurprisedState>(new object[0]);
+		girl._machine.changeState<SurprisedState>();
 
 		girl._machine.AddToQueue<CustomActionState>(new object[] {new System.Action(() => girl.inIdleLoop = true)});
 	}
